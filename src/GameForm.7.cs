@@ -1,0 +1,124 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace Arcade
+{
+    public partial class GameForm : Form
+    {
+        /// <summary>
+        /// Object pool of 64 slots. Positions are in sixteenths of a pixel; TemplateId 0 marks a
+        /// free slot and spriteKind -1 an object that is not drawn.
+        /// </summary>
+        private int[] posX = new int[64];
+        private int[] posY = new int[64];
+        private int[] spriteKind = new int[64];
+        private int[] HitWidth = new int[64];
+        private int[] AnimFrame = new int[64];
+        private int[] Timer = new int[64];
+        private int[] scoreValue = new int[64];
+        private int[] state = new int[64];
+        private int[] Param = new int[64];
+        private int[] ExtraA = new int[64];
+        private int[] ExtraB = new int[64];
+        private int[] TemplateId = new int[64];
+        private int[] TargetIndex = new int[64];
+        private int[] SpawnArgs = new int[4];
+        /// <summary>
+        /// Player layer: 0 ship, 1-2 options, 3-11 shots, 12-13 charge orbs, 14 laser.
+        /// channelRepeats holds the pool slot each anchor touches, or -1.
+        /// </summary>
+        private int[] AnchorX = new int[16];
+        private int[] AnchorY = new int[16];
+        private int[] ImageIndex = new int[16];
+        private int[] ImageOffset = new int[16];
+        private int[] channelEnds = new int[16];
+        private int[] channelRepeats = new int[16];
+        /// <summary>
+        /// Background layer: x, y, image, width and frame of 16 channels; channelFlags are set by
+        /// the script (speed, animation or backdrop colour).
+        /// </summary>
+        private int[] channelTimers = new int[16];
+        private int[] channelPitches = new int[16];
+        private int[] channelLengths = new int[16];
+        private int[] channelEnvelopes = new int[16];
+        private int[] channelOffsets = new int[16];
+        private int[] channelFlags = new int[2];
+        private Bitmap[] sprites = new Bitmap[52];
+        private GCHandle[] soundBuffers = new GCHandle[25];
+        /// <summary>
+        /// One row per spread step extraLives 0..8: ship x, option x offset, option y offset (all
+        /// in sixteenths of a pixel) and the trail brightness XOR.
+        /// </summary>
+        private int[,] envelopeTable =
+        {
+            { 1024, 128, 512, 0 },
+            { 960, 192, 704, 24 },
+            { 896, 256, 896, 48 },
+            { 832, 320, 1088, 72 },
+            { 768, 384, 1280, 96 },
+            { 704, 448, 1472, 120 },
+            { 640, 512, 1664, 144 },
+            { 576, 576, 1856, 168 },
+            { 512, 640, 2048, 192 }
+        };
+        /// <summary>
+        /// One row per anchor: pickup mode (0 all, 1 Timer 0 only, 2 Timer above 0 only) and the
+        /// margin in pixels that pulls the anchor's box in.
+        /// </summary>
+        private int[,] keyMap =
+        {
+            { 0, 8 },
+            { 1, 2 },
+            { 1, 2 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 2, 0 },
+            { 1, 8 },
+            { 1, 8 },
+            { 2, 0 },
+            { 0, 0 }
+        };
+
+        public GameForm()
+        {
+            ClientSize = new Size(WindowWidth, WindowHeight);
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            MaximizeBox = false;
+            Text = AppMutexName;
+            backBuffer = new Bitmap(WindowWidth, WindowHeight);
+            Canvas = Graphics.FromImage(backBuffer);
+            labelFont = new Font(FontFamily.GenericMonospace, 16.5f, FontStyle.Bold, GraphicsUnit.Pixel);
+            random = new Random();
+            var assembly = Assembly.GetExecutingAssembly();
+            for (var i = 0; i < 52; i++)
+                sprites[i] = new Bitmap(assembly.GetManifestResourceStream(i + ".png"));
+            for (var i = 0; i < 25; i++)
+            {
+                var stream = new MemoryStream();
+                assembly.GetManifestResourceStream(i + ".wav").CopyTo(stream);
+                soundBuffers[i] = GCHandle.Alloc(stream.ToArray(), GCHandleType.Pinned);
+            }
+        }
+
+        void ScrollFormation()
+        {
+            for (var i = 0; i <= 14; i++)
+            {
+                // A star that has left at the left edge comes back in at the right edge.
+                channelTimers[i] -= channelFlags[0];
+                if (channelTimers[i] < 0)
+                    channelTimers[i] += 640 * 16;
+            }
+        }
+    }
+}
