@@ -48,14 +48,20 @@ namespace Arcade.Tests
         }
 
         /// <summary>Index of the first script row whose command is the given template.</summary>
-        public int Row(int command)
+        public int Row(int command) => Find(command, null, 1);
+
+        /// <summary>Index of the nth script row with this command (and first argument).</summary>
+        public int Find(int command, int? arg1, int nth)
         {
             var script = Get<int[,]>("scoreCommands");
             for (var i = 0; i < script.GetLength(0); i++)
-                if (script[i, 0] == command)
+                if (script[i, 0] == command && (arg1 == null || script[i, 1] == arg1) && --nth == 0)
                     return i;
             throw new ArgumentException($"no row {command:x}");
         }
+
+        /// <summary>First row of stage n: the row after the script adds the (n-1)th point.</summary>
+        public int Stage(int n) => n == 1 ? Row(0x100) + 5 : Find(8, 1, n - 1) + 1;
 
         /// <summary>Starts a game from the title and waits until the ship can be steered.</summary>
         public void Start()
@@ -80,6 +86,36 @@ namespace Arcade.Tests
                 if (t == template)
                     n++;
             return n;
+        }
+
+        /// <summary>Slot of the first object of this template that is drawn on the field.</summary>
+        public int OnField(int template)
+        {
+            for (var i = 0; i < 64; i++)
+                if (Array("TemplateId")[i] == template && Array("spriteKind")[i] != -1 && Array("posX")[i] < 10240 && Array("posY")[i] < 5120)
+                    return i;
+            return -1;
+        }
+
+        /// <summary>Runs frames until the condition holds, at most the given number.</summary>
+        public bool Until(Func<bool> condition, int frames)
+        {
+            for (var i = 0; i < frames; i++)
+            {
+                if (condition())
+                    return true;
+                Frames();
+            }
+            return condition();
+        }
+
+        /// <summary>True when an enemy bullet of an object of this template is in flight.</summary>
+        public bool BulletOf(int template)
+        {
+            for (var i = 0; i < 64; i++)
+                if (Array("TemplateId")[i] == 0x9800 && Array("spriteKind")[i] == 49 && Array("Param")[i] == template)
+                    return true;
+            return false;
         }
 
         public void Dispose()

@@ -1,0 +1,164 @@
+using Xunit;
+
+namespace Arcade.Tests
+{
+    public class StageTests
+    {
+        /// <summary>A game in play whose script has been moved to the given row.</summary>
+        static Game At(System.Func<Game, int> row)
+        {
+            var game = new Game();
+            game.Start();
+            game.Jump(row(game));
+            return game;
+        }
+
+        [Fact]
+        public void Stage1BringsMissilesAndTheirBullets()
+        {
+            using (var game = new Game())
+            {
+                game.Start();
+                Assert.True(game.Until(() => game.BulletOf(0x200), 100));
+                Assert.NotEqual(-1, game.OnField(0x200));
+            }
+        }
+
+        [Fact]
+        public void Stage2BringsFightersFromTheLeft()
+        {
+            using (var game = At(g => g.Stage(2)))
+            {
+                Assert.True(game.Until(() => game.OnField(0x1000) != -1, 90));
+                Assert.True(game.Array("posX")[game.OnField(0x1000)] < 1024);
+                Assert.True(game.Until(() => game.BulletOf(0x1000), 120));
+            }
+        }
+
+        [Fact]
+        public void Stage3BossSpawnsItsPartsAndFillsItsHealthBar()
+        {
+            using (var game = At(g => g.Find(2, 2, 1)))
+            {
+                game.Frames(32);
+                Assert.Equal(2, game["missCount"]);
+                Assert.Equal(1, game.Count(0x2300));
+                Assert.Equal(2, game.Count(0x2301));
+                Assert.Equal(2, game.Count(0x2305));
+                Assert.Equal(1, game.Count(0x2302));
+                Assert.Equal(1, game.Count(0x2303));
+                Assert.Equal(1, game.Count(0x2304));
+                Assert.Equal(0x2300, game.Array("TemplateId")[1]);
+                Assert.True(game.Until(() => game.Array("state")[1] >= 2, 220));
+                Assert.Equal(320, game.Array("Timer")[1]);
+            }
+        }
+
+        [Fact]
+        public void BonusStagePressFliesShipThroughAndHitsPay()
+        {
+            using (var game = At(g => g.Find(3, 8, 1)))
+            {
+                Assert.True(game.Until(() => game["StageCode"] == 1, 200));
+                Assert.Equal(10, game.Count(0x2401));
+                game.Press(4);
+                Assert.Equal(4, game["PhaseCode"]);
+                var lives = game["ScoreHigh"];
+                Assert.True(game.Until(() => game["score"] > 0 || game["ScoreHigh"] > lives, 160));
+                Assert.True(game["score"] % 500 == 0);
+            }
+        }
+
+        [Fact]
+        public void Stage4LaysTilesAndScrollsItsGround()
+        {
+            using (var game = At(g => g.Find(2, 1, 1)))
+            {
+                game.Frames(2);
+                Assert.Equal(1, game["missCount"]);
+                Assert.Equal(2, game.Array("channelLengths")[0]);
+                var x = game.Array("channelTimers")[1];
+                game.Frames();
+                Assert.Equal(x - 64, game.Array("channelTimers")[1]);
+                Assert.True(game.Until(() => game.OnField(0x2600) != -1, 60));
+                Assert.True(game.Until(() => game.OnField(0x2500) != -1, 80));
+            }
+        }
+
+        [Fact]
+        public void Stage5BringsFireballsFromTheBottom()
+        {
+            using (var game = At(g => g.Stage(5)))
+            {
+                Assert.True(game.Until(() => game.OnField(0x3000) != -1, 90));
+            }
+        }
+
+        [Fact]
+        public void Stage6BringsSwayersThatAim()
+        {
+            using (var game = At(g => g.Stage(6)))
+            {
+                Assert.True(game.Until(() => game.BulletOf(0x4000), 250));
+            }
+        }
+
+        [Fact]
+        public void FinalBossTugOfWarIsWonByPressingAndLostWithout()
+        {
+            using (var game = At(g => g.Find(2, 2, 2)))
+            {
+                game.Frames(32);
+                Assert.Equal(1, game.Count(0x4700));
+                for (var t = 0x4701; t <= 0x4705; t++)
+                    Assert.Equal(1, game.Count(t));
+                Assert.Equal(9, game["PhaseCode"]);
+
+                // Without presses the meter falls, the boss beam takes a life and it comes again.
+                Engage(game);
+                var lives = game["ScoreHigh"];
+                Assert.True(game.Until(() => game.Array("state")[1] == 6, 120));
+                Assert.True(game.Until(() => game["ScoreHigh"] < lives, 120));
+                Assert.True(game.Until(() => game.Array("state")[1] == 1, 200));
+
+                // Pressing all along pushes the meter past 420: the boss dies, worth only 100
+                // once it has won a round.
+                Engage(game);
+                var score = game["score"];
+                for (var i = 0; i < 60 && game.Array("state")[1] == 5; i++)
+                {
+                    game.Press(2);
+                    game.Frames();
+                }
+                Assert.Equal(8, game.Array("state")[1]);
+                Assert.Equal(score + 100, game["score"]);
+            }
+        }
+
+        /// <summary>As if the boss had come in and the player had the laser ready: releasing fires it.</summary>
+        static void Engage(Game game)
+        {
+            game.Array("state")[1] = 4;
+            game.Array("posX")[1] = 0x198 * 16;
+            game["PhaseCode"] = 0x8001;
+            game["IntroFrames"] = 2;
+            game["ScrollLimit"] = 320;
+            game.Press(2);
+            game.Frames(2);
+            Assert.Equal(5, game.Array("state")[1]);
+        }
+
+        [Fact]
+        public void TallyPaysLivesAndStagesCleared()
+        {
+            using (var game = At(g => g.Row(0x4900)))
+            {
+                game["score"] = 5006;
+                game["ScoreHigh"] = 3;
+                game.Frames(2);
+                Assert.Equal(8, game["StageCode"]);
+                Assert.Equal(5006 + 3 * 10000 + 6 * 1000, game["score"]);
+            }
+        }
+    }
+}
