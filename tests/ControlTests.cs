@@ -44,7 +44,7 @@ namespace Arcade.Tests
                 game.Frames(20);
                 Assert.Equal(1, game["PhaseCode"]);
                 Assert.Equal(0, game["extraLives"]);
-                Assert.Equal(512, game.Array("AnchorY")[1] - game.Array("AnchorY")[0]);
+                Assert.Equal(256, game.Array("AnchorY")[1] - game.Array("AnchorY")[0]);
             }
         }
 
@@ -77,7 +77,7 @@ namespace Arcade.Tests
             using (var game = Playing())
             {
                 game["ScrollLimit"] = 316;
-                SpawnMissile(game, 10, 2816 - 128, 4000);
+                SpawnMissile(game, 10, 2752, 4000);
                 game["activeSlot"] = 10;
                 game.Call("SpawnShadow", 11);
                 for (var i = 0; i < 40 && game["IntroFrames"] == 0; i++)

@@ -60,8 +60,8 @@ namespace Arcade.Tests
             throw new ArgumentException($"no row {command:x}");
         }
 
-        /// <summary>First row of stage n: the row after the script adds the (n-1)th point.</summary>
-        public int Stage(int n) => n == 1 ? Row(0x100) + 5 : Find(8, 1, n - 1) + 1;
+        /// <summary>First row of stage n (from 2): the row after the script adds the (n-1)th point.</summary>
+        public int Stage(int n) => Find(8, 1, n - 1) + 1;
 
         /// <summary>Starts a game from the title and waits until the ship can be steered.</summary>
         public void Start()
