@@ -14,6 +14,33 @@ namespace Arcade.Tests
         }
 
         [Fact]
+        public void ScriptWaitsForBusySlotThenForEmptyFieldThenEnds()
+        {
+            using (var game = new Game())
+            {
+                game.Frames();
+                game.Call("ResetParticles");
+                game.Array("SpawnArgs")[0] = 1024;
+                game.Form.GetType().GetField("scoreCommands", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(game.Form, new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
+                game.Frames(3);
+                Assert.Equal(1, game["flashTimer"]);
+                Assert.Equal(1, game.Count(0x200));
+
+                game.Array("posX")[5] = 99999;
+                game.Frames(2);
+                Assert.Equal(3, game["flashTimer"]);
+                Assert.Equal(1, game.Count(0x200));
+                Assert.Equal(0, game["score"]);
+
+                game.Array("posX")[5] = 99999;
+                game.Frames(2);
+                Assert.Equal(1, game["score"]);
+                Assert.Equal(0, game["gameMode"]);
+            }
+        }
+
+        [Fact]
         public void Stage1BringsMissilesAndTheirBullets()
         {
             using (var game = new Game())
@@ -55,17 +82,26 @@ namespace Arcade.Tests
         }
 
         [Fact]
-        public void BonusStagePressFliesShipThroughAndHitsPay()
+        public void BonusStageHitsPayAndAllTenGivePerfectBonus()
         {
             using (var game = At(g => g.Find(3, 8, 1)))
             {
                 Assert.True(game.Until(() => game["StageCode"] == 1, 200));
                 Assert.Equal(10, game.Count(0x2401));
-                game.Press(4);
-                Assert.Equal(4, game["PhaseCode"]);
+                // Every target held still at the ship's height, so the fly-through hits all ten.
+                for (var i = 0; i < 64; i++)
+                    if (game.Array("TemplateId")[i] == 0x2401)
+                    {
+                        game.Array("posY")[i] = 2304;
+                        game.Array("ExtraA")[i] = game.Array("ExtraB")[i] = 0;
+                    }
                 var lives = game["ScoreHigh"];
-                Assert.True(game.Until(() => game["score"] > 0 || game["ScoreHigh"] > lives, 160));
-                Assert.True(game["score"] % 500 == 0);
+                game.Press(2);
+                Assert.Equal(4, game["PhaseCode"]);
+                Assert.True(game.Until(() => game["StageCode"] == 2, 300));
+                // Nine targets pay 1000, 1500, ... 5000, the tenth is a 1UP, and PERFECT adds 10000.
+                Assert.Equal(27000 + 10000, game["score"]);
+                Assert.Equal(lives + 1, game["ScoreHigh"]);
             }
         }
 
