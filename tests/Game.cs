@@ -29,10 +29,11 @@ namespace Arcade.Tests
         }
 
         public T Get<T>(string name) => (T)typeof(GameForm).GetField(name, Any).GetValue(Form);
+        public void Set(string name, object value) => typeof(GameForm).GetField(name, Any).SetValue(Form, value);
         public int this[string name]
         {
             get => Get<int>(name);
-            set => typeof(GameForm).GetField(name, Any).SetValue(Form, value);
+            set => Set(name, value);
         }
         public int[] Array(string name) => Get<int[]>(name);
 

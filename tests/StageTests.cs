@@ -21,8 +21,7 @@ namespace Arcade.Tests
                 game.Frames();
                 game.Call("ResetParticles");
                 game.Array("SpawnArgs")[0] = 1024;
-                game.Form.GetType().GetField("scoreCommands", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .SetValue(game.Form, new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
+                game.Set("scoreCommands", new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
                 game.Frames(3);
                 Assert.Equal(1, game["flashTimer"]);
                 Assert.Equal(1, game.Count(0x200));
