@@ -167,9 +167,9 @@ namespace Arcade
             { 4, 0, 8000 }, { 0x3000, 1, 1 }, { 0x9800, -1, 2 }, { 0, 20, 0 },
             { 4, 0, 5600 }, { 0x3000, 4, 1 }, { 0x9800, -1, 2 }, { 0, 20, 0 },
             { 4, 0, 9600 }, { 0x3000, 7, 1 }, { 0x9800, -1, 2 }, { 0, 40, 0 },
-            // Platforms waiting at the edge: they launch while the laser is ready. Each group
-            // of this stage has slots of its own, so nothing waits for them until the end.
-            { 4, 0, 43 }, { 4, 1, 1024 }, { 4, 2, 1 }, { 0x3600, 43, 4 },
+            // Platforms at the edge: the leader launches at once, the three behind it only while
+            // the laser is ready, and they drop out once the leader is gone.
+            { 4, 0, 43 }, { 4, 1, 1024 }, { 4, 2, 0 }, { 0x3600, 43, 4 },
             // Clouds that dash in, brake, open and fire.
             { 4, 0, 1024 }, { 0x3100, 10, 1 }, { 0x9800, -1, 3 }, { 0, 40, 0 },
             { 4, 0, 3584 }, { 0x3100, 14, 1 }, { 0x9800, -1, 3 }, { 0, 60, 0 },

@@ -130,6 +130,23 @@ namespace Arcade.Tests
         }
 
         [Fact]
+        public void Stage5PlatformLeaderLaunchesWithoutLaserAndTheOthersDropOutAfterIt()
+        {
+            using (var game = At(g => g.Row(0x3600) - 3))
+            {
+                game.Frames(3);
+                Assert.Equal(0, game["IntroFrames"]);
+                var timer = game.Array("Timer");
+                Assert.NotEqual(-1, timer[43]);
+                for (var i = 44; i <= 46; i++)
+                    Assert.Equal(-1, timer[i]);
+
+                Assert.True(game.Until(() => game.Array("TemplateId")[43] != 0x3600, 800));
+                Assert.True(game.Until(() => game.Count(0x3600) == 0, 5));
+            }
+        }
+
+        [Fact]
         public void Stage6BringsSwayersThatAim()
         {
             using (var game = At(g => g.Stage(6)))
