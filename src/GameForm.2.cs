@@ -130,7 +130,8 @@ namespace Arcade
                 DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                 // Darkens the frozen playfield with a 144/255-alpha black overlay behind the
                 // continue text.
-                Canvas.FillRectangle(new SolidBrush(Color.FromArgb(144, Color.Black)), 0, 0, 640, 320);
+                using (var shade = new SolidBrush(Color.FromArgb(144, Color.Black)))
+                    Canvas.FillRectangle(shade, 0, 0, 640, 320);
                 DrawStageText();
                 DrawHud();
                 Refresh();
@@ -211,15 +212,23 @@ namespace Arcade
 
         void DrawShadowedText(string s, int x, int y, Color rgb, Color rgb2)
         {
-            Canvas.DrawString(s, labelFont, new SolidBrush(rgb2), x + 1, y + 1);
-            Canvas.DrawString(s, labelFont, new SolidBrush(rgb), x, y);
+            using (var shadow = new SolidBrush(rgb2))
+            using (var brush = new SolidBrush(rgb))
+            {
+                Canvas.DrawString(s, labelFont, shadow, x + 1, y + 1);
+                Canvas.DrawString(s, labelFont, brush, x, y);
+            }
         }
 
         void DrawCenteredText(string s, int y, Color rgb, Color rgb2)
         {
-            var sf = new StringFormat() { Alignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces };
-            Canvas.DrawString(s, labelFont, new SolidBrush(rgb2), new RectangleF(1, y + 1, 640, 20), sf);
-            Canvas.DrawString(s, labelFont, new SolidBrush(rgb), new RectangleF(0, y, 640, 20), sf);
+            using (var sf = new StringFormat() { Alignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces })
+            using (var shadow = new SolidBrush(rgb2))
+            using (var brush = new SolidBrush(rgb))
+            {
+                Canvas.DrawString(s, labelFont, shadow, new RectangleF(1, y + 1, 640, 20), sf);
+                Canvas.DrawString(s, labelFont, brush, new RectangleF(0, y, 640, 20), sf);
+            }
         }
 
         void DrawSpriteLayer(int[] a0, int[] a1, int[] a2, int[] a3, int[] a4, int a5, int a6)
@@ -326,12 +335,14 @@ namespace Arcade
                 c = Color.Gold;
             else
                 c = Color.FromArgb(0, 248 - r, 255);
-            Canvas.DrawRectangle(new Pen(Color.Navy), 191, 305, 319, 10);
+            Canvas.DrawRectangle(Pens.Navy, 191, 305, 319, 10);
             if (IntroFrames == 1)
-                Canvas.FillRectangle(new SolidBrush(Color.FromArgb(255, 255, r)), 190, 304, 320, 11);
+                using (var flash = new SolidBrush(Color.FromArgb(255, 255, r)))
+                    Canvas.FillRectangle(flash, 190, 304, 320, 11);
             // ScrollLimit is the gauge fill width in pixels, ranging from 0 to 320.
-            Canvas.FillRectangle(new SolidBrush(c), 190, 304, ScrollLimit, 11);
-            Canvas.DrawRectangle(new Pen(Color.White), 190, 304, 319, 10);
+            using (var fill = new SolidBrush(c))
+                Canvas.FillRectangle(fill, 190, 304, ScrollLimit, 11);
+            Canvas.DrawRectangle(Pens.White, 190, 304, 319, 10);
             if (IntroFrames <= 1)
                 DrawShadowedText("LASER", 126, 300, Color.White, Color.Navy);
             else if ((frameCounter2 & 8) == 0)
@@ -447,7 +458,8 @@ namespace Arcade
                 var r = (channelFlags[0] & 0xff0000) >> 16;
                 var g = (channelFlags[0] & 0xff00) >> 8;
                 var b = channelFlags[0] & 0xff;
-                Canvas.FillRectangle(new SolidBrush(Color.FromArgb(r, g, b)), 0, 0, 640, 320);
+                using (var backdrop = new SolidBrush(Color.FromArgb(r, g, b)))
+                    Canvas.FillRectangle(backdrop, 0, 0, 640, 320);
             }
         }
 
@@ -660,8 +672,11 @@ namespace Arcade
             {
                 var p0 = AnchorX[0] / 16;
                 var p1 = AnchorY[0] / 16;
-                Canvas.DrawLine(new Pen(Color.FromArgb(0, spawnTimer, 255)), p0 + 31, p1 + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
-                Canvas.DrawLine(new Pen(Color.FromArgb(0, spawnTimer, 255)), p0 + 31, p1 + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
+                using (var pen = new Pen(Color.FromArgb(0, spawnTimer, 255)))
+                {
+                    Canvas.DrawLine(pen, p0 + 31, p1 + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
+                    Canvas.DrawLine(pen, p0 + 31, p1 + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
+                }
             }
         }
 

@@ -478,7 +478,8 @@ namespace Arcade
                         endX += 16;
                         break;
                 }
-                Canvas.DrawLine(new Pen(Color.FromArgb(0x70, 0x70, 0x70), 1f), startX, startY, endX, endY);
+                using (var pen = new Pen(Color.FromArgb(0x70, 0x70, 0x70), 1f))
+                    Canvas.DrawLine(pen, startX, startY, endX, endY);
                 // The angle swings toward 90 degrees (straight down) by 1 every other frame. Each
                 // frame TargetIndex is set, it is knocked back by 40, not below 0.
                 cond = !((frameCounter2 & 1) == 0);
@@ -1223,8 +1224,9 @@ namespace Arcade
                 }
                 // The bar starts at x = 160, so a full 320 ends at x = 479. A second line in
                 // maroon, one pixel lower and right, gives it a shadow.
-                Canvas.DrawLine(new Pen(barColor, 1f), 160, 16, 160 + barLength - 1, 16);
-                Canvas.DrawLine(new Pen(Color.Maroon, 1f), 161, 17, 160 + barLength, 17);
+                using (var pen = new Pen(barColor, 1f))
+                    Canvas.DrawLine(pen, 160, 16, 160 + barLength - 1, 16);
+                Canvas.DrawLine(Pens.Maroon, 161, 17, 160 + barLength, 17);
             }
         }
 
@@ -1651,8 +1653,11 @@ namespace Arcade
                     cond = shade < 80;
                     if (!cond)
                     {
-                        Canvas.DrawLine(new Pen(Color.FromArgb(0, shade, shade), 1f), 0, 144, 639, 144);
-                        Canvas.DrawLine(new Pen(Color.FromArgb(0, shade, shade), 1f), 0, 175, 639, 175);
+                        using (var pen = new Pen(Color.FromArgb(0, shade, shade), 1f))
+                        {
+                            Canvas.DrawLine(pen, 0, 144, 639, 144);
+                            Canvas.DrawLine(pen, 0, 175, 639, 175);
+                        }
                     }
                     break;
                 case 2:

@@ -838,7 +838,7 @@ switch (state[p]) {
 case 0:
 beamX=posX[p]/16-1;
 beamY=posY[p]/16+16;
-Canvas.DrawLine(new Pen(beamColor),beamX,beamY,beamX,beamY+95);
+using (var pen=new Pen(beamColor)) Canvas.DrawLine(pen,beamX,beamY,beamX,beamY+95);
 if (Param[p]>0) {
 Param[p]--;
 } else {
@@ -858,7 +858,7 @@ beamX=Param[p];
 if (beamX<96) {
 beamColor=Color.FromArgb(255,shade,0);
 }
-Canvas.DrawLine(new Pen(beamColor),beamX,0,beamX,319);
+using (var pen=new Pen(beamColor)) Canvas.DrawLine(pen,beamX,0,beamX,319);
 } else {
 PlaySoundEffect(20,20);
 Timer[p]=-1;
