@@ -7,31 +7,31 @@ namespace Arcade {
             int i;
 
             for (i = 0; i < 64; i++) {
-                TargetIndex[i] = -1;
+                HitBy[i] = -1;
             }
 
             for (int p = 0; p < 16; p++) {
-                channelRepeats[p] = -1;
+                AnchorHit[p] = -1;
                 if (ImageIndex[p] < 4 || ImageIndex[p] > 8) {
                     continue;
                 }
 
-                pickupMode = keyMap[p, 0];
-                margin = keyMap[p, 1];
+                pickupMode = hitTable[p, 0];
+                margin = hitTable[p, 1];
                 // Positions are stored at sixteen times pixel scale; dividing brings them to
                 // pixels.
                 slotX = AnchorX[p] / 16;
                 slotY = AnchorY[p] / 16;
-                slotWidth = ImageOffset[p];
+                slotWidth = ImageWidth[p];
                 slotHeight = sprites[ImageIndex[p]].Height;
 
                 for (i = 0; i < 64; i++) {
                     if (spriteKind[i] == -1) { continue; }
-                    if (Timer[i] == -1) { continue; }
-                    // Mode 1 takes only items whose Timer is 0, mode 2 only those with a positive
-                    // Timer.
-                    if (pickupMode == 1 && Timer[i] > 0) { continue; }
-                    if (pickupMode == 2 && Timer[i] == 0) { continue; }
+                    if (Health[i] == -1) { continue; }
+                    // Mode 1 takes only items whose Health is 0, mode 2 only those with a positive
+                    // Health.
+                    if (pickupMode == 1 && Health[i] > 0) { continue; }
+                    if (pickupMode == 2 && Health[i] == 0) { continue; }
 
                     itemX = posX[i] / 16;
                     itemY = posY[i] / 16;
@@ -45,8 +45,8 @@ namespace Arcade {
                     if (slotX + slotWidth - margin > itemX && slotX + margin < itemX + itemWidth && slotY + slotHeight - margin > itemY && slotY + margin < itemY + itemHeight) {
                         // A later overlapping item replaces the earlier one, so each slot keeps
                         // only its highest-index match.
-                        channelRepeats[p] = i;
-                        TargetIndex[i] = p;
+                        AnchorHit[p] = i;
+                        HitBy[i] = p;
                     }
                 }
             }

@@ -14,55 +14,55 @@ namespace Arcade
             // Sets the last played sound index to 25, which is never a valid buffer index (buffers
             // run 0 to 24). The next effect therefore starts without the interrupt flag unless its
             // priority is above the stored one.
-            elapsedTicks = 25;
+            lastSound = 25;
             if (gameMode == 0)
             {
                 ResetEnemies();
                 ResetObjects();
                 ResetParticles();
-                frameCounter = 0;
-                StageCode = -1;
+                mirrorWidth = 0;
+                messageCode = -1;
                 // Carries the high score value into the score for the attract screen. DrawHud then
-                // takes the HIGH branch because cursorX <= score.
-                score = cursorX;
-                ScoreHigh = 0;
-                lastInput = 0;
+                // takes the HIGH branch because highScore <= score.
+                score = highScore;
+                lives = 0;
+                pauseEnabled = 0;
                 gameMode = 1;
-                frameCounter2 = 0;
+                frameCounter = 0;
             }
             if (gameMode == 1)
             {
-                // With no input source recorded, any pause request is thrown away, so pause never
+                // Until the script sets pauseEnabled, any pause request is thrown away, so pause never
                 // works in the attract mode.
-                if (lastInput == 0)
-                    FrameFlags &= ~2;
+                if (pauseEnabled == 0)
+                    inputFlags &= ~2;
                 // Bit 2 is consumed as soon as it is read, so one Escape press toggles pause only
                 // once. Modes 1 and 2 both clear it.
-                if ((FrameFlags & 2) != 0)
+                if ((inputFlags & 2) != 0)
                 {
-                    FrameFlags &= ~2;
+                    inputFlags &= ~2;
                     Text = $"METAL CLAP  [PAUSE]";
                     gameMode = 2;
                 }
                 else
                 {
-                    frameCounter2++;
+                    frameCounter++;
                     // The counter wraps at 16 bits. The blink tests below read only its low bits,
                     // so wrapping does not disturb them.
-                    frameCounter2 &= 0xffff;
+                    frameCounter &= 0xffff;
                     UpdatePattern();
                     // The draw order sets the layers: background slots 0-15 first, then the laser
                     // object 14 behind the particles, then particles 63..0, then the trail, then
                     // objects 13..0 on top.
-                    DrawSpriteLayer(channelTimers, channelPitches, channelLengths, channelEnvelopes, channelOffsets, 0, 15);
+                    DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
                     UpdatePlayer();
                     UpdateEnemies();
                     UpdateWeaponPhase();
-                    DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageOffset, channelEnds, 14, 15);
+                    DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 14, 15);
                     UpdateWorld();
                     DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                     DrawTrail();
-                    DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageOffset, channelEnds, 0, 13);
+                    DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 0, 13);
                     MatchItemsToSlots();
                     DrawStageText();
                     DrawHud();
@@ -71,9 +71,9 @@ namespace Arcade
             }
             if (gameMode == 2)
             {
-                if ((FrameFlags & 2) != 0)
+                if ((inputFlags & 2) != 0)
                 {
-                    FrameFlags &= ~2;
+                    inputFlags &= ~2;
                     Text = $"METAL CLAP";
                     gameMode = 1;
                 }
@@ -81,52 +81,52 @@ namespace Arcade
             if (gameMode == 3)
             {
                 // The continue countdown starts at 133 and shows 3, 2, 1, 0 at frames 133, 100, 66
-                // and 33, about one second apart at 33 fps. StageCode minus 3 is the digit that is
+                // and 33, about one second apart at 33 fps. messageCode minus 3 is the digit that is
                 // drawn.
-                if (frameCounter2 == 133)
+                if (frameCounter == 133)
                 {
                     PlaySoundEffect(23, 10);
-                    StageCode = 6;
+                    messageCode = 6;
                 }
-                if (frameCounter2 == 100)
+                if (frameCounter == 100)
                 {
                     PlaySoundEffect(23, 10);
-                    StageCode = 5;
+                    messageCode = 5;
                 }
-                if (frameCounter2 == 66)
+                if (frameCounter == 66)
                 {
                     PlaySoundEffect(23, 10);
-                    StageCode = 4;
+                    messageCode = 4;
                 }
-                if (frameCounter2 == 33)
+                if (frameCounter == 33)
                 {
                     PlaySoundEffect(23, 10);
-                    StageCode = 3;
+                    messageCode = 3;
                 }
-                if (frameCounter2 <= 0)
+                if (frameCounter <= 0)
                 {
                     // If the button is held when the countdown reaches zero, the game continues
                     // with score 0 and 5 lives. Otherwise it goes to game over, which waits 233
                     // frames before returning to mode 0.
-                    if ((FrameFlags & 1) != 0)
+                    if ((inputFlags & 1) != 0)
                     {
-                        StageCode = -1;
+                        messageCode = -1;
                         score = 0;
-                        ScoreHigh = 5;
+                        lives = 5;
                         gameMode = 1;
-                        frameCounter2 = 0;
+                        frameCounter = 0;
                     }
                     else
                     {
                         PlaySoundEffect(10, 10);
-                        StageCode = 7;
+                        messageCode = 7;
                         gameMode = 4;
-                        frameCounter2 = 233;
+                        frameCounter = 233;
                     }
                 }
                 else
-                    frameCounter2--;
-                DrawSpriteLayer(channelTimers, channelPitches, channelLengths, channelEnvelopes, channelOffsets, 0, 15);
+                    frameCounter--;
+                DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
                 DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                 // Darkens the frozen playfield with a 144/255-alpha black overlay behind the
                 // continue text.
@@ -138,10 +138,10 @@ namespace Arcade
             }
             if (gameMode == 4)
             {
-                if (frameCounter2 <= 0)
+                if (frameCounter <= 0)
                     gameMode = 0;
                 else
-                    frameCounter2--;
+                    frameCounter--;
             }
             // Busy-waits in 1 ms sleeps until 30 ms after the frame began, so the frame rate stays
             // near 33 per second when the update work is short; a frame that runs longer than 30
@@ -164,10 +164,10 @@ namespace Arcade
             {
                 // Bit 256 latches the key as held, so auto-repeat KeyDown events do not set the
                 // press bit 1 again. Value 257 sets both the held bit and the press bit.
-                default: if ((FrameFlags & 256) == 0) FrameFlags |= 257; break;
+                default: if ((inputFlags & 256) == 0) inputFlags |= 257; break;
                 // Escape uses bit 512 as its held latch and bit 2 as the pause toggle request.
                 // That way, holding Escape produces only one toggle.
-                case Keys.Escape: if ((FrameFlags & 512) == 0) FrameFlags |= 514; break;
+                case Keys.Escape: if ((inputFlags & 512) == 0) inputFlags |= 514; break;
             }
         }
 
@@ -176,36 +176,36 @@ namespace Arcade
             base.OnKeyUp(e);
             switch (e.KeyCode)
             {
-                default: FrameFlags &= ~257; break;
-                case Keys.Escape: FrameFlags &= ~514; break;
+                default: inputFlags &= ~257; break;
+                case Keys.Escape: inputFlags &= ~514; break;
             }
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if ((FrameFlags & 256) == 0) FrameFlags |= 257;
+            if ((inputFlags & 256) == 0) inputFlags |= 257;
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            FrameFlags &= ~257;
+            inputFlags &= ~257;
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             e.Graphics.DrawImage(backBuffer, 0, 0, 640, 320);
-            // A nonzero frameCounter mirrors a strip of width frameCounter, copied from just left
-            // of the right edge, into the rightmost frameCounter pixels. The source starts at x =
-            // 640 - 2*frameCounter - 4. For example, frameCounter 10 copies x 616..625 into x
+            // A nonzero mirrorWidth mirrors a strip of width mirrorWidth, copied from just left
+            // of the right edge, into the rightmost mirrorWidth pixels. The source starts at x =
+            // 640 - 2*mirrorWidth - 4. For example, mirrorWidth 10 copies x 616..625 into x
             // 630..639.
-            if (frameCounter > 0)
+            if (mirrorWidth > 0)
             {
-                var bm = backBuffer.Clone(new Rectangle(640 - frameCounter * 2 - 4, 0, frameCounter, 320), backBuffer.PixelFormat);
+                var bm = backBuffer.Clone(new Rectangle(640 - mirrorWidth * 2 - 4, 0, mirrorWidth, 320), backBuffer.PixelFormat);
                 bm.RotateFlip(RotateFlipType.RotateNoneFlipX);
-                e.Graphics.DrawImage(bm, 640 - frameCounter, 0, frameCounter, 320);
+                e.Graphics.DrawImage(bm, 640 - mirrorWidth, 0, mirrorWidth, 320);
                 bm.Dispose();
             }
         }
@@ -250,11 +250,11 @@ namespace Arcade
             // sound repeats or the new priority is higher than the current one; in either case a
             // playing sound is not cut off. The stored sound and priority change only when
             // playback actually starts.
-            if (a0 == elapsedTicks || a1 > beatIndex) wm |= 0x10;
+            if (a0 == lastSound || a1 > lastPriority) wm |= 0x10;
             if (PlaySound(soundBuffers[a0].AddrOfPinnedObject(), IntPtr.Zero, wm))
             {
-                elapsedTicks = a0;
-                beatIndex = a1;
+                lastSound = a0;
+                lastPriority = a1;
             }
         }
 
@@ -266,16 +266,16 @@ namespace Arcade
 
         void DrawStageText()
         {
-            switch (StageCode)
+            switch (messageCode)
             {
                 case 0:
-                    if ((frameCounter2 & 0x10) == 0)
+                    if ((frameCounter & 0x10) == 0)
                         DrawCenteredText("P U S H   A N Y   K E Y", 195, Color.Red, Color.Maroon);
                     DrawCenteredText("2015 ixneno", 240, Color.White, Color.Navy);
                     break;
                 case 1:
                     DrawCenteredText("B O N U S   S T A G E", 40, Color.Yellow, Color.Red);
-                    if ((frameCounter2 & 0x10) == 0)
+                    if ((frameCounter & 0x10) == 0)
                         DrawCenteredText("P U S H   A N Y   K E Y", 256, Color.Red, Color.Maroon);
                     break;
                 case 2: DrawCenteredText("P E R F E C T   B O N U S", 136, Color.Yellow, Color.Red); break;
@@ -284,8 +284,8 @@ namespace Arcade
                 case 5:
                 case 6:
                     DrawCenteredText("C O N T I N U E ?", 120, Color.White, Color.Navy);
-                    DrawCenteredText($"{StageCode - 3}", 135, Color.Cyan, Color.Navy);
-                    if ((FrameFlags & 1) != 0)
+                    DrawCenteredText($"{messageCode - 3}", 135, Color.Cyan, Color.Navy);
+                    if ((inputFlags & 1) != 0)
                     {
                         DrawCenteredText("[ Y E S ]", 165, Color.Yellow, Color.Red);
                         DrawCenteredText("N O", 180, Color.Gray, Color.Black);
@@ -315,10 +315,10 @@ namespace Arcade
             string s;
             // While the score is at or above the high score, the high score follows it and is
             // shown as HIGH in yellow.
-            if (cursorX <= score)
+            if (highScore <= score)
             {
-                cursorX = score;
-                s = $"{cursorX}";
+                highScore = score;
+                s = $"{highScore}";
                 DrawShadowedText("HIGH  " + s.PadLeft(8), 126, 285, Color.Yellow, Color.Red);
             }
             else
@@ -326,26 +326,26 @@ namespace Arcade
                 s = $"{score}";
                 DrawShadowedText("SCORE " + s.PadLeft(8), 126, 285, Color.White, Color.Navy);
             }
-            s = $"{ScoreHigh}";
+            s = $"{lives}";
             DrawShadowedText("LEFT " + s.PadLeft(2), 439, 285, Color.White, Color.Navy);
             // r cycles 0..248 in steps of 8 every 32 frames. It drives the pulsing gauge colors.
-            var r = (frameCounter2 & 31) * 8;
+            var r = (frameCounter & 31) * 8;
             Color c;
-            if (IntroFrames == 0)
+            if (laserStage == 0)
                 c = Color.Gold;
             else
                 c = Color.FromArgb(0, 248 - r, 255);
             Canvas.DrawRectangle(Pens.Navy, 191, 305, 319, 10);
-            if (IntroFrames == 1)
+            if (laserStage == 1)
                 using (var flash = new SolidBrush(Color.FromArgb(255, 255, r)))
                     Canvas.FillRectangle(flash, 190, 304, 320, 11);
-            // ScrollLimit is the gauge fill width in pixels, ranging from 0 to 320.
+            // laserGauge is the gauge fill width in pixels, ranging from 0 to 320.
             using (var fill = new SolidBrush(c))
-                Canvas.FillRectangle(fill, 190, 304, ScrollLimit, 11);
+                Canvas.FillRectangle(fill, 190, 304, laserGauge, 11);
             Canvas.DrawRectangle(Pens.White, 190, 304, 319, 10);
-            if (IntroFrames <= 1)
+            if (laserStage <= 1)
                 DrawShadowedText("LASER", 126, 300, Color.White, Color.Navy);
-            else if ((frameCounter2 & 8) == 0)
+            else if ((frameCounter & 8) == 0)
                 DrawShadowedText("FIRE!", 126, 300, Color.Yellow, Color.Red);
         }
 
@@ -353,31 +353,31 @@ namespace Arcade
         {
             for (var i = 0; i < 16; i++)
             {
-                channelTimers[i] = channelPitches[i] = channelEnvelopes[i] = channelOffsets[i] = 0;
-                channelLengths[i] = -1;
+                backgroundX[i] = backgroundY[i] = backgroundWidth[i] = backgroundFrame[i] = 0;
+                backgroundImage[i] = -1;
             }
             for (var i = 0; i < 2; i++)
-                channelFlags[i] = 0;
+                backgroundParams[i] = 0;
             // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdatePattern.
             // The low bits choose the pattern, with 0 being the formation.
-            missCount = 0x8000;
+            backgroundPattern = 0x8000;
         }
 
         void UpdatePattern()
         {
             // The request bit is cleared before the spawn, so the spawn runs once and the
             // per-frame motion for the same code follows.
-            if ((missCount & 0x8000) != 0)
+            if ((backgroundPattern & 0x8000) != 0)
             {
-                missCount &= ~0x8000;
-                switch (missCount)
+                backgroundPattern &= ~0x8000;
+                switch (backgroundPattern)
                 {
                     case 0: SpawnFormation(); break;
                     case 1: SpawnBarrier(); break;
                     case 2: SpawnBoss(); break;
                 }
             }
-            switch (missCount)
+            switch (backgroundPattern)
             {
                 case 0: ScrollFormation(); break;
                 case 1: MoveFormation(); break;
@@ -391,15 +391,15 @@ namespace Arcade
             {
                 // Star x ranges over 0..63*160 sixteenths, that is 0..630 px. y ranges from 2*8 to
                 // 38*8, that is 16..304 px.
-                channelTimers[i] = RandomRange(0, 63) * 0xa0;
-                channelPitches[i] = RandomRange(2, 38) * 0x80;
-                channelLengths[i] = 0;
-                channelEnvelopes[i] = 2;
-                channelOffsets[i] = RandomRange(0, 62);
+                backgroundX[i] = RandomRange(0, 63) * 0xa0;
+                backgroundY[i] = RandomRange(2, 38) * 0x80;
+                backgroundImage[i] = 0;
+                backgroundWidth[i] = 2;
+                backgroundFrame[i] = RandomRange(0, 62);
             }
-            channelTimers[15] = channelPitches[15] = channelOffsets[15] = 0;
-            channelLengths[15] = 1;
-            channelEnvelopes[15] = 640;
+            backgroundX[15] = backgroundY[15] = backgroundFrame[15] = 0;
+            backgroundImage[15] = 1;
+            backgroundWidth[15] = 640;
         }
 
         void SpawnBarrier()
@@ -408,56 +408,56 @@ namespace Arcade
             {
                 // Nine 80 px tiles placed 80 px apart cover 720 px, one tile more than the 640 px
                 // screen so scrolling never leaves a gap.
-                channelTimers[i] = i * 80 * 16;
-                channelPitches[i] = 0;
-                channelLengths[i] = 2;
-                channelEnvelopes[i] = 80;
-                channelOffsets[i] = 0;
+                backgroundX[i] = i * 80 * 16;
+                backgroundY[i] = 0;
+                backgroundImage[i] = 2;
+                backgroundWidth[i] = 80;
+                backgroundFrame[i] = 0;
             }
             for (var i = 9; i <= 15; i++)
-                channelLengths[i] = -1;
+                backgroundImage[i] = -1;
         }
 
         void MoveFormation()
         {
             int i;
-            // The tile frame alternates every 8 frames only when channelFlags[1] has bit 0 set.
-            if (((frameCounter2 >> 3) & channelFlags[1]) == 1)
+            // The tile frame alternates every 8 frames only when backgroundParams[1] has bit 0 set.
+            if (((frameCounter >> 3) & backgroundParams[1]) == 1)
                 i = 80;
             else
                 i = 0;
             for (var j = 0; j <= 8; j++)
             {
-                channelTimers[j] -= channelFlags[0];
+                backgroundX[j] -= backgroundParams[0];
                 // A tile that has fully left at -80 px jumps forward by 9 tiles (720 px), keeping
                 // the strip continuous.
-                if (channelTimers[j] <= -1280)
-                    channelTimers[j] += 80 * 16 * 9;
-                channelOffsets[j] = i;
+                if (backgroundX[j] <= -1280)
+                    backgroundX[j] += 80 * 16 * 9;
+                backgroundFrame[j] = i;
             }
         }
 
         void SpawnBoss()
         {
-            channelTimers[0] = channelPitches[0] = channelOffsets[0] = 0;
-            channelLengths[0] = 3;
-            channelEnvelopes[0] = 640;
+            backgroundX[0] = backgroundY[0] = backgroundFrame[0] = 0;
+            backgroundImage[0] = 3;
+            backgroundWidth[0] = 640;
             for (var i = 1; i <= 15; i++)
-                channelLengths[i] = -1;
+                backgroundImage[i] = -1;
         }
 
         void ShowBackdropColor()
         {
-            if (channelFlags[0] == 0)
-                channelLengths[0] = 3;
+            if (backgroundParams[0] == 0)
+                backgroundImage[0] = 3;
             else
             {
-                channelLengths[0] = -1;
-                // channelFlags[0] is read as a 0xRRGGBB color. A value of 0 shows backdrop image 3
+                backgroundImage[0] = -1;
+                // backgroundParams[0] is read as a 0xRRGGBB color. A value of 0 shows backdrop image 3
                 // instead of a solid fill.
-                var r = (channelFlags[0] & 0xff0000) >> 16;
-                var g = (channelFlags[0] & 0xff00) >> 8;
-                var b = channelFlags[0] & 0xff;
+                var r = (backgroundParams[0] & 0xff0000) >> 16;
+                var g = (backgroundParams[0] & 0xff00) >> 8;
+                var b = backgroundParams[0] & 0xff;
                 using (var backdrop = new SolidBrush(Color.FromArgb(r, g, b)))
                     Canvas.FillRectangle(backdrop, 0, 0, 640, 320);
             }
@@ -467,13 +467,13 @@ namespace Arcade
         {
             for (var i = 0; i <= 15; i++)
             {
-                AnchorX[i] = AnchorY[i] = ImageOffset[i] = channelEnds[i] = 0;
-                ImageIndex[i] = channelRepeats[i] = -1;
+                AnchorX[i] = AnchorY[i] = ImageWidth[i] = ImageFrame[i] = 0;
+                ImageIndex[i] = AnchorHit[i] = -1;
             }
             // Bit 0x8000 asks UpdatePlayer to run phase 0 setup once. That setup hides the ship
             // and its options.
-            PhaseCode = 0x8000;
-            playerSpeed = comboCount = extraLives = spawnTimer = SfxState = IntroFrames = ScrollLimit = PlayerHealth = 0;
+            shipPhase = 0x8000;
+            playerSpeed = invulnerableTime = optionSpread = trailShade = pressFrames = laserStage = laserGauge = recoilTime = 0;
         }
 
         void UpdatePlayer()
@@ -481,58 +481,58 @@ namespace Arcade
             int pc, r2, a1, a2, cy;
             // Phase entry code runs once per phase change: the new phase is written with bit
             // 0x8000 set and the bit is cleared here. It resets the ship and option sprites first.
-            if ((PhaseCode & 0x8000) != 0)
+            if ((shipPhase & 0x8000) != 0)
             {
-                PhaseCode &= ~0x8000;
-                ImageIndex[0] = 4; ImageOffset[0] = 48;
-                ImageIndex[1] = 5; ImageOffset[1] = 32;
-                ImageIndex[2] = 5; ImageOffset[2] = 32;
-                switch (PhaseCode)
+                shipPhase &= ~0x8000;
+                ImageIndex[0] = 4; ImageWidth[0] = 48;
+                ImageIndex[1] = 5; ImageWidth[1] = 32;
+                ImageIndex[2] = 5; ImageWidth[2] = 32;
+                switch (shipPhase)
                 {
-                    case 0: ImageIndex[0] = ImageIndex[1] = ImageIndex[2] = -1; extraLives = 0; break;
+                    case 0: ImageIndex[0] = ImageIndex[1] = ImageIndex[2] = -1; optionSpread = 0; break;
                     case 1: break;
                     case 2: playerSpeed = 7; break;
-                    case 3: extraLives = 8; break;
-                    case 4: PlaySoundEffect(7, 7); AnchorX[0] = -2048; extraLives = 0; break;
-                    case 5: AnchorX[0] = envelopeTable[extraLives, 0]; playerSpeed = -16; break;
+                    case 3: optionSpread = 8; break;
+                    case 4: PlaySoundEffect(7, 7); AnchorX[0] = -2048; optionSpread = 0; break;
+                    case 5: AnchorX[0] = spreadTable[optionSpread, 0]; playerSpeed = -16; break;
                     case 6: AnchorX[0] = 10240; playerSpeed = -192; break;
-                    case 7: PlaySoundEffect(7, 7); AnchorX[0] = -1600; playerSpeed = 640; comboCount = 96; extraLives = 0; IntroFrames = ScrollLimit = PlayerHealth = 0; break;
-                    case 8: PlaySoundEffect(7, 7); AnchorX[0] = envelopeTable[extraLives, 0]; playerSpeed = -128; break;
+                    case 7: PlaySoundEffect(7, 7); AnchorX[0] = -1600; playerSpeed = 640; invulnerableTime = 96; optionSpread = 0; laserStage = laserGauge = recoilTime = 0; break;
+                    case 8: PlaySoundEffect(7, 7); AnchorX[0] = spreadTable[optionSpread, 0]; playerSpeed = -128; break;
                     case 9: break;
-                    case 10: PlaySoundEffect(11, 11); ImageIndex[0] = 9; ImageOffset[0] = 48; channelEnds[0] = 0; playerSpeed = 0; break;
+                    case 10: PlaySoundEffect(11, 11); ImageIndex[0] = 9; ImageWidth[0] = 48; ImageFrame[0] = 0; playerSpeed = 0; break;
                 }
             }
-            // SfxState counts held-button frames while the ship is controllable (phases 1-3) and
+            // pressFrames counts held-button frames while the ship is controllable (phases 1-3) and
             // caps at 20. Value 1 means the first frame of a press.
-            if ((FrameFlags & 1) != 0 && PhaseCode >= 1 && PhaseCode <= 3)
+            if ((inputFlags & 1) != 0 && shipPhase >= 1 && shipPhase <= 3)
             {
-                if (SfxState < 20) SfxState++;
+                if (pressFrames < 20) pressFrames++;
             }
             else
-                SfxState = 0;
-            if (comboCount > 0)
-                comboCount--;
+                pressFrames = 0;
+            if (invulnerableTime > 0)
+                invulnerableTime--;
             pc = 0;
-            switch (PhaseCode)
+            switch (shipPhase)
             {
                 case 0: break;
                 case 1:
                     pc = 0;
-                    if (SfxState > 0) { PhaseCode = 0x8002; pc = 255; }
-                    if (extraLives > 0) extraLives--;
-                    // Phases 1 and 2 switch to phase 10 (destroyed) once the invulnerability timer
-                    // comboCount has run out and something has hit the ship.
-                    if (comboCount == 0 && channelRepeats[0] != -1) PhaseCode = 0x800A;
-                    AnchorX[0] = envelopeTable[extraLives, 0];
+                    if (pressFrames > 0) { shipPhase = 0x8002; pc = 255; }
+                    if (optionSpread > 0) optionSpread--;
+                    // Phases 1 and 2 switch to phase 10 (destroyed) once invulnerableTime has run
+                    // out and something has hit the ship.
+                    if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
+                    AnchorX[0] = spreadTable[optionSpread, 0];
                     // The XOR with the table's column 3 sets the trail brightness for this row.
-                    pc ^= envelopeTable[extraLives, 3];
+                    pc ^= spreadTable[optionSpread, 3];
                     break;
                 case 2:
                     pc = 255;
-                    if (SfxState > 0)
+                    if (pressFrames > 0)
                         playerSpeed = 7;
-                    if (extraLives < 8)
-                        extraLives++;
+                    if (optionSpread < 8)
+                        optionSpread++;
                     else
                     {
                         if (playerSpeed > 0)
@@ -540,46 +540,46 @@ namespace Arcade
                         else
                         {
                             PlaySoundEffect(23, 24);
-                            PhaseCode = 0x8001;
+                            shipPhase = 0x8001;
                             pc = 0;
                         }
                     }
-                    if (comboCount == 0 && channelRepeats[0] != -1) PhaseCode = 0x800A;
-                    AnchorX[0] = envelopeTable[extraLives, 0];
-                    pc ^= envelopeTable[extraLives, 3];
+                    if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
+                    AnchorX[0] = spreadTable[optionSpread, 0];
+                    pc ^= spreadTable[optionSpread, 3];
                     break;
                 case 3:
-                    if (comboCount == 0) comboCount = 2;
-                    // Quartering extraLives drops the option spread row down quickly while the
+                    if (invulnerableTime == 0) invulnerableTime = 2;
+                    // Quartering optionSpread drops the option spread row down quickly while the
                     // laser fires. For example, 8 becomes 2, then 0.
-                    extraLives >>= 2;
-                    if (PlayerHealth > 0)
+                    optionSpread >>= 2;
+                    if (recoilTime > 0)
                         r2 = 8;
                     else
                         r2 = 1;
                     // While the laser fires the ship jitters on alternate frames, by 8 px during
                     // recoil and by 1 px otherwise.
-                    AnchorX[0] = envelopeTable[extraLives, 0] - (frameCounter2 & 1) * r2 * 16;
+                    AnchorX[0] = spreadTable[optionSpread, 0] - (frameCounter & 1) * r2 * 16;
                     break;
                 case 4:
                     AnchorX[0] += 512;
                     if (AnchorX[0] > 10240)
-                        PhaseCode = 0x8000;
+                        shipPhase = 0x8000;
                     break;
                 case 5:
                     AnchorX[0] += playerSpeed;
                     playerSpeed -= 8;
                     if (AnchorX[0] <= -1280)
-                        PhaseCode = 0x8000;
+                        shipPhase = 0x8000;
                     break;
                 case 6:
                     AnchorX[0] += playerSpeed;
                     if (playerSpeed < -32)
                         playerSpeed += 2;
-                    if (AnchorX[0] <= envelopeTable[extraLives, 0])
+                    if (AnchorX[0] <= spreadTable[optionSpread, 0])
                     {
-                        AnchorX[0] = envelopeTable[extraLives, 0];
-                        PhaseCode = 0x8001;
+                        AnchorX[0] = spreadTable[optionSpread, 0];
+                        shipPhase = 0x8001;
                     }
                     break;
                 case 7:
@@ -588,10 +588,10 @@ namespace Arcade
                         playerSpeed -= 32;
                     else
                     {
-                        if (AnchorX[0] <= envelopeTable[extraLives, 0])
+                        if (AnchorX[0] <= spreadTable[optionSpread, 0])
                         {
-                            AnchorX[0] = envelopeTable[extraLives, 0];
-                            PhaseCode = 0x8001;
+                            AnchorX[0] = spreadTable[optionSpread, 0];
+                            shipPhase = 0x8001;
                         }
                     }
                     break;
@@ -599,80 +599,80 @@ namespace Arcade
                     AnchorX[0] += playerSpeed;
                     playerSpeed += 32;
                     if (AnchorX[0] > 10240)
-                        PhaseCode = 0x8000;
+                        shipPhase = 0x8000;
                     break;
                 case 9:
-                    if (extraLives > 0)
-                        extraLives--;
-                    AnchorX[0] = envelopeTable[extraLives, 0];
+                    if (optionSpread > 0)
+                        optionSpread--;
+                    AnchorX[0] = spreadTable[optionSpread, 0];
                     break;
                 case 10:
                     AnchorX[0] -= 96;
                     if (playerSpeed < 8)
-                        channelEnds[0] = (playerSpeed >> 1) * 48;
+                        ImageFrame[0] = (playerSpeed >> 1) * 48;
                     else
                         ImageIndex[0] = -1;
                     if (playerSpeed >= 40)
                     {
-                        if (extraLives > 0)
-                            extraLives--;
+                        if (optionSpread > 0)
+                            optionSpread--;
                     }
                     if (playerSpeed < 48)
                         playerSpeed++;
                     else
                     {
-                        PhaseCode = 0x8007;
+                        shipPhase = 0x8007;
                         // After the explosion the ship respawns through phase 7 while lives
                         // remain. With no lives left, the continue countdown starts.
-                        if (ScoreHigh > 0)
-                            ScoreHigh--;
+                        if (lives > 0)
+                            lives--;
                         else
                         {
                             gameMode = 3;
-                            frameCounter2 = 133;
+                            frameCounter = 133;
                         }
                     }
                     break;
             }
-            spawnTimer = pc;
-            a1 = envelopeTable[extraLives, 1];
-            a2 = envelopeTable[extraLives, 2];
-            cy = frameCounter2 >> 1 & 1;
+            trailShade = pc;
+            a1 = spreadTable[optionSpread, 1];
+            a2 = spreadTable[optionSpread, 2];
+            cy = frameCounter >> 1 & 1;
             if (ImageIndex[0] == 4)
             {
                 AnchorY[0] = 2304;
-                if ((comboCount & 1) == 0)
-                    channelEnds[0] = cy * 48;
+                if ((invulnerableTime & 1) == 0)
+                    ImageFrame[0] = cy * 48;
                 else
-                    channelEnds[0] = 96;
+                    ImageFrame[0] = 96;
             }
             if (ImageIndex[1] == 5)
             {
                 AnchorX[1] = AnchorX[0] + a1;
                 AnchorY[1] = AnchorY[0] + a2;
-                if (channelRepeats[1] == -1)
-                    channelEnds[1] = cy * 32;
+                if (AnchorHit[1] == -1)
+                    ImageFrame[1] = cy * 32;
                 else
-                    channelEnds[1] = 64;
+                    ImageFrame[1] = 64;
             }
             if (ImageIndex[2] == 5)
             {
                 AnchorX[2] = AnchorX[0] + a1;
                 AnchorY[2] = AnchorY[0] - a2;
-                if (channelRepeats[2] == -1)
-                    channelEnds[2] = (cy + 3) * 32;
+                if (AnchorHit[2] == -1)
+                    ImageFrame[2] = (cy + 3) * 32;
                 else
-                    channelEnds[2] = 160;
+                    ImageFrame[2] = 160;
             }
         }
 
         void DrawTrail()
         {
-            if (spawnTimer != 0)
+            if (trailShade != 0)
             {
                 var p0 = AnchorX[0] / 16;
                 var p1 = AnchorY[0] / 16;
-                using (var pen = new Pen(Color.FromArgb(0, spawnTimer, 255)))
+                using (var pen = new Pen(Color.FromArgb(0, trailShade, 255)))
                 {
                     Canvas.DrawLine(pen, p0 + 31, p1 + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
                     Canvas.DrawLine(pen, p0 + 31, p1 + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
@@ -684,22 +684,22 @@ namespace Arcade
         {
             for (var cy = 3; cy <= 11; cy++)
             {
-                int a3 = channelRepeats[cy];
+                int a3 = AnchorHit[cy];
                 if (ImageIndex[cy] == 10) ImageIndex[cy] = -1;
                 if (ImageIndex[cy] == 6)
                 {
                     if (a3 == -1)
                     {
                         AnchorX[cy] += 16 * 28;
-                        channelEnds[cy] = 16 * 3;
+                        ImageFrame[cy] = 16 * 3;
                         if (AnchorX[cy] > 10240) ImageIndex[cy] = -1;
                     }
                     else
                     {
-                        // A linked particle whose Timer lies between 10 and 99999 makes the shot
+                        // A linked particle whose Health lies between 10 and 99999 makes the shot
                         // bounce off with a random kick. Otherwise the shot is sent off screen. In
                         // both cases it becomes a one-frame spark, kind 10.
-                        if (Timer[a3] > 10 && Timer[a3] < 99999)
+                        if (Health[a3] > 10 && Health[a3] < 99999)
                         {
                             PlaySoundEffect(18, 18);
                             AnchorX[cy] += RandomRange(24, 32) * 16;
@@ -708,16 +708,16 @@ namespace Arcade
                         else
                             AnchorX[cy] = 10240;
                         ImageIndex[cy] = 10;
-                        ImageOffset[cy] = 24;
-                        channelEnds[cy] = 0;
+                        ImageWidth[cy] = 24;
+                        ImageFrame[cy] = 0;
                     }
                 }
             }
-            if (IntroFrames <= 1)
+            if (laserStage <= 1)
             {
-                // (SfxState & 3) == 1 fires on press frames 1, 5, 9, 13 and 17, so holding the
-                // button auto-fires every 4 frames until SfxState caps at 20.
-                if ((SfxState & 3) == 1)
+                // (pressFrames & 3) == 1 fires on press frames 1, 5, 9, 13 and 17, so holding the
+                // button auto-fires every 4 frames until pressFrames caps at 20.
+                if ((pressFrames & 3) == 1)
                 {
                     for (var cy = 3; cy <= 7; cy++)
                     {
@@ -727,15 +727,15 @@ namespace Arcade
                             AnchorX[cy] = AnchorX[0] + 16 * 48;
                             AnchorY[cy] = AnchorY[0] + 16 * 12;
                             ImageIndex[cy] = 6;
-                            ImageOffset[cy] = 48;
-                            channelEnds[cy] = 0;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
                 }
                 // Option shots fire only on the first press frame and only when the options are
-                // spread out (extraLives > 0). Each option has two slots.
-                if (SfxState == 1 && extraLives > 0)
+                // spread out (optionSpread > 0). Each option has two slots.
+                if (pressFrames == 1 && optionSpread > 0)
                 {
                     for (var cy = 8; cy <= 9; cy++)
                     {
@@ -744,8 +744,8 @@ namespace Arcade
                             AnchorX[cy] = AnchorX[1] + 32 * 16;
                             AnchorY[cy] = AnchorY[1] + 16 * 12;
                             ImageIndex[cy] = 6;
-                            ImageOffset[cy] = 48;
-                            channelEnds[cy] = 0;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
@@ -756,8 +756,8 @@ namespace Arcade
                             AnchorX[cy] = AnchorX[2] + 32 * 16;
                             AnchorY[cy] = AnchorY[2] + 16 * 12;
                             ImageIndex[cy] = 6;
-                            ImageOffset[cy] = 48;
-                            channelEnds[cy] = 0;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
@@ -768,26 +768,26 @@ namespace Arcade
         void UpdateWeaponPhase()
         {
             var e2 = 0;
-            if (channelRepeats[1] != -1)
+            if (AnchorHit[1] != -1)
                 e2++;
-            if (channelRepeats[2] != -1)
+            if (AnchorHit[2] != -1)
                 e2++;
             // Laser sprites 12-14 are cleared every frame and are redrawn only by the current
             // stage.
             ImageIndex[12] = ImageIndex[13] = ImageIndex[14] = -1;
-            switch (IntroFrames)
+            switch (laserStage)
             {
                 case 0:
                     if (e2 > 0)
                     {
                         // Each attached option adds 5 px of charge per frame. A full 320 px gauge
                         // moves to stage 1.
-                        ScrollLimit += e2 * 5;
-                        if (ScrollLimit >= 320)
+                        laserGauge += e2 * 5;
+                        if (laserGauge >= 320)
                         {
                             PlaySoundEffect(15, 15);
-                            IntroFrames = 1;
-                            ScrollLimit = 0;
+                            laserStage = 1;
+                            laserGauge = 0;
                         }
                         else
                             PlaySoundEffect(22, 24);
@@ -795,50 +795,50 @@ namespace Arcade
                     break;
                 case 1:
                     if (e2 > 0) PlaySoundEffect(22, 24);
-                    if (SfxState > 0 && PhaseCode == 2)
+                    if (pressFrames > 0 && shipPhase == 2)
                     {
-                        ScrollLimit += 10;
-                        if (ScrollLimit >= 320)
+                        laserGauge += 10;
+                        if (laserGauge >= 320)
                         {
                             PlaySoundEffect(14, 14);
-                            IntroFrames = 2;
-                            ScrollLimit = 320;
+                            laserStage = 2;
+                            laserGauge = 320;
                         }
                     }
                     else
-                        ScrollLimit = 0;
+                        laserGauge = 0;
                     break;
                 case 2:
                     AnchorX[12] = AnchorX[1] - 256;
                     AnchorY[12] = AnchorY[1] - 256;
                     ImageIndex[12] = 7;
-                    ImageOffset[12] = 64;
-                    channelEnds[12] = (frameCounter2 & 1) * 64;
+                    ImageWidth[12] = 64;
+                    ImageFrame[12] = (frameCounter & 1) * 64;
                     AnchorX[13] = AnchorX[2] - 256;
                     AnchorY[13] = AnchorY[2] - 256;
                     ImageIndex[13] = 7;
-                    ImageOffset[13] = 64;
-                    channelEnds[13] = 64 - channelEnds[12];
+                    ImageWidth[13] = 64;
+                    ImageFrame[13] = 64 - ImageFrame[12];
                     if (e2 > 0) PlaySoundEffect(22, 24);
                     // Releasing the button in stage 2 fires the laser. This puts the ship in phase
                     // 3 and starts the gauge drain.
-                    if (SfxState == 0 && PhaseCode == 2)
+                    if (pressFrames == 0 && shipPhase == 2)
                     {
                         PlaySoundEffect(13, 13);
-                        PhaseCode = 0x8003;
-                        IntroFrames = 3;
-                        PlayerHealth = 0;
+                        shipPhase = 0x8003;
+                        laserStage = 3;
+                        recoilTime = 0;
                     }
                     break;
                 case 3:
-                    if (SfxState == 1 && PlayerHealth == 0)
-                        PlayerHealth = 8;
+                    if (pressFrames == 1 && recoilTime == 0)
+                        recoilTime = 8;
                     int r2, r3;
-                    if (PlayerHealth > 0)
+                    if (recoilTime > 0)
                     {
-                        PlayerHealth--;
+                        recoilTime--;
                         r2 = 16 * 8;
-                        r3 = frameCounter2 & 1;
+                        r3 = frameCounter & 1;
                     }
                     else
                     {
@@ -847,18 +847,18 @@ namespace Arcade
                     }
                     // The beam sits at 112 px and shakes by r2/16 px on odd frames: 8 px during
                     // the 8-frame recoil and 2 px otherwise.
-                    AnchorX[14] = (16 * (112 + ((frameCounter2 & 1) * r2 >> 4)));
+                    AnchorX[14] = (16 * (112 + ((frameCounter & 1) * r2 >> 4)));
                     AnchorY[14] = 0;
                     ImageIndex[14] = 8;
-                    ImageOffset[14] = 16 * 33;
-                    channelEnds[14] = 0;
+                    ImageWidth[14] = 16 * 33;
+                    ImageFrame[14] = 0;
                     // The gauge drains 4 px per frame, or 0 or 1 px during recoil, so the beam
                     // lasts about 80 frames.
-                    ScrollLimit -= r3;
-                    if (ScrollLimit <= 0)
+                    laserGauge -= r3;
+                    if (laserGauge <= 0)
                     {
-                        IntroFrames = 4;
-                        ScrollLimit = 0;
+                        laserStage = 4;
+                        laserGauge = 0;
                     }
                     break;
                 case 4:
@@ -866,8 +866,8 @@ namespace Arcade
                     ImageIndex[14] = 8;
                     if (AnchorX[14] > 10240)
                     {
-                        PhaseCode = 0x8001;
-                        IntroFrames = 0;
+                        shipPhase = 0x8001;
+                        laserStage = 0;
                     }
                     break;
             }
@@ -877,12 +877,12 @@ namespace Arcade
         {
             for (var i = 0; i <= 63; i++)
             {
-                posX[i] = posY[i] = HitWidth[i] = AnimFrame[i] = Timer[i] = scoreValue[i] = state[i] = Param[i] = ExtraA[i] = ExtraB[i] = TemplateId[i] = 0;
-                spriteKind[i] = TargetIndex[i] = -1;
+                posX[i] = posY[i] = HitWidth[i] = AnimFrame[i] = Health[i] = scoreValue[i] = state[i] = Param[i] = ExtraA[i] = ExtraB[i] = TemplateId[i] = 0;
+                spriteKind[i] = HitBy[i] = -1;
             }
             for (var i = 0; i <= 3; i++)
                 SpawnArgs[i] = 0;
-            SpawnDelay = activeCount = currentSlot = repeatCount = flashTimer = 0;
+            SpawnDelay = activeCount = currentSlot = repeatCount = scriptRow = 0;
             activeSlot = -1;
             ShotDeltaX = ShotDeltaY = 0;
         }

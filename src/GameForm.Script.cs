@@ -7,7 +7,7 @@ namespace Arcade
         /// <summary>
         /// The stage script that UpdateWorld runs row by row: {command, arg1, arg2}.
         /// </summary>
-        private int[,] scoreCommands =
+        private int[,] script =
         {
             // Title: star field, the logo in slot 0 until a press sends it off.
             { 2, 0, 0 },

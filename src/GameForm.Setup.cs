@@ -18,42 +18,42 @@ namespace Arcade
         private int[] spriteKind = new int[64];
         private int[] HitWidth = new int[64];
         private int[] AnimFrame = new int[64];
-        private int[] Timer = new int[64];
+        private int[] Health = new int[64];
         private int[] scoreValue = new int[64];
         private int[] state = new int[64];
         private int[] Param = new int[64];
         private int[] ExtraA = new int[64];
         private int[] ExtraB = new int[64];
         private int[] TemplateId = new int[64];
-        private int[] TargetIndex = new int[64];
+        private int[] HitBy = new int[64];
         private int[] SpawnArgs = new int[4];
         /// <summary>
         /// Player layer: 0 ship, 1-2 options, 3-11 shots, 12-13 charge orbs, 14 laser.
-        /// channelRepeats holds the pool slot each anchor touches, or -1.
+        /// AnchorHit holds the pool slot each anchor touches, or -1.
         /// </summary>
         private int[] AnchorX = new int[16];
         private int[] AnchorY = new int[16];
         private int[] ImageIndex = new int[16];
-        private int[] ImageOffset = new int[16];
-        private int[] channelEnds = new int[16];
-        private int[] channelRepeats = new int[16];
+        private int[] ImageWidth = new int[16];
+        private int[] ImageFrame = new int[16];
+        private int[] AnchorHit = new int[16];
         /// <summary>
-        /// Background layer: x, y, image, width and frame of 16 channels; channelFlags are set by
+        /// Background layer: x, y, image, width and frame of 16 channels; backgroundParams are set by
         /// the script (speed, animation or backdrop colour).
         /// </summary>
-        private int[] channelTimers = new int[16];
-        private int[] channelPitches = new int[16];
-        private int[] channelLengths = new int[16];
-        private int[] channelEnvelopes = new int[16];
-        private int[] channelOffsets = new int[16];
-        private int[] channelFlags = new int[2];
+        private int[] backgroundX = new int[16];
+        private int[] backgroundY = new int[16];
+        private int[] backgroundImage = new int[16];
+        private int[] backgroundWidth = new int[16];
+        private int[] backgroundFrame = new int[16];
+        private int[] backgroundParams = new int[2];
         private Bitmap[] sprites = new Bitmap[52];
         private GCHandle[] soundBuffers = new GCHandle[25];
         /// <summary>
-        /// One row per spread step extraLives 0..8: ship x, option x offset, option y offset (all
+        /// One row per spread step optionSpread 0..8: ship x, option x offset, option y offset (all
         /// in sixteenths of a pixel) and the trail brightness XOR.
         /// </summary>
-        private int[,] envelopeTable =
+        private int[,] spreadTable =
         {
             { 1024, 768, 256, 0 },
             { 992, 688, 480, 24 },
@@ -66,10 +66,10 @@ namespace Arcade
             { 768, 128, 2048, 192 }
         };
         /// <summary>
-        /// One row per anchor: pickup mode (0 all, 1 Timer 0 only, 2 Timer above 0 only) and the
+        /// One row per anchor: pickup mode (0 all, 1 Health 0 only, 2 Health above 0 only) and the
         /// margin in pixels that pulls the anchor's box in.
         /// </summary>
-        private int[,] keyMap =
+        private int[,] hitTable =
         {
             { 0, 8 },
             { 1, 2 },
@@ -115,9 +115,9 @@ namespace Arcade
             for (var i = 0; i <= 14; i++)
             {
                 // A star that has left at the left edge comes back in at the right edge.
-                channelTimers[i] -= channelFlags[0];
-                if (channelTimers[i] < 0)
-                    channelTimers[i] += 640 * 16;
+                backgroundX[i] -= backgroundParams[0];
+                if (backgroundX[i] < 0)
+                    backgroundX[i] += 640 * 16;
             }
         }
     }

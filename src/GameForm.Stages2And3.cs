@@ -7,7 +7,7 @@ namespace Arcade
     public partial class GameForm : Form
     {
         /// <summary>
-        /// Moves left by state each frame. Contact with anchors 1 and 2 drains ScrollLimit, flashes
+        /// Moves left by state each frame. Contact with anchors 1 and 2 drains laserGauge, flashes
         /// frames 128/192 and plays a sound every fourth frame.
         /// </summary>
         private void UpdateChase(int slot)
@@ -20,7 +20,7 @@ namespace Arcade
             int hits;
             // Frame 64 shows for 2 of every 64 frames (counter & 63 equal to 0 or 1), otherwise
             // frame 0. Contact below overrides this.
-            bool cond = (frameCounter2 & 63) > 1;
+            bool cond = (frameCounter & 63) > 1;
             if (!cond)
             {
                 AnimFrame[slot] = 64;
@@ -54,27 +54,27 @@ namespace Arcade
             cond = hits <= 0;
             if (!cond)
             {
-                // The first frame that sees IntroFrames == 1 switches it to 0 and refills
-                // ScrollLimit to 320. The check below then runs in that same frame, so the first
+                // The first frame that sees laserStage == 1 switches it to 0 and refills
+                // laserGauge to 320. The check below then runs in that same frame, so the first
                 // drain happens at once.
-                cond = !(IntroFrames == 1);
+                cond = !(laserStage == 1);
                 if (!cond)
                 {
-                    IntroFrames = 0;
-                    ScrollLimit = 320;
+                    laserStage = 0;
+                    laserGauge = 320;
                 }
-                cond = !(IntroFrames == 0);
+                cond = !(laserStage == 0);
                 if (!cond)
                 {
                     // Drains 2 per overlapping anchor per frame: with both anchors touching, 320
                     // empties in 80 frames. It is clamped at 0 and never goes negative.
-                    ScrollLimit -= hits * 2;
-                    cond = ScrollLimit > 0;
+                    laserGauge -= hits * 2;
+                    cond = laserGauge > 0;
                     if (!cond)
                     {
-                        ScrollLimit = 0;
+                        laserGauge = 0;
                     }
-                    cond = !((frameCounter2 & 1) == 0);
+                    cond = !((frameCounter & 1) == 0);
                     if (!cond)
                     {
                         AnimFrame[slot] = 128;
@@ -83,7 +83,7 @@ namespace Arcade
                     {
                         AnimFrame[slot] = 192;
                     }
-                    cond = !((frameCounter2 & 3) == 0);
+                    cond = !((frameCounter & 3) == 0);
                     if (!cond)
                     {
                         PlaySoundEffect(22, 22);
@@ -99,7 +99,7 @@ namespace Arcade
             spriteKind[slot] = 15;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             // Horizontal speed grows tenfold from the spawn argument: an argument of 2 gives 320
             // units, or 20 pixels, per frame.
@@ -138,7 +138,7 @@ namespace Arcade
                     }
                 }
             }
-            cond = !((frameCounter2 & 1) == 0);
+            cond = !((frameCounter & 1) == 0);
             if (!cond)
             {
                 // Param sets the spin direction. The frame steps by 32 within 0 to 160 and wraps
@@ -158,7 +158,7 @@ namespace Arcade
                     }
                 }
             }
-            cond = !((frameCounter2 & 7) == 0);
+            cond = !((frameCounter & 7) == 0);
             if (!cond)
             {
                 // Aims only while x is at least 3840 (240 pixels), so it stops aiming once near
@@ -282,7 +282,7 @@ namespace Arcade
             spriteKind[slot] = kind;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = deltaX;
             Param[slot] = deltaY;
@@ -296,12 +296,12 @@ namespace Arcade
             posX[slot] += state[slot];
             posY[slot] += Param[slot];
             AnimFrame[slot] = ExtraA[slot];
-            bool cond = (frameCounter2 & 3) > 1;
+            bool cond = (frameCounter & 3) > 1;
             if (!cond)
             {
                 AnimFrame[slot] += 32;
             }
-            cond = !((frameCounter2 & 3) == 0);
+            cond = !((frameCounter & 3) == 0);
             if (!cond)
             {
                 cond = posX[slot] < 6400;
@@ -359,7 +359,7 @@ namespace Arcade
             spriteKind[slot] = 12;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = deltaY;
             Param[slot] = frame;
@@ -372,12 +372,12 @@ namespace Arcade
             posX[slot] -= 64;
             posY[slot] += state[slot];
             AnimFrame[slot] = Param[slot];
-            bool cond = (frameCounter2 & 3) > 1;
+            bool cond = (frameCounter & 3) > 1;
             if (!cond)
             {
                 AnimFrame[slot] += 32;
             }
-            cond = !((frameCounter2 & 15) == 0);
+            cond = !((frameCounter & 15) == 0);
             if (!cond)
             {
                 cond = posX[slot] < 6400;
@@ -399,7 +399,7 @@ namespace Arcade
             spriteKind[slot] = 23;
             HitWidth[slot] = 32;
             AnimFrame[slot] = SpawnArgs[0] * 32;
-            Timer[slot] = 99999;
+            Health[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 90;
@@ -481,8 +481,8 @@ namespace Arcade
                 using (var pen = new Pen(Color.FromArgb(0x70, 0x70, 0x70), 1f))
                     Canvas.DrawLine(pen, startX, startY, endX, endY);
                 // The angle swings toward 90 degrees (straight down) by 1 every other frame. Each
-                // frame TargetIndex is set, it is knocked back by 40, not below 0.
-                cond = !((frameCounter2 & 1) == 0);
+                // frame HitBy is set, it is knocked back by 40, not below 0.
+                cond = !((frameCounter & 1) == 0);
                 if (!cond)
                 {
                     Param[slot]++;
@@ -492,7 +492,7 @@ namespace Arcade
                         Param[slot] = 90;
                     }
                 }
-                cond = TargetIndex[slot] == -1;
+                cond = HitBy[slot] == -1;
                 if (!cond)
                 {
                     Param[slot] -= 40;
@@ -523,7 +523,7 @@ namespace Arcade
             spriteKind[slot] = 13;
             HitWidth[slot] = 40;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             Param[slot] = SpawnArgs[1];
@@ -548,7 +548,7 @@ namespace Arcade
                     if (!cond)
                     {
                         ExtraA[slot]--;
-                        cond = !((frameCounter2 & 7) == 0);
+                        cond = !((frameCounter & 7) == 0);
                         if (!cond)
                         {
                             AimAtTarget(0, slot);
@@ -571,7 +571,7 @@ namespace Arcade
 
                     break;
             }
-            cond = !((frameCounter2 & 1) == 0);
+            cond = !((frameCounter & 1) == 0);
             if (!cond)
             {
                 cond = AnimFrame[slot] >= 40;
@@ -593,7 +593,7 @@ namespace Arcade
             spriteKind[slot] = 24;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 30;
+            Health[slot] = 30;
             scoreValue[slot] = 100;
             TemplateId[slot] = 6144;
             SpawnArgs[0] = slot;
@@ -609,7 +609,7 @@ namespace Arcade
             }
             else
             {
-                cond = (frameCounter2 & 31) > 15;
+                cond = (frameCounter & 31) > 15;
                 if (!cond)
                 {
                     AnimFrame[slot] = 32;
@@ -628,7 +628,7 @@ namespace Arcade
             spriteKind[slot] = 25;
             HitWidth[slot] = 96;
             AnimFrame[slot] = 0;
-            Timer[slot] = 500;
+            Health[slot] = 500;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 6145;
@@ -636,8 +636,8 @@ namespace Arcade
 
         /// <summary>
         /// While linked, state holds the leader slot and the follower drifts left. When the
-        /// leader's Timer reads -1 it unlinks (-1) and then homes toward y = 1792, 8 per frame,
-        /// moving left only while TargetIndex is -1.
+        /// leader's Health reads -1 it unlinks (-1) and then homes toward y = 1792, 8 per frame,
+        /// moving left only while HitBy is -1.
         /// </summary>
         private void UpdateLinkedFollower(int slot)
         {
@@ -646,7 +646,7 @@ namespace Arcade
             if (!cond)
             {
                 posX[slot] -= 32;
-                cond = !(Timer[leader] == -1);
+                cond = !(Health[leader] == -1);
                 if (!cond)
                 {
                     state[slot] = -1;
@@ -654,7 +654,7 @@ namespace Arcade
             }
             else
             {
-                cond = !(TargetIndex[slot] == -1);
+                cond = !(HitBy[slot] == -1);
                 if (!cond)
                 {
                     posX[slot] -= 16;
@@ -678,7 +678,7 @@ namespace Arcade
             spriteKind[slot] = 16;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             Param[slot] = SpawnArgs[1];
@@ -713,7 +713,7 @@ namespace Arcade
                         }
                         state[slot] += 1;
                     }
-                    cond = !((frameCounter2 & 7) == 0);
+                    cond = !((frameCounter & 7) == 0);
                     if (!cond)
                     {
                         cond = posX[slot] < 3840;
@@ -774,7 +774,7 @@ namespace Arcade
             }
             // Adds 32 on 2 of every 4 frames for a two-frame flicker over whichever base frame was
             // chosen.
-            cond = (frameCounter2 & 3) > 1;
+            cond = (frameCounter & 3) > 1;
             if (!cond)
             {
                 frame += 32;
@@ -789,7 +789,7 @@ namespace Arcade
             spriteKind[slot] = 12;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 10;
+            Health[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             TemplateId[slot] = 8192;
@@ -823,7 +823,7 @@ namespace Arcade
                 state[slot] = 0;
                 posX[slot] -= 512;
             }
-            cond = !((frameCounter2 & 1) == 0);
+            cond = !((frameCounter & 1) == 0);
             if (!cond)
             {
                 cond = AnimFrame[slot] >= 32;
@@ -845,7 +845,7 @@ namespace Arcade
             spriteKind[slot] = 14;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 20;
+            Health[slot] = 20;
             scoreValue[slot] = 1000;
             state[slot] = 20;
             TemplateId[slot] = 8193;
@@ -853,12 +853,12 @@ namespace Arcade
         }
 
         /// <summary>
-        /// SfxState == 1 counts down the 20-frame delay. Once it reaches 0 the guardian falls 80
+        /// pressFrames == 1 counts down the 20-frame delay. Once it reaches 0 the guardian falls 80
         /// per frame. Until then it is moved off-screen when activeCount drops to 2 or fewer.
         /// </summary>
         private void UpdateGuardianAttack(int slot)
         {
-            bool cond = !(SfxState == 1);
+            bool cond = !(pressFrames == 1);
             if (!cond)
             {
                 cond = state[slot] <= 0;
@@ -898,7 +898,7 @@ namespace Arcade
             spriteKind[slot] = 19;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = 20;
+            Health[slot] = 20;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8448;
@@ -923,7 +923,7 @@ namespace Arcade
                 posX[slot] += 128;
                 frame = 32;
             }
-            cond = (frameCounter2 & 7) <= 1;
+            cond = (frameCounter & 7) <= 1;
             if (!cond)
             {
                 frame = 0;
@@ -939,7 +939,7 @@ namespace Arcade
             spriteKind[slot] = 26;
             HitWidth[slot] = 64;
             AnimFrame[slot] = 0;
-            Timer[slot] = 20;
+            Health[slot] = 20;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[1];
             TemplateId[slot] = 8704;
@@ -952,7 +952,7 @@ namespace Arcade
         {
             int speed;
             int frame;
-            bool cond = Timer[slot] >= 20;
+            bool cond = Health[slot] >= 20;
             if (!cond)
             {
                 speed = 64;
@@ -963,7 +963,7 @@ namespace Arcade
                 speed = 256;
                 frame = 64;
             }
-            cond = (frameCounter2 & 7) <= 1;
+            cond = (frameCounter & 7) <= 1;
             if (!cond)
             {
                 frame = 0;
@@ -984,7 +984,7 @@ namespace Arcade
             spriteKind[slot] = 27;
             HitWidth[slot] = 36;
             AnimFrame[slot] = 0;
-            Timer[slot] = 99999;
+            Health[slot] = 99999;
             scoreValue[slot] = 5000;
             state[slot] = 0;
             Param[slot] = 0;
@@ -997,7 +997,7 @@ namespace Arcade
         /// <summary>
         /// Boss body state machine. Its position lives in ExtraA/ExtraB and is copied to posX/posY
         /// while state is 6 or less. 0 slides in from the right. 1 fills the health bar. 2/3 bob
-        /// between 1152 and 3712. 4 pauses. 5/6 dash to an edge. 7 is the death explosion. Timer is
+        /// between 1152 and 3712. 4 pauses. 5/6 dash to an edge. 7 is the death explosion. Health is
         /// the health and also the bar length.
         /// </summary>
         private void UpdateBossController(int slot)
@@ -1006,7 +1006,7 @@ namespace Arcade
             int shade;
             // Defaults to the current health. States 0 and 1 override it, 0 to hide the bar and a
             // growing value to animate the fill.
-            int barLength = Timer[slot];
+            int barLength = Health[slot];
             bool cond;
             switch (state[slot])
             {
@@ -1043,12 +1043,12 @@ namespace Arcade
                         PlaySoundEffect(3, 3);
                         // Health becomes 320 only now, so the boss cannot be worn down while it is
                         // entering.
-                        Timer[slot] = 320;
+                        Health[slot] = 320;
                         // Score parity picks the first bobbing direction: an even score starts in
                         // state 2 (moving up), an odd score in state 3 (moving down).
                         state[slot] = (score & 1) + 2;
                         Param[slot] = 0;
-                        barLength = Timer[slot];
+                        barLength = Health[slot];
                     }
                     break;
                 case 2:
@@ -1072,9 +1072,9 @@ namespace Arcade
                     {
                         state[slot] = 2;
                     }
-                    // Each frame SfxState is 1 while the boss is moving down counts toward an
+                    // Each frame pressFrames is 1 while the boss is moving down counts toward an
                     // attack. After 15 such frames it stops for 80 frames (state 4).
-                    cond = !(SfxState == 1);
+                    cond = !(pressFrames == 1);
                     if (!cond)
                     {
                         cond = Param[slot] >= 15;
@@ -1143,7 +1143,7 @@ namespace Arcade
                     if (!cond)
                     {
                         posX[slot] -= 192;
-                        cond = !((frameCounter2 & 1) == 0);
+                        cond = !((frameCounter & 1) == 0);
                         if (!cond)
                         {
                             cond = AnimFrame[slot] >= 96;
@@ -1191,26 +1191,26 @@ namespace Arcade
                 {
                     posX[slot] = 10240;
                 }
-                // At 10 health or less it scores, switches to the explosion sprite and marks Timer
+                // At 10 health or less it scores, switches to the explosion sprite and marks Health
                 // = -1. The parts linked to this slot watch for state 7 to follow.
-                cond = Timer[slot] > 10;
+                cond = Health[slot] > 10;
                 if (!cond)
                 {
                     AddScore(scoreValue[slot]);
                     spriteKind[slot] = 51;
                     HitWidth[slot] = 32;
                     AnimFrame[slot] = 0;
-                    Timer[slot] = -1;
+                    Health[slot] = -1;
                     state[slot] = 7;
                 }
             }
             cond = barLength <= 0;
             if (!cond)
             {
-                // Precedence makes this ((frameCounter2 << 3) & 255) ^ 255, a brightness falling
+                // Precedence makes this ((frameCounter << 3) & 255) ^ 255, a brightness falling
                 // from 255 in steps of 8 and repeating every 32 frames. For example, a counter of
                 // 1 gives 8 ^ 255 = 247.
-                shade = frameCounter2 << 3 & 255 ^ 255;
+                shade = frameCounter << 3 & 255 ^ 255;
                 // Above 80 health the bar pulses between yellow and white. At 80 or below it
                 // pulses between red and yellow.
                 cond = barLength <= 80;
@@ -1256,7 +1256,7 @@ namespace Arcade
             spriteKind[slot] = 28;
             HitWidth[slot] = 48;
             AnimFrame[slot] = frame;
-            Timer[slot] = 99999;
+            Health[slot] = 99999;
             scoreValue[slot] = 10000;
             state[slot] = SpawnArgs[0];
             Param[slot] = offsetY;
@@ -1284,10 +1284,10 @@ namespace Arcade
             cond = state[owner] < 2;
             if (!cond)
             {
-                cond = !(Timer[slot] == 99999);
+                cond = !(Health[slot] == 99999);
                 if (!cond)
                 {
-                    Timer[slot] = 640;
+                    Health[slot] = 640;
                 }
             }
             cond = !(state[owner] == 3);
@@ -1295,7 +1295,7 @@ namespace Arcade
             {
                 // Fires only in state 3. ExtraA is its phase (0 or 7), so the two parts fire on
                 // different frames of each 16-frame cycle.
-                cond = !((frameCounter2 & 15) == ExtraA[slot]);
+                cond = !((frameCounter & 15) == ExtraA[slot]);
                 if (!cond)
                 {
                     activeSlot = slot;
@@ -1305,7 +1305,7 @@ namespace Arcade
             cond = state[owner] < 7;
             if (!cond)
             {
-                Timer[slot] = -1;
+                Health[slot] = -1;
             }
         }
 
@@ -1316,7 +1316,7 @@ namespace Arcade
             spriteKind[slot] = 29;
             HitWidth[slot] = 208;
             AnimFrame[slot] = 0;
-            Timer[slot] = -1;
+            Health[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8962;
@@ -1325,7 +1325,7 @@ namespace Arcade
 
         /// <summary>
         /// Fires straight left at -224 per frame, while the owner is in state 2 and the shared
-        /// SfxState is 1.
+        /// pressFrames is 1.
         /// </summary>
         private void UpdateShieldOrbit(int slot)
         {
@@ -1340,7 +1340,7 @@ namespace Arcade
             cond = !(state[owner] == 2);
             if (!cond)
             {
-                cond = !(SfxState == 1);
+                cond = !(pressFrames == 1);
                 if (!cond)
                 {
                     activeSlot = slot;
@@ -1357,7 +1357,7 @@ namespace Arcade
             spriteKind[slot] = 30;
             HitWidth[slot] = 16;
             AnimFrame[slot] = 0;
-            Timer[slot] = -1;
+            Health[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8963;
@@ -1377,7 +1377,7 @@ namespace Arcade
             {
                 posX[slot] = 10240;
             }
-            cond = !((frameCounter2 & 1) == 0);
+            cond = !((frameCounter & 1) == 0);
             if (!cond)
             {
                 cond = AnimFrame[slot] >= 16;
@@ -1404,7 +1404,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 0;
             AnimFrame[slot] = 0;
-            Timer[slot] = 99999;
+            Health[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 0;
@@ -1455,7 +1455,7 @@ namespace Arcade
                         beamX = -896;
                     }
                     // Adds 7 pixels on odd frames so the beam tip flickers.
-                    beamX = beamX + ((frameCounter2 & 1) * 7 * 16);
+                    beamX = beamX + ((frameCounter & 1) * 7 * 16);
                     cond = Param[slot] <= 0;
                     if (!cond)
                     {
@@ -1503,7 +1503,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 64;
             AnimFrame[slot] = 0;
-            Timer[slot] = -1;
+            Health[slot] = -1;
             scoreValue[slot] = 100;
             // Remembers whichever slot was last made active and that slot's template. This lets it
             // tell later whether the slot still holds the same object.
@@ -1528,7 +1528,7 @@ namespace Arcade
                 posY[slot] = posY[source] + 64;
                 spriteKind[slot] = 26;
                 AnimFrame[slot] = 0;
-                Timer[slot] = 30;
+                Health[slot] = 30;
                 // Keeps the copy out of a band near anchor 0's y by moving it 64 down or up.
                 cond = posY[slot] <= AnchorY[0] - 128 || posY[slot] > AnchorY[0] - 64;
                 if (!cond)
@@ -1545,9 +1545,9 @@ namespace Arcade
             cond = spriteKind[slot] == -1;
             if (!cond)
             {
-                // Moves 256 per frame while Timer is at least 30, which is its starting health.
+                // Moves 256 per frame while Health is at least 30, which is its starting health.
                 // Once damaged it slows to 64 and shows frame 128.
-                cond = Timer[slot] >= 30;
+                cond = Health[slot] >= 30;
                 if (!cond)
                 {
                     speed = 64;
@@ -1558,7 +1558,7 @@ namespace Arcade
                     speed = 256;
                     frame = 64;
                 }
-                cond = (frameCounter2 & 7) <= 1;
+                cond = (frameCounter & 7) <= 1;
                 if (!cond)
                 {
                     frame = 0;
@@ -1595,7 +1595,7 @@ namespace Arcade
             spriteKind[slot] = 32;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Timer[slot] = -1;
+            Health[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = 0;
             Param[slot] = 100;
@@ -1606,18 +1606,18 @@ namespace Arcade
 
         /// <summary>
         /// Stage-end sequence. A countdown plays a sound and shows the first message. A press moves
-        /// on and sets PhaseCode. It waits for SpawnArgs[0] to reach 0, then awards 10000 only if
+        /// on and sets shipPhase. It waits for SpawnArgs[0] to reach 0, then awards 10000 only if
         /// SpawnArgs[1] is 10, flashes the figure for 100 frames and leaves.
         /// </summary>
         private void UpdateStageIntro(int slot)
         {
             int pressed;
             int shade;
-            // Bit 0 of FrameFlags is cleared as it is read, so one press is acted on only once.
-            bool cond = (FrameFlags & 1) == 0;
+            // Bit 0 of inputFlags is cleared as it is read, so one press is acted on only once.
+            bool cond = (inputFlags & 1) == 0;
             if (!cond)
             {
-                FrameFlags &= -2;
+                inputFlags &= -2;
                 pressed = 1;
             }
             else
@@ -1635,7 +1635,7 @@ namespace Arcade
                     else
                     {
                         PlaySoundEffect(2, 2);
-                        StageCode = 1;
+                        messageCode = 1;
                         state[slot] = 1;
                     }
                     break;
@@ -1643,13 +1643,13 @@ namespace Arcade
                     cond = pressed == 0;
                     if (!cond)
                     {
-                        PhaseCode = 32772;
-                        StageCode = -1;
+                        shipPhase = 32772;
+                        messageCode = -1;
                         state[slot] = 2;
                     }
                     // Fades from 255 in steps of 4 every 64 frames. The two cyan lines are hidden
                     // while the shade is below 80, which makes them blink.
-                    shade = frameCounter2 << 2 & 255 ^ 255;
+                    shade = frameCounter << 2 & 255 ^ 255;
                     cond = shade < 80;
                     if (!cond)
                     {
@@ -1689,7 +1689,7 @@ namespace Arcade
                         if (!cond)
                         {
                             PlaySoundEffect(5, 5);
-                            StageCode = 2;
+                            messageCode = 2;
                             AddScore(scoreValue[slot]);
                             state[slot] = 4;
                             Param[slot] = 100;
@@ -1701,7 +1701,7 @@ namespace Arcade
                     }
                     break;
                 case 4:
-                    cond = !((frameCounter2 & 1) == 0);
+                    cond = !((frameCounter & 1) == 0);
                     if (!cond)
                     {
                         // Drawn on even frames only, so the bonus figure flashes.
@@ -1714,7 +1714,7 @@ namespace Arcade
                     }
                     else
                     {
-                        StageCode = -1;
+                        messageCode = -1;
                         posX[slot] = 99999;
                     }
                     break;
@@ -1761,7 +1761,7 @@ namespace Arcade
             spriteKind[slot] = 32;
             HitWidth[slot] = 32;
             AnimFrame[slot] = frame;
-            Timer[slot] = 99999;
+            Health[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = 0;
             // Spacing of 64 pixels per index, plus 16. For example, index 2 gives (128 + 16) * 16

@@ -25,15 +25,15 @@ ExtraA[p]-=16;
 } else {
 ExtraB[p]=0-ExtraB[p];
 }
-// Leaves the approach only while PhaseCode is 4.
-if (PhaseCode==4) {
+// Leaves the approach only while shipPhase is 4.
+if (shipPhase==4) {
 state[p]=1;
 }
 break;
 case 1:
 // A hit here turns the slot into a popup. The reward grows with each one: 1000, 1500, 2000 and so
 // on, from SpawnArgs[1].
-if (TargetIndex[p]!=-1) {
+if (HitBy[p]!=-1) {
 posY[p]=5120;
 scoreValue[p]=SpawnArgs[1]*500+1000;
 state[p]=3;
@@ -41,9 +41,9 @@ state[p]=3;
 Param[p]=SpawnArgs[1]*4+80;
 SpawnArgs[1]++;
 }
-// This is checked after the hit branch. A hit on the same frame that PhaseCode leaves 4 ends in
+// This is checked after the hit branch. A hit on the same frame that shipPhase leaves 4 ends in
 // state 2, not 3.
-if (PhaseCode!=4) {
+if (shipPhase!=4) {
 state[p]=2;
 }
 break;
@@ -63,7 +63,7 @@ case 3:
 if (Param[p]>0) {
 Param[p]--;
 // The text is drawn only on even frames, which makes the popup flicker.
-if ((frameCounter2&1)==0) {
+if ((frameCounter&1)==0) {
 if (AnimFrame[p]==0) {
 // Positions are in 1/16 pixel units, so dividing by 16 gives the screen pixel.
 DrawShadowedText(""+scoreValue[p],posX[p]/16-6,151,Color.Cyan,Color.Navy);
@@ -78,8 +78,8 @@ AddScore(scoreValue[p]);
 } else {
 PlaySoundEffect(6,5);
 // Extra lives are capped at 9. A life picked up at the cap still plays the sound.
-if (ScoreHigh<9) {
-ScoreHigh++;
+if (lives<9) {
+lives++;
 }
 }
 // Sending X to 99999 moves the slot off the field, which appears to be how sprites are retired.
@@ -105,7 +105,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=33;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=timerValue;
+Health[p]=timerValue;
 scoreValue[p]=points;
 state[p]=SpawnArgs[1];
 TemplateId[p]=9472;
@@ -142,7 +142,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=34;
 HitWidth[p]=width;
 AnimFrame[p]=frame;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=0;
 TemplateId[p]=9728;
 }
@@ -155,7 +155,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=35;
 HitWidth[p]=64;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=500;
 state[p]=-32;
 // The gravity step comes from the slot number, so the value lies in 8..23.
@@ -165,15 +165,15 @@ activeSlot=p;
 }
 void UpdateFallingItem(int p) {
 posX[p]-=64;
-// A Timer of 99999 marks the item before it is released. The item falls only after a hit sets
-// Timer to -1.
-if (Timer[p]==99999) {
+// A Health of 99999 marks the item before it is released. The item falls only after a hit sets
+// Health to -1.
+if (Health[p]==99999) {
 if (posX[p]<9856) {
-if (TargetIndex[p]!=-1) {
-Timer[p]=-1;
+if (HitBy[p]!=-1) {
+Health[p]=-1;
 }
 // Points are paid only when the hit came from slot 14.
-if (TargetIndex[p]==14) {
+if (HitBy[p]==14) {
 AddScore(scoreValue[p]);
 }
 } else {
@@ -194,7 +194,7 @@ posY[p]=SpawnArgs[1];
 spriteKind[p]=19;
 HitWidth[p]=0;
 AnimFrame[p]=64;
-Timer[p]=-1;
+Health[p]=-1;
 scoreValue[p]=100;
 state[p]=0;
 Param[p]=0;
@@ -211,7 +211,7 @@ posX[p]-=64;
 HitWidth[p]+=4;
 } else {
 AnimFrame[p]=0;
-Timer[p]=10;
+Health[p]=10;
 state[p]=1;
 Param[p]=128;
 }
@@ -219,7 +219,7 @@ break;
 case 1:
 if (Param[p]>0) {
 Param[p]--;
-if ((frameCounter2&1)==0) {
+if ((frameCounter&1)==0) {
 if (AnimFrame[p]<32) {
 AnimFrame[p]+=32;
 } else {
@@ -232,7 +232,7 @@ AimAtTarget(0,p);
 }
 } else {
 AnimFrame[p]=64;
-Timer[p]=-1;
+Health[p]=-1;
 state[p]=2;
 }
 break;
@@ -258,7 +258,7 @@ posY[p]=5120;
 spriteKind[p]=34;
 HitWidth[p]=96;
 AnimFrame[p]=frame;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=0;
 TemplateId[p]=10496;
 }
@@ -271,7 +271,7 @@ posY[p]=5120;
 spriteKind[p]=16;
 HitWidth[p]=32;
 AnimFrame[p]=128;
-Timer[p]=20;
+Health[p]=20;
 scoreValue[p]=100;
 state[p]=0;
 TemplateId[p]=12288;
@@ -299,7 +299,7 @@ speed=32;
 frame=448;
 break;
 }
-if ((frameCounter2&3)<=1) {
+if ((frameCounter&3)<=1) {
 frame+=32;
 }
 posY[p]-=speed;
@@ -321,7 +321,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=18;
 HitWidth[p]=40;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=100;
 state[p]=0;
 Param[p]=0;
@@ -346,7 +346,7 @@ posX[p]-=Param[p];
 if (Param[p]>0) {
 Param[p]-=16;
 } else {
-Timer[p]=10;
+Health[p]=10;
 state[p]=2;
 Param[p]=24;
 }
@@ -382,7 +382,7 @@ AnimFrame[p]-=40;
 }
 }
 } else {
-Timer[p]=99999;
+Health[p]=99999;
 state[p]=0;
 Param[p]=0;
 }
@@ -395,7 +395,7 @@ posY[p]=0;
 spriteKind[p]=36;
 HitWidth[p]=64;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=100;
 TemplateId[p]=12800;
 activeSlot=p;
@@ -408,16 +408,16 @@ posX[p]-=32;
 }
 // Flag X maps to a countdown. For example, X 9600 gives 640 - 600 - 4 = 36, and it is clamped at
 // 0.
-frameCounter=640-posX[p]/16-4;
-if (frameCounter<0) {
-frameCounter=0;
+mirrorWidth=640-posX[p]/16-4;
+if (mirrorWidth<0) {
+mirrorWidth=0;
 }
 // A hit from slots 3 to 7 pays out and clears the countdown. This repeats on every frame that
-// TargetIndex stays in range.
-if (TargetIndex[p]>=3 && TargetIndex[p]<=7) {
+// HitBy stays in range.
+if (HitBy[p]>=3 && HitBy[p]<=7) {
 PlaySoundEffect(22,22);
 AddScore(scoreValue[p]);
-frameCounter=0;
+mirrorWidth=0;
 activeSlot=p;
 }
 }
@@ -427,7 +427,7 @@ posY[p]=0;
 spriteKind[p]=-1;
 HitWidth[p]=0;
 AnimFrame[p]=0;
-Timer[p]=-1;
+Health[p]=-1;
 scoreValue[p]=0;
 // The slot remembers its owner, and the owner's TemplateId at that moment. This lets a later
 // change of template be detected.
@@ -445,12 +445,12 @@ posY[p]=2560;
 spriteKind[p]=6;
 HitWidth[p]=48;
 AnimFrame[p]=96;
-Timer[p]=0;
+Health[p]=0;
 activeSlot=-1;
 }
 if (spriteKind[p]!=-1) {
-if (Timer[p]==0) {
-if (TargetIndex[p]==-1) {
+if (Health[p]==0) {
+if (HitBy[p]==-1) {
 posX[p]-=320;
 if (posX[p]<0-768) {
 spriteKind[p]=-1;
@@ -460,13 +460,13 @@ posY[p]-=128;
 spriteKind[p]=10;
 HitWidth[p]=24;
 AnimFrame[p]=0;
-Timer[p]=-1;
+Health[p]=-1;
 if (posX[p]<0-384) {
 posX[p]=0-384;
 }
 }
 } else {
-// A non-zero Timer means the dropped item has turned into a shot, so it is cleared on the next
+// A non-zero Health means the dropped item has turned into a shot, so it is cleared on the next
 // frame.
 spriteKind[p]=-1;
 }
@@ -484,7 +484,7 @@ posY[p]=2304;
 spriteKind[p]=13;
 HitWidth[p]=40;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=500;
 state[p]=0;
 Param[p]=0-352;
@@ -511,7 +511,7 @@ posX[p]=7040;
 if (ExtraA[p]<60) {
 ExtraA[p]+=2;
 } else {
-Timer[p]=50;
+Health[p]=50;
 state[p]=2;
 // The low bit of the score decides whether the enemy starts moving up or down.
 if ((score&1)==0) {
@@ -533,14 +533,14 @@ Param[p]=32;
 Param[p]=0-32;
 }
 // Fires one shot every 16 frames.
-if ((frameCounter2&15)==0) {
+if ((frameCounter&15)==0) {
 activeSlot=p;
 ShotDeltaX=-160;
 ShotDeltaY=0;
 }
 break;
 }
-if ((frameCounter2&1)==0) {
+if ((frameCounter&1)==0) {
 if (AnimFrame[p]<40) {
 AnimFrame[p]+=40;
 } else {
@@ -554,7 +554,7 @@ posY[p]=0;
 spriteKind[p]=15;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=100;
+Health[p]=100;
 scoreValue[p]=100;
 state[p]=SpawnArgs[0];
 Param[p]=SpawnArgs[1];
@@ -606,7 +606,7 @@ posY[p]=0;
 spriteKind[p]=37;
 HitWidth[p]=64;
 AnimFrame[p]=0;
-Timer[p]=-1;
+Health[p]=-1;
 scoreValue[p]=0;
 TemplateId[p]=13312;
 }
@@ -632,7 +632,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=14;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=20;
+Health[p]=20;
 scoreValue[p]=100;
 state[p]=SpawnArgs[1];
 TemplateId[p]=13313;
@@ -652,7 +652,7 @@ AnimFrame[p]+=32;
 } else {
 AnimFrame[p]=0;
 }
-if ((frameCounter2&15)==0) {
+if ((frameCounter&15)==0) {
 if (posX[p]>=6400) {
 AimAtTarget(0,p);
 }
@@ -664,7 +664,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=33;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=80;
+Health[p]=80;
 scoreValue[p]=500;
 TemplateId[p]=13568;
 activeSlot=p;
@@ -683,10 +683,10 @@ phase=63;
 }
 // Fires once every 128 frames. Sprites in the lower half fire 63 frames out of phase with those in
 // the upper half.
-if ((frameCounter2&127)==phase) {
+if ((frameCounter&127)==phase) {
 PlaySoundEffect(20,20);
 posX[p]+=64;
-if (IntroFrames==2) {
+if (laserStage==2) {
 AimAtTarget(0,p);
 } else {
 activeSlot=p;
@@ -702,7 +702,7 @@ posY[p]=SpawnArgs[1];
 spriteKind[p]=19;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=-1;
+Health[p]=-1;
 scoreValue[p]=100;
 state[p]=SpawnArgs[0];
 Param[p]=SpawnArgs[2];
@@ -720,16 +720,16 @@ SpawnArgs[2]+=6;
 }
 void UpdateLiftPlatform(int p) {
 int owner=state[p];
-if (Timer[p]==-1) {
+if (Health[p]==-1) {
 if (Param[p]>0) {
-// The delay counts down only while IntroFrames is 2. The aim is taken once and then stored as this
+// The delay counts down only while laserStage is 2. The aim is taken once and then stored as this
 // sprite's own velocity.
-if (IntroFrames==2) {
+if (laserStage==2) {
 Param[p]--;
 }
 } else {
 AimAtTarget(0,p);
-Timer[p]=50;
+Health[p]=50;
 ExtraA[p]=ShotDeltaX;
 ExtraB[p]=ShotDeltaY;
 activeSlot=-1;
@@ -746,7 +746,7 @@ posY[p]+=ExtraB[p];
 posX[p]-=16;
 }
 }
-if ((frameCounter2&1)==0) {
+if ((frameCounter&1)==0) {
 AnimFrame[p]=RandomRange(0,1)*32;
 }
 }
@@ -756,7 +756,7 @@ posY[p]=5120;
 spriteKind[p]=12;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=10;
+Health[p]=10;
 scoreValue[p]=100;
 state[p]=0;
 Param[p]=0;
@@ -787,7 +787,7 @@ frame=64;
 } else if (Param[p]>64) {
 frame=128;
 }
-if ((frameCounter2&7)==0) {
+if ((frameCounter&7)==0) {
 if (posX[p]>=3840) {
 AimAtTarget(0,p);
 }
@@ -800,7 +800,7 @@ Param[p]=7;
 }
 break;
 }
-if ((frameCounter2&3)<=1) {
+if ((frameCounter&3)<=1) {
 frame+=32;
 }
 AnimFrame[p]=frame;
@@ -811,7 +811,7 @@ posY[p]=SpawnArgs[1];
 spriteKind[p]=38;
 HitWidth[p]=80;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=100;
 state[p]=0;
 Param[p]=SpawnArgs[2];
@@ -831,8 +831,8 @@ posY[p]+=32;
 } else if (posY[p]>1536) {
 posY[p]-=32;
 }
-// The blue channel pulses with the frame count: shade = 255 - (frameCounter2*8 mod 256).
-shade=frameCounter2<<3&255^255;
+// The blue channel pulses with the frame count: shade = 255 - (frameCounter*8 mod 256).
+shade=frameCounter<<3&255^255;
 beamColor=Color.FromArgb(0,shade,255);
 switch (state[p]) {
 case 0:
@@ -851,7 +851,7 @@ break;
 case 1:
 if (Param[p]>0) {
 // The sweep pauses while something is hit.
-if (TargetIndex[p]==-1) {
+if (HitBy[p]==-1) {
 Param[p]-=3;
 }
 beamX=Param[p];
@@ -861,7 +861,7 @@ beamColor=Color.FromArgb(255,shade,0);
 using (var pen=new Pen(beamColor)) Canvas.DrawLine(pen,beamX,0,beamX,319);
 } else {
 PlaySoundEffect(20,20);
-Timer[p]=-1;
+Health[p]=-1;
 state[p]=2;
 Param[p]=128;
 }
@@ -874,22 +874,22 @@ Param[p]-=16;
 break;
 }
 if (state[p]<=1) {
-if (TargetIndex[p]>=3 && TargetIndex[p]<=11) {
+if (HitBy[p]>=3 && HitBy[p]<=11) {
 PlaySoundEffect(22,22);
 AddScore(scoreValue[p]);
 // The first hit picks a start index 1..11, and later hits step by 1 or 2 mod 12. The index selects
 // a 6-bit mask.
 if (ExtraA[p]==-1) {
-ExtraA[p]=frameCounter2%11+1;
+ExtraA[p]=frameCounter%11+1;
 } else {
-ExtraA[p]+=(frameCounter2&1)+1;
+ExtraA[p]+=(frameCounter&1)+1;
 if (ExtraA[p]>=12) {
 ExtraA[p]-=12;
 }
 }
 }
-// PhaseCode 10 forces index 3 on every frame.
-if (PhaseCode==10) {
+// shipPhase 10 forces index 3 on every frame.
+if (shipPhase==10) {
 ExtraA[p]=3;
 }
 switch (ExtraA[p]) {
@@ -942,7 +942,7 @@ posY[p]=0;
 spriteKind[p]=39;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=0;
 state[p]=SpawnArgs[0];
 Param[p]=SpawnArgs[1];
@@ -1038,7 +1038,7 @@ posY[p]=SpawnArgs[1];
 spriteKind[p]=40;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=0;
 state[p]=0;
 Param[p]=SpawnArgs[2];
@@ -1091,7 +1091,7 @@ posX[p]-=64;
 break;
 }
 AnimFrame[p]=ExtraA[p];
-if ((frameCounter2&blinkMask)==0) {
+if ((frameCounter&blinkMask)==0) {
 AnimFrame[p]+=32;
 }
 }
@@ -1101,7 +1101,7 @@ posY[p]=0;
 spriteKind[p]=41;
 HitWidth[p]=16;
 AnimFrame[p]=0;
-Timer[p]=-1;
+Health[p]=-1;
 scoreValue[p]=0;
 state[p]=SpawnArgs[0];
 TemplateId[p]=14593;
@@ -1145,11 +1145,11 @@ break;
 }
 posX[p]=posX[owner]+128;
 posY[p]=posY[owner]+offsetY;
-Timer[p]=timerValue;
+Health[p]=timerValue;
 if (posX[p]>10240) {
 posX[p]=10240;
 }
-if ((frameCounter2&1)==0) {
+if ((frameCounter&1)==0) {
 if (AnimFrame[p]<16) {
 AnimFrame[p]+=16;
 } else {
@@ -1163,7 +1163,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=14;
 HitWidth[p]=32;
 AnimFrame[p]=0;
-Timer[p]=10;
+Health[p]=10;
 scoreValue[p]=100;
 state[p]=0;
 // ExtraA keeps the original wait, so each vertical leg can reload Param from it.
@@ -1218,7 +1218,7 @@ posY[p]=SpawnArgs[0];
 spriteKind[p]=18;
 HitWidth[p]=40;
 AnimFrame[p]=0;
-Timer[p]=99999;
+Health[p]=99999;
 scoreValue[p]=100;
 state[p]=0;
 TemplateId[p]=16640;

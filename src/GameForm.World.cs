@@ -30,9 +30,9 @@ namespace Arcade
                     break;
                 }
 
-                // A SpawnDelay of -2 holds the script until PhaseCode is 1 or 2 and IntroFrames is
+                // A SpawnDelay of -2 holds the script until shipPhase is 1 or 2 and laserStage is
                 // below 2.
-                cond = this.SpawnDelay != -2 || (this.PhaseCode >= 1 && this.PhaseCode <= 2 && this.IntroFrames < 2);
+                cond = this.SpawnDelay != -2 || (this.shipPhase >= 1 && this.shipPhase <= 2 && this.laserStage < 2);
 
                 if (!cond)
                 {
@@ -52,13 +52,13 @@ namespace Arcade
                 // Clear the delay so a released -1 or -2 wait is not tested again on the next
                 // frame.
                 this.SpawnDelay = 0;
-                // flashTimer is the index of the current script row. Each row holds three ints:
+                // scriptRow is the index of the current script row. Each row holds three ints:
                 // command, arg1 and arg2.
-                command = this.scoreCommands[this.flashTimer, 0];
-                arg1 = this.scoreCommands[this.flashTimer, 1];
-                arg2 = this.scoreCommands[this.flashTimer, 2];
+                command = this.script[this.scriptRow, 0];
+                arg1 = this.script[this.scriptRow, 1];
+                arg2 = this.script[this.scriptRow, 2];
 
-                // 65535 ends the script. flashTimer is not advanced, so every later frame reads
+                // 65535 ends the script. scriptRow is not advanced, so every later frame reads
                 // the same end row and sets gameMode to 0 again.
                 cond = command == 65535;
 
@@ -74,7 +74,7 @@ namespace Arcade
 
                 if (cond)
                 {
-                    this.flashTimer++;
+                    this.scriptRow++;
                     switch (command)
                     {
                     case 0:
@@ -83,16 +83,16 @@ namespace Arcade
                         this.SpawnDelay = arg1;
                         break;
                     case 1:
-                        this.channelFlags[arg1] = arg2;
+                        this.backgroundParams[arg1] = arg2;
                         break;
                     case 2:
                         // Bit 15 is set on the value stored here, so even an arg1 of 0 stores a
                         // nonzero value.
-                        this.missCount = (arg1 | 32768);
+                        this.backgroundPattern = (arg1 | 32768);
                         break;
                     case 3:
-                        // As with missCount, bit 15 is set on the stored phase code.
-                        this.PhaseCode = (arg1 | 32768);
+                        // As with backgroundPattern, bit 15 is set on the stored phase code.
+                        this.shipPhase = (arg1 | 32768);
                         break;
                     case 4:
                         // SpawnArgs are read by the spawn routines that run after this. Set them
@@ -100,10 +100,10 @@ namespace Arcade
                         this.SpawnArgs[arg1] = arg2;
                         break;
                     case 5:
-                        this.lastInput = arg1;
+                        this.pauseEnabled = arg1;
                         break;
                     case 6:
-                        this.StageCode = arg1;
+                        this.messageCode = arg1;
                         break;
                     case 7:
                         this.PlaySoundEffect(arg1, arg2);
@@ -388,7 +388,7 @@ namespace Arcade
                     // same row again for the next slot.
                     if (cond)
                     {
-                        this.flashTimer++;
+                        this.scriptRow++;
                     }
                 }
             }
@@ -404,37 +404,37 @@ namespace Arcade
 
                 if (!cond)
                 {
-                    // Timer holds hit points. The values -1 and 99999 (and 0) skip damage, so
-                    // objects spawned with those cannot be destroyed this way. A TargetIndex other
+                    // Health holds hit points; the values -1 and 99999 (and 0) skip damage, so
+                    // objects spawned with those cannot be destroyed this way. A HitBy other
                     // than -1 means the object was hit this frame.
-                    cond = this.TargetIndex[slot] != -1 && this.Timer[slot] > 0 && this.Timer[slot] < 99999;
+                    cond = this.HitBy[slot] != -1 && this.Health[slot] > 0 && this.Health[slot] < 99999;
 
                     if (cond)
                     {
-                        switch (this.TargetIndex[slot])
+                        switch (this.HitBy[slot])
                         {
                         // A hit of kind 0 destroys the object outright, and no score is awarded
                         // for it below.
                         case 0:
-                            this.Timer[slot] = 0;
+                            this.Health[slot] = 0;
                             break;
                         // A hit of kind 14 does half damage and pays 100 points for every hit that
-                        // does not kill. A Timer of 10 takes two such hits.
+                        // does not kill. A Health of 10 takes two such hits.
                         case 14:
-                            this.Timer[slot] -= 5;
+                            this.Health[slot] -= 5;
                             break;
                         default:
                             // Any other hit removes 10 points, which is enough to kill a standard
                             // 10-point object in one hit.
-                            this.Timer[slot] -= 10;
+                            this.Health[slot] -= 10;
                             break;
                         }
 
-                        cond = this.Timer[slot] <= 0;
+                        cond = this.Health[slot] <= 0;
 
                         if (!cond)
                         {
-                            cond = this.TargetIndex[slot] == 14;
+                            cond = this.HitBy[slot] == 14;
 
                             if (cond)
                             {
@@ -443,7 +443,7 @@ namespace Arcade
                         }
                         else
                         {
-                            cond = this.TargetIndex[slot] == 0;
+                            cond = this.HitBy[slot] == 0;
 
                             if (!cond)
                             {
@@ -715,7 +715,7 @@ namespace Arcade
         }
 
         /// <summary>
-        /// Places the slot-256 object at 320,72 pixels. A Timer of -1 keeps it out of damage
+        /// Places the slot-256 object at 320,72 pixels. A Health of -1 keeps it out of damage
         /// handling.
         /// </summary>
         private void SpawnPlayer(int slot)
@@ -726,7 +726,7 @@ namespace Arcade
             this.spriteKind[slot] = 11;
             this.HitWidth[slot] = 0;
             this.AnimFrame[slot] = 192;
-            this.Timer[slot] = -1;
+            this.Health[slot] = -1;
             this.scoreValue[slot] = 0;
             this.state[slot] = 0;
             this.Param[slot] = 1;
@@ -734,17 +734,17 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A three-stage sequence driven by bit 0 of FrameFlags. The bit is cleared when it is
+        /// A three-stage sequence driven by bit 0 of inputFlags. The bit is cleared when it is
         /// read, so one press counts as one trigger.
         /// </summary>
         private void UpdatePlayer(int slot)
         {
             int trigger;
-            bool cond = (this.FrameFlags & 1) == 0;
+            bool cond = (this.inputFlags & 1) == 0;
 
             if (!cond)
             {
-                this.FrameFlags &= -2;
+                this.inputFlags &= -2;
                 trigger = 1;
             }
             else
@@ -777,7 +777,7 @@ namespace Arcade
                 cond = this.HitWidth[slot] < 384;
                 if (!cond)
                 {
-                    this.StageCode = 0;
+                    this.messageCode = 0;
                     this.state[slot] = 1;
                 }
 
@@ -787,12 +787,12 @@ namespace Arcade
 
                 if (!cond)
                 {
-                    // A trigger in stage 1 resets score to 0, sets ScoreHigh to 5 and sets
-                    // StageCode to -1 before the object starts leaving.
+                    // A trigger in stage 1 resets score to 0, sets lives to 5 and sets
+                    // messageCode to -1 before the object starts leaving.
                     this.PlaySoundEffect(8, 8);
-                    this.StageCode = -1;
+                    this.messageCode = -1;
                     this.score = 0;
-                    this.ScoreHigh = 5;
+                    this.lives = 5;
                     this.posX[slot] += 128;
                     this.posY[slot] += 32;
                     this.state[slot] = 2;
@@ -820,7 +820,7 @@ namespace Arcade
             this.spriteKind[slot] = 12;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.TemplateId[slot] = 512;
             this.activeSlot = slot;
@@ -831,7 +831,7 @@ namespace Arcade
             // Moves 4 pixels per frame left.
             this.posX[slot] -= 64;
 
-            bool cond = (this.frameCounter2 & 1) != 0;
+            bool cond = (this.frameCounter & 1) != 0;
 
             // Alternates between frames 0 and 32 every other frame.
             if (!cond)
@@ -849,7 +849,7 @@ namespace Arcade
 
             // Fires every 8th frame, straight left at 8 pixels per frame (a delta of -128 in
             // sixteenths).
-            cond = (this.frameCounter2 & 7) != 0;
+            cond = (this.frameCounter & 7) != 0;
 
             if (!cond)
             {
@@ -870,7 +870,7 @@ namespace Arcade
             this.spriteKind[slot] = 15;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 0;
             this.Param[slot] = this.SpawnArgs[1];
@@ -933,7 +933,7 @@ namespace Arcade
                 animMask = 0;
                 this.posX[slot] += 160;
 
-                cond = (this.frameCounter2 & 3) != 0;
+                cond = (this.frameCounter & 3) != 0;
 
                 if (!cond)
                 {
@@ -950,7 +950,7 @@ namespace Arcade
                 break;
             }
 
-            cond = (this.frameCounter2 & animMask) != 0;
+            cond = (this.frameCounter & animMask) != 0;
 
             if (!cond)
             {
@@ -999,7 +999,7 @@ namespace Arcade
             this.spriteKind[slot] = 13;
             this.HitWidth[slot] = 40;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = this.SpawnArgs[1];
             this.TemplateId[slot] = 1024;
@@ -1027,7 +1027,7 @@ namespace Arcade
                 }
             }
 
-            cond = (this.frameCounter2 & 1) != 0;
+            cond = (this.frameCounter & 1) != 0;
 
             if (!cond)
             {
@@ -1042,7 +1042,7 @@ namespace Arcade
                 }
             }
 
-            cond = (this.frameCounter2 & 7) != 0;
+            cond = (this.frameCounter & 7) != 0;
 
             if (!cond)
             {
@@ -1060,8 +1060,8 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A Timer of 99999 keeps this object out of generic damage. Hits are handled here through
-        /// TargetIndex instead, and they award the 200 points directly.
+        /// A Health of 99999 keeps this object out of generic damage. Hits are handled here through
+        /// HitBy instead, and they award the 200 points directly.
         /// </summary>
         private void SpawnSpinner(int slot)
         {
@@ -1071,7 +1071,7 @@ namespace Arcade
             this.HitWidth[slot] = 32;
             // Starts on a random frame from 0 to 5 so that groups do not spin in sync.
             this.AnimFrame[slot] = this.RandomRange(0, 5) * 32;
-            this.Timer[slot] = 99999;
+            this.Health[slot] = 99999;
             this.scoreValue[slot] = 200;
             this.state[slot] = 0;
             this.Param[slot] = 192;
@@ -1118,7 +1118,7 @@ namespace Arcade
             case 1:
                 this.posX[slot] -= 32;
 
-                cond = (this.frameCounter2 & 15) != 0;
+                cond = (this.frameCounter & 15) != 0;
 
                 if (!cond)
                 {
@@ -1130,7 +1130,7 @@ namespace Arcade
                     this.Param[slot] &= 7;
                 }
 
-                cond = (this.frameCounter2 & this.Param[slot]) != 0;
+                cond = (this.frameCounter & this.Param[slot]) != 0;
 
                 if (!cond)
                 {
@@ -1146,9 +1146,9 @@ namespace Arcade
                     }
                 }
 
-                cond = this.TargetIndex[slot] == -1;
+                cond = this.HitBy[slot] == -1;
 
-                // When hit, it swaps to sprite 51 and sets a Timer of -1 so generic damage ignores
+                // When hit, it swaps to sprite 51 and sets a Health of -1 so generic damage ignores
                 // it. It then fires a burst instead of exploding.
                 if (!cond)
                 {
@@ -1156,7 +1156,7 @@ namespace Arcade
                     this.AddScore(this.scoreValue[slot]);
                     this.spriteKind[slot] = 51;
                     this.AnimFrame[slot] = 0;
-                    this.Timer[slot] = -1;
+                    this.Health[slot] = -1;
                     this.state[slot] = 2;
                     this.Param[slot] = 0;
                 }
@@ -1201,7 +1201,7 @@ namespace Arcade
             this.spriteKind[slot] = 17;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 64;
             this.TemplateId[slot] = 1536;
@@ -1226,7 +1226,7 @@ namespace Arcade
                 this.state[slot] += 4;
             }
 
-            cond = (this.frameCounter2 & 1) != 0;
+            cond = (this.frameCounter & 1) != 0;
 
             if (!cond)
             {
@@ -1253,7 +1253,7 @@ namespace Arcade
             this.spriteKind[slot] = 18;
             this.HitWidth[slot] = 40;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 99999;
+            this.Health[slot] = 99999;
             this.scoreValue[slot] = 500;
             this.state[slot] = -192;
             this.TemplateId[slot] = 1792;
@@ -1275,16 +1275,16 @@ namespace Arcade
 
             if (!cond)
             {
-                // The chaser is immune while moving left (Timer 99999). It becomes a 10-point
+                // The chaser is immune while moving left (Health 99999). It becomes a 10-point
                 // target the first frame its speed is no longer negative.
-                cond = this.Timer[slot] != 99999;
+                cond = this.Health[slot] != 99999;
 
                 if (!cond)
                 {
-                    this.Timer[slot] = 10;
+                    this.Health[slot] = 10;
                 }
 
-                cond = (this.frameCounter2 & 1) != 0;
+                cond = (this.frameCounter & 1) != 0;
 
                 if (!cond)
                 {
@@ -1318,7 +1318,7 @@ namespace Arcade
             this.spriteKind[slot] = 14;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 0;
             this.Param[slot] = this.SpawnArgs[1];
@@ -1393,7 +1393,7 @@ namespace Arcade
             this.spriteKind[slot] = 21;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = this.SpawnArgs[1] * 32;
-            this.Timer[slot] = hitPoints;
+            this.Health[slot] = hitPoints;
             this.scoreValue[slot] = points;
             this.TemplateId[slot] = 2304;
             this.activeSlot = slot;
@@ -1421,7 +1421,7 @@ namespace Arcade
                 }
             }
 
-            cond = (this.frameCounter2 & 15) != 0;
+            cond = (this.frameCounter & 15) != 0;
 
             if (!cond)
             {
@@ -1461,7 +1461,7 @@ namespace Arcade
             this.spriteKind[slot] = 16;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 256;
-            this.Timer[slot] = 10;
+            this.Health[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 160;
             this.Param[slot] = this.SpawnArgs[1];
@@ -1524,7 +1524,7 @@ namespace Arcade
             }
 
             // Adds 32 on two of every four frames for a two-frame flicker.
-            cond = (this.frameCounter2 & 3) > 1;
+            cond = (this.frameCounter & 3) > 1;
 
             if (!cond)
             {
@@ -1546,7 +1546,7 @@ namespace Arcade
                 this.state[slot] -= 8;
             }
 
-            cond = (this.frameCounter2 & 3) != 0;
+            cond = (this.frameCounter & 3) != 0;
 
             if (!cond)
             {
@@ -1570,7 +1570,7 @@ namespace Arcade
             this.spriteKind[slot] = 19;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = 50;
+            this.Health[slot] = 50;
             this.scoreValue[slot] = 100;
             this.state[slot] = this.SpawnArgs[0];
             this.TemplateId[slot] = 4352;
@@ -1585,14 +1585,14 @@ namespace Arcade
             // Y is overwritten, not added to, so the capsule follows AnchorY exactly.
             this.posY[slot] = this.AnchorY[this.state[slot]];
 
-            cond = (this.frameCounter2 & 1) != 0;
+            cond = (this.frameCounter & 1) != 0;
 
             if (!cond)
             {
                 this.AnimFrame[slot] = this.RandomRange(0, 1) * 32;
             }
 
-            cond = (this.frameCounter2 & 7) != 0;
+            cond = (this.frameCounter & 7) != 0;
 
             if (!cond)
             {
@@ -1603,7 +1603,7 @@ namespace Arcade
                     this.AimAtTarget(0, slot);
                     // With no extra lives, its aimed shots are flattened to travel horizontally
                     // only.
-                    cond = this.extraLives != 0;
+                    cond = this.optionSpread != 0;
 
                     if (!cond)
                     {
@@ -1614,7 +1614,7 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A Timer of -1 keeps this object out of damage. It is worth no points and does not set
+        /// A Health of -1 keeps this object out of damage. It is worth no points and does not set
         /// activeSlot.
         /// </summary>
         private void SpawnBonus(int slot)
@@ -1624,7 +1624,7 @@ namespace Arcade
             this.spriteKind[slot] = 22;
             this.HitWidth[slot] = 64;
             this.AnimFrame[slot] = 0;
-            this.Timer[slot] = -1;
+            this.Health[slot] = -1;
             this.scoreValue[slot] = 0;
             this.state[slot] = this.SpawnArgs[1];
             this.TemplateId[slot] = 4608;

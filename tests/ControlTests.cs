@@ -11,10 +11,10 @@ namespace Arcade.Tests
             var game = new Game();
             game.Frames(50);
             game.Press();
-            while (game["PhaseCode"] != 6)
+            while (game["shipPhase"] != 6)
                 game.Frames();
             game["SpawnDelay"] = 100000;
-            while (game["PhaseCode"] != 1)
+            while (game["shipPhase"] != 1)
                 game.Frames();
             return game;
         }
@@ -33,8 +33,8 @@ namespace Arcade.Tests
             {
                 game.KeyDown();
                 game.Frames(12);
-                Assert.Equal(2, game["PhaseCode"]);
-                Assert.Equal(8, game["extraLives"]);
+                Assert.Equal(2, game["shipPhase"]);
+                Assert.Equal(8, game["optionSpread"]);
                 var y = game.Array("AnchorY");
                 Assert.Equal(2048, y[1] - y[0]);
                 Assert.Equal(2048, y[0] - y[2]);
@@ -42,8 +42,8 @@ namespace Arcade.Tests
 
                 game.KeyUp();
                 game.Frames(20);
-                Assert.Equal(1, game["PhaseCode"]);
-                Assert.Equal(0, game["extraLives"]);
+                Assert.Equal(1, game["shipPhase"]);
+                Assert.Equal(0, game["optionSpread"]);
                 Assert.Equal(256, game.Array("AnchorY")[1] - game.Array("AnchorY")[0]);
             }
         }
@@ -66,7 +66,7 @@ namespace Arcade.Tests
                 game.Array("posX")[21] = 4800;
                 game.Press(2);
                 game.Frames(8);
-                Assert.Equal(10, game.Array("Timer")[21]);
+                Assert.Equal(10, game.Array("Health")[21]);
                 Assert.Equal(100, game["score"]);
             }
         }
@@ -76,23 +76,23 @@ namespace Arcade.Tests
         {
             using (var game = Playing())
             {
-                game["ScrollLimit"] = 316;
+                game["laserGauge"] = 316;
                 SpawnMissile(game, 10, 2752, 4000);
                 game["activeSlot"] = 10;
                 game.Call("SpawnShadow", 11);
-                for (var i = 0; i < 40 && game["IntroFrames"] == 0; i++)
+                for (var i = 0; i < 40 && game["laserStage"] == 0; i++)
                     game.Frames();
-                Assert.Equal(1, game["IntroFrames"]);
-                Assert.Equal(-1, game.Array("Timer")[11]);
+                Assert.Equal(1, game["laserStage"]);
+                Assert.Equal(-1, game.Array("Health")[11]);
 
                 game.KeyDown();
                 game.Frames(40);
-                Assert.Equal(2, game["IntroFrames"]);
+                Assert.Equal(2, game["laserStage"]);
                 Assert.Equal(7, game.Array("ImageIndex")[12]);
                 game.KeyUp();
                 game.Frames(2);
-                Assert.Equal(3, game["IntroFrames"]);
-                Assert.Equal(3, game["PhaseCode"]);
+                Assert.Equal(3, game["laserStage"]);
+                Assert.Equal(3, game["shipPhase"]);
                 Assert.Equal(8, game.Array("ImageIndex")[14]);
             }
         }
@@ -106,11 +106,11 @@ namespace Arcade.Tests
                 game.Array("SpawnArgs")[1] = 1;
                 game.Call("SpawnTurret", 21);
                 game.Array("posX")[21] = 8000;
-                game["IntroFrames"] = 3;
-                game["ScrollLimit"] = 320;
-                game["PhaseCode"] = 0x8003;
+                game["laserStage"] = 3;
+                game["laserGauge"] = 320;
+                game["shipPhase"] = 0x8003;
                 game.Frames(3);
-                Assert.Equal(20 - 5 * 2, game.Array("Timer")[21]);
+                Assert.Equal(20 - 5 * 2, game.Array("Health")[21]);
                 Assert.Equal(200, game["score"]);
             }
         }
@@ -122,11 +122,11 @@ namespace Arcade.Tests
             {
                 SpawnMissile(game, 20, 2304, 2560);
                 game.Frames(20);
-                Assert.Equal(10, game["PhaseCode"]);
+                Assert.Equal(10, game["shipPhase"]);
                 game.Frames(50);
-                Assert.Equal(4, game["ScoreHigh"]);
-                Assert.Equal(7, game["PhaseCode"]);
-                Assert.True(game["comboCount"] > 0);
+                Assert.Equal(4, game["lives"]);
+                Assert.Equal(7, game["shipPhase"]);
+                Assert.True(game["invulnerableTime"] > 0);
             }
         }
 
@@ -135,32 +135,32 @@ namespace Arcade.Tests
         {
             using (var game = Playing())
             {
-                game["ScoreHigh"] = 0;
+                game["lives"] = 0;
                 game["score"] = 700;
                 SpawnMissile(game, 20, 2304, 2560);
                 game.Frames(70);
                 Assert.Equal(3, game["gameMode"]);
                 game.Frames();
-                Assert.Equal(6, game["StageCode"]);
+                Assert.Equal(6, game["messageCode"]);
 
                 // Held at zero: the game goes on with a fresh score and five lives.
-                game["frameCounter2"] = 1;
+                game["frameCounter"] = 1;
                 game.KeyDown();
                 game.Frames(2);
                 game.KeyUp();
                 Assert.Equal(1, game["gameMode"]);
                 Assert.Equal(0, game["score"]);
-                Assert.Equal(5, game["ScoreHigh"]);
+                Assert.Equal(5, game["lives"]);
 
                 // Not held: GAME OVER, then the title.
-                game["ScoreHigh"] = 0;
-                game["PhaseCode"] = 0x800A;
+                game["lives"] = 0;
+                game["shipPhase"] = 0x800A;
                 game.Frames(50);
-                game["frameCounter2"] = 1;
+                game["frameCounter"] = 1;
                 game.Frames(2);
-                Assert.Equal(7, game["StageCode"]);
+                Assert.Equal(7, game["messageCode"]);
                 Assert.Equal(4, game["gameMode"]);
-                game["frameCounter2"] = 1;
+                game["frameCounter"] = 1;
                 game.Frames(3);
                 Assert.Equal(1, game["gameMode"]);
                 Assert.Equal(0x100, game.Array("TemplateId")[0]);
@@ -186,16 +186,16 @@ namespace Arcade.Tests
                 game.KeyUp(Keys.Escape);
                 Assert.Equal(2, game["gameMode"]);
                 Assert.EndsWith("[PAUSE]", game.Form.Text);
-                var frame = game["frameCounter2"];
+                var frame = game["frameCounter"];
                 game.Frames(5);
-                Assert.Equal(frame, game["frameCounter2"]);
+                Assert.Equal(frame, game["frameCounter"]);
 
                 game.KeyDown(Keys.Escape);
                 game.Frames(2);
                 game.KeyUp(Keys.Escape);
                 Assert.Equal(1, game["gameMode"]);
                 Assert.DoesNotContain("PAUSE", game.Form.Text);
-                Assert.True(game["frameCounter2"] > frame);
+                Assert.True(game["frameCounter"] > frame);
             }
         }
     }

@@ -53,7 +53,7 @@ namespace Arcade.Tests
         /// <summary>Index of the nth script row with this command (and first argument).</summary>
         public int Find(int command, int? arg1, int nth)
         {
-            var script = Get<int[,]>("scoreCommands");
+            var script = Get<int[,]>("script");
             for (var i = 0; i < script.GetLength(0); i++)
                 if (script[i, 0] == command && (arg1 == null || script[i, 1] == arg1) && --nth == 0)
                     return i;
@@ -68,7 +68,7 @@ namespace Arcade.Tests
         {
             Frames(50);
             Press();
-            for (var i = 0; i < 300 && !(this["PhaseCode"] == 1 && this["flashTimer"] > Row(0x100) + 4); i++)
+            for (var i = 0; i < 300 && !(this["shipPhase"] == 1 && this["scriptRow"] > Row(0x100) + 4); i++)
                 Frames();
         }
 
@@ -76,7 +76,7 @@ namespace Arcade.Tests
         public void Jump(int row)
         {
             Call("ResetParticles");
-            this["flashTimer"] = row;
+            this["scriptRow"] = row;
         }
 
         public int Count(int template)

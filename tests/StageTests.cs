@@ -21,14 +21,14 @@ namespace Arcade.Tests
                 game.Frames();
                 game.Call("ResetParticles");
                 game.Array("SpawnArgs")[0] = 1024;
-                game.Set("scoreCommands", new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
+                game.Set("script", new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
                 game.Frames(3);
-                Assert.Equal(1, game["flashTimer"]);
+                Assert.Equal(1, game["scriptRow"]);
                 Assert.Equal(1, game.Count(0x200));
 
                 game.Array("posX")[5] = 99999;
                 game.Frames(2);
-                Assert.Equal(3, game["flashTimer"]);
+                Assert.Equal(3, game["scriptRow"]);
                 Assert.Equal(1, game.Count(0x200));
                 Assert.Equal(0, game["score"]);
 
@@ -67,7 +67,7 @@ namespace Arcade.Tests
             using (var game = At(g => g.Find(2, 2, 1)))
             {
                 game.Frames(32);
-                Assert.Equal(2, game["missCount"]);
+                Assert.Equal(2, game["backgroundPattern"]);
                 Assert.Equal(1, game.Count(0x2300));
                 Assert.Equal(2, game.Count(0x2301));
                 Assert.Equal(2, game.Count(0x2305));
@@ -76,7 +76,7 @@ namespace Arcade.Tests
                 Assert.Equal(1, game.Count(0x2304));
                 Assert.Equal(0x2300, game.Array("TemplateId")[1]);
                 Assert.True(game.Until(() => game.Array("state")[1] >= 2, 220));
-                Assert.Equal(320, game.Array("Timer")[1]);
+                Assert.Equal(320, game.Array("Health")[1]);
             }
         }
 
@@ -85,7 +85,7 @@ namespace Arcade.Tests
         {
             using (var game = At(g => g.Find(3, 8, 1)))
             {
-                Assert.True(game.Until(() => game["StageCode"] == 1, 200));
+                Assert.True(game.Until(() => game["messageCode"] == 1, 200));
                 Assert.Equal(10, game.Count(0x2401));
                 // Every target held still at the ship's height, so the fly-through hits all ten.
                 for (var i = 0; i < 64; i++)
@@ -94,13 +94,13 @@ namespace Arcade.Tests
                         game.Array("posY")[i] = 2304;
                         game.Array("ExtraA")[i] = game.Array("ExtraB")[i] = 0;
                     }
-                var lives = game["ScoreHigh"];
+                var lives = game["lives"];
                 game.Press(2);
-                Assert.Equal(4, game["PhaseCode"]);
-                Assert.True(game.Until(() => game["StageCode"] == 2, 300));
+                Assert.Equal(4, game["shipPhase"]);
+                Assert.True(game.Until(() => game["messageCode"] == 2, 300));
                 // Nine targets pay 1000, 1500, ... 5000, the tenth is a 1UP, and PERFECT adds 10000.
                 Assert.Equal(27000 + 10000, game["score"]);
-                Assert.Equal(lives + 1, game["ScoreHigh"]);
+                Assert.Equal(lives + 1, game["lives"]);
             }
         }
 
@@ -110,11 +110,11 @@ namespace Arcade.Tests
             using (var game = At(g => g.Find(2, 1, 1)))
             {
                 game.Frames(2);
-                Assert.Equal(1, game["missCount"]);
-                Assert.Equal(2, game.Array("channelLengths")[0]);
-                var x = game.Array("channelTimers")[1];
+                Assert.Equal(1, game["backgroundPattern"]);
+                Assert.Equal(2, game.Array("backgroundImage")[0]);
+                var x = game.Array("backgroundX")[1];
                 game.Frames();
-                Assert.Equal(x - 64, game.Array("channelTimers")[1]);
+                Assert.Equal(x - 64, game.Array("backgroundX")[1]);
                 Assert.True(game.Until(() => game.OnField(0x2600) != -1, 60));
                 Assert.True(game.Until(() => game.OnField(0x2500) != -1, 80));
             }
@@ -135,8 +135,8 @@ namespace Arcade.Tests
             using (var game = At(g => g.Row(0x3600) - 3))
             {
                 game.Frames(3);
-                Assert.Equal(0, game["IntroFrames"]);
-                var timer = game.Array("Timer");
+                Assert.Equal(0, game["laserStage"]);
+                var timer = game.Array("Health");
                 Assert.NotEqual(-1, timer[43]);
                 for (var i = 44; i <= 46; i++)
                     Assert.Equal(-1, timer[i]);
@@ -164,13 +164,13 @@ namespace Arcade.Tests
                 Assert.Equal(1, game.Count(0x4700));
                 for (var t = 0x4701; t <= 0x4705; t++)
                     Assert.Equal(1, game.Count(t));
-                Assert.Equal(9, game["PhaseCode"]);
+                Assert.Equal(9, game["shipPhase"]);
 
                 // Without presses the meter falls, the boss beam takes a life and it comes again.
                 Engage(game);
-                var lives = game["ScoreHigh"];
+                var lives = game["lives"];
                 Assert.True(game.Until(() => game.Array("state")[1] == 6, 120));
-                Assert.True(game.Until(() => game["ScoreHigh"] < lives, 120));
+                Assert.True(game.Until(() => game["lives"] < lives, 120));
                 Assert.True(game.Until(() => game.Array("state")[1] == 1, 200));
 
                 // Pressing all along pushes the meter past 420: the boss dies, worth only 100
@@ -192,9 +192,9 @@ namespace Arcade.Tests
         {
             game.Array("state")[1] = 4;
             game.Array("posX")[1] = 0x198 * 16;
-            game["PhaseCode"] = 0x8001;
-            game["IntroFrames"] = 2;
-            game["ScrollLimit"] = 320;
+            game["shipPhase"] = 0x8001;
+            game["laserStage"] = 2;
+            game["laserGauge"] = 320;
             game.Press(2);
             game.Frames(2);
             Assert.Equal(5, game.Array("state")[1]);
@@ -206,9 +206,9 @@ namespace Arcade.Tests
             using (var game = At(g => g.Row(0x4900)))
             {
                 game["score"] = 5006;
-                game["ScoreHigh"] = 3;
+                game["lives"] = 3;
                 game.Frames(2);
-                Assert.Equal(8, game["StageCode"]);
+                Assert.Equal(8, game["messageCode"]);
                 Assert.Equal(5006 + 3 * 10000 + 6 * 1000, game["score"]);
             }
         }
