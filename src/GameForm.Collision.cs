@@ -2,7 +2,7 @@ namespace Arcade {
     using System.Windows.Forms;
 
     public partial class GameForm : Form {
-        private void MatchItemsToSlots() {
+        private void DetectHits() {
             int pickupMode, margin, slotX, slotY, slotWidth, slotHeight, itemX, itemY, itemWidth, itemHeight;
             int i;
 

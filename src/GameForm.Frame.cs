@@ -17,9 +17,9 @@ namespace Arcade
             lastSound = 25;
             if (gameMode == 0)
             {
-                ResetEnemies();
-                ResetObjects();
-                ResetParticles();
+                ResetBackground();
+                ResetAnchors();
+                ResetPool();
                 mirrorWidth = 0;
                 messageCode = -1;
                 // Carries the high score value into the score for the attract screen. DrawHud then
@@ -50,21 +50,21 @@ namespace Arcade
                     // The counter wraps at 16 bits. The blink tests below read only its low bits,
                     // so wrapping does not disturb them.
                     frameCounter &= 0xffff;
-                    UpdatePattern();
+                    UpdateBackground();
                     // The draw order sets the layers: background slots 0-15 first, then the laser
                     // object 14 behind the particles, then particles 63..0, then the trail, then
                     // objects 13..0 on top.
                     DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
-                    UpdatePlayer();
-                    UpdateEnemies();
-                    UpdateWeaponPhase();
+                    UpdateShip();
+                    UpdateShots();
+                    UpdateLaser();
                     DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 14, 15);
                     UpdateWorld();
                     DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                     DrawTrail();
                     DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 0, 13);
-                    MatchItemsToSlots();
-                    DrawStageText();
+                    DetectHits();
+                    DrawMessage();
                     DrawHud();
                     Refresh();
                 }
@@ -132,7 +132,7 @@ namespace Arcade
                 // continue text.
                 using (var shade = new SolidBrush(Color.FromArgb(144, Color.Black)))
                     Canvas.FillRectangle(shade, 0, 0, 640, 320);
-                DrawStageText();
+                DrawMessage();
                 DrawHud();
                 Refresh();
             }
@@ -264,7 +264,7 @@ namespace Arcade
             return random.Next(a1 - a0 + 1) + a0;
         }
 
-        void DrawStageText()
+        void DrawMessage()
         {
             switch (messageCode)
             {
@@ -349,7 +349,7 @@ namespace Arcade
                 DrawShadowedText("FIRE!", 126, 300, Color.Yellow, Color.Red);
         }
 
-        void ResetEnemies()
+        void ResetBackground()
         {
             for (var i = 0; i < 16; i++)
             {
@@ -358,12 +358,12 @@ namespace Arcade
             }
             for (var i = 0; i < 2; i++)
                 backgroundParams[i] = 0;
-            // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdatePattern.
+            // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdateBackground.
             // The low bits choose the pattern, with 0 being the formation.
             backgroundPattern = 0x8000;
         }
 
-        void UpdatePattern()
+        void UpdateBackground()
         {
             // The request bit is cleared before the spawn, so the spawn runs once and the
             // per-frame motion for the same code follows.
@@ -372,20 +372,20 @@ namespace Arcade
                 backgroundPattern &= ~0x8000;
                 switch (backgroundPattern)
                 {
-                    case 0: SpawnFormation(); break;
-                    case 1: SpawnBarrier(); break;
-                    case 2: SpawnBoss(); break;
+                    case 0: SetUpStarField(); break;
+                    case 1: SetUpTiles(); break;
+                    case 2: SetUpBackdrop(); break;
                 }
             }
             switch (backgroundPattern)
             {
-                case 0: ScrollFormation(); break;
-                case 1: MoveFormation(); break;
+                case 0: ScrollStarField(); break;
+                case 1: ScrollTiles(); break;
                 case 2: ShowBackdropColor(); break;
             }
         }
 
-        void SpawnFormation()
+        void SetUpStarField()
         {
             for (var i = 0; i <= 14; i++)
             {
@@ -402,7 +402,7 @@ namespace Arcade
             backgroundWidth[15] = 640;
         }
 
-        void SpawnBarrier()
+        void SetUpTiles()
         {
             for (var i = 0; i <= 8; i++)
             {
@@ -418,7 +418,7 @@ namespace Arcade
                 backgroundImage[i] = -1;
         }
 
-        void MoveFormation()
+        void ScrollTiles()
         {
             int i;
             // The tile frame alternates every 8 frames only when backgroundParams[1] has bit 0 set.
@@ -437,7 +437,7 @@ namespace Arcade
             }
         }
 
-        void SpawnBoss()
+        void SetUpBackdrop()
         {
             backgroundX[0] = backgroundY[0] = backgroundFrame[0] = 0;
             backgroundImage[0] = 3;
@@ -463,20 +463,20 @@ namespace Arcade
             }
         }
 
-        void ResetObjects()
+        void ResetAnchors()
         {
             for (var i = 0; i <= 15; i++)
             {
                 AnchorX[i] = AnchorY[i] = ImageWidth[i] = ImageFrame[i] = 0;
                 ImageIndex[i] = AnchorHit[i] = -1;
             }
-            // Bit 0x8000 asks UpdatePlayer to run phase 0 setup once. That setup hides the ship
+            // Bit 0x8000 asks UpdateShip to run phase 0 setup once. That setup hides the ship
             // and its options.
             shipPhase = 0x8000;
             playerSpeed = invulnerableTime = optionSpread = trailShade = pressFrames = laserStage = laserGauge = recoilTime = 0;
         }
 
-        void UpdatePlayer()
+        void UpdateShip()
         {
             int pc, r2, a1, a2, cy;
             // Phase entry code runs once per phase change: the new phase is written with bit
@@ -680,7 +680,7 @@ namespace Arcade
             }
         }
 
-        void UpdateEnemies()
+        void UpdateShots()
         {
             for (var cy = 3; cy <= 11; cy++)
             {
@@ -765,7 +765,7 @@ namespace Arcade
             }
         }
 
-        void UpdateWeaponPhase()
+        void UpdateLaser()
         {
             var e2 = 0;
             if (AnchorHit[1] != -1)
@@ -873,7 +873,7 @@ namespace Arcade
             }
         }
 
-        void ResetParticles()
+        void ResetPool()
         {
             for (var i = 0; i <= 63; i++)
             {

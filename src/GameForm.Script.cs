@@ -24,7 +24,7 @@ namespace Arcade
             { 4, 0, 2304 }, { 0x200, 7, 1 }, { 0x9800, -1, 2 }, { 0, 16, 0 },
             { 4, 0, 1664 }, { 0x200, 10, 1 }, { 0x9800, -1, 2 }, { 0, 16, 0 },
             { 4, 0, 2944 }, { 0x200, 13, 1 }, { 0x9800, -1, 2 }, { 0, 60, 0 },
-            // Lasers that cross, turn on their middle leg and come back aiming.
+            // Crossers that cross, turn on their middle leg and come back aiming.
             { 4, 0, 1024 }, { 4, 1, 1 }, { 0x300, 16, 1 }, { 0x9800, -1, 2 }, { 0, 12, 0 },
             { 4, 0, 3584 }, { 4, 1, -1 }, { 0x300, 19, 1 }, { 0x9800, -1, 2 }, { 0, 12, 0 },
             { 4, 0, 1024 }, { 4, 1, 1 }, { 0x300, 22, 1 }, { 0x9800, -1, 2 }, { 0, 12, 0 },
@@ -74,7 +74,7 @@ namespace Arcade
             { 4, 0, 0 }, { 0x1100, 13, 1 }, { 0x9800, -1, 2 }, { 0, 40, 0 },
             { 4, 0, 1 }, { 0x1100, 16, 1 }, { 0x9800, -1, 2 },
             { 4, 0, 2 }, { 0x1100, 19, 1 }, { 0x9800, -1, 2 }, { 0, 60, 0 },
-            // A bonus that drains the laser gauge while an option touches it.
+            // A drainer that empties the laser gauge while an option touches it.
             { 4, 0, 1024 }, { 4, 1, 48 }, { 0x1200, 22, 1 },
             { 0, -1, 0 },
             // Bouncers.
@@ -101,7 +101,7 @@ namespace Arcade
             { 0, -1, 0 },
             // A core holding a mine, which is released when the core dies.
             { 4, 1, 1024 }, { 0x1800, 1, 1 }, { 4, 1, 3072 }, { 0x1801, 2, 1 }, { 0, 40, 0 },
-            // Swarm leaders that stop and turn, with a beam that options block.
+            // Patrols that stop and turn, with a beam that options block.
             { 4, 0, 256 }, { 4, 1, 6400 }, { 0x1900, 3, 1 }, { 0x9801, -1, 1 }, { 0x9800, -1, 2 }, { 0, 60, 0 },
             { 4, 0, 4608 }, { 4, 1, 8000 }, { 0x1900, 7, 1 }, { 0x9801, -1, 1 }, { 0x9800, -1, 2 },
             { 0, -1, 0 },
@@ -153,7 +153,7 @@ namespace Arcade
             { 4, 0, -1024 }, { 4, 1, -1 }, { 0x2600, 12, 1 },
             { 4, 0, 3840 }, { 0x2600, 13, 1 },
             { 4, 0, 1280 }, { 0x2700, 14, 1 }, { 0x9800, -1, 3 }, { 0, 40, 0 },
-            // Starters that grow, aim once and shrink.
+            // Growers that grow, aim once and shrink.
             { 4, 0, 6400 }, { 4, 1, 1280 }, { 0x2800, 18, 1 }, { 0x9800, -1, 2 }, { 0, 30, 0 },
             { 4, 0, 8000 }, { 4, 1, 3072 }, { 0x2800, 21, 1 }, { 0x9800, -1, 2 }, { 0, 30, 0 },
             // Columns rising from the bottom.
@@ -173,9 +173,9 @@ namespace Arcade
             // Clouds that dash in, brake, open and fire.
             { 4, 0, 1024 }, { 0x3100, 10, 1 }, { 0x9800, -1, 3 }, { 0, 40, 0 },
             { 4, 0, 3584 }, { 0x3100, 14, 1 }, { 0x9800, -1, 3 }, { 0, 60, 0 },
-            // A flag that mirrors the field right of it and drops an item when shot.
+            // A mirror that reflects the field right of it and drops an item when shot.
             { 4, 3, 8000 }, { 0x3200, 20, 1 }, { 0x3201, -1, 1 }, { 0, 80, 0 },
-            // A bouncer with turtles orbiting it.
+            // A hub with orbiters circling it.
             { 0x3300, 22, 1 }, { 0x9800, -1, 2 },
             { 4, 1, 0 }, { 0x3301, 25, 1 }, { 4, 1, 90 }, { 0x3301, -1, 1 },
             { 4, 1, 180 }, { 0x3301, -1, 1 }, { 4, 1, 270 }, { 0x3301, -1, 1 }, { 0, 60, 0 },
@@ -183,12 +183,12 @@ namespace Arcade
             { 0x3400, 30, 1 },
             { 4, 0, 1024 }, { 4, 1, 32 }, { 0x3401, 31, 1 }, { 0x9800, -1, 2 },
             { 4, 0, 3584 }, { 4, 1, -32 }, { 0x3401, 34, 1 }, { 0x9800, -1, 2 }, { 0, 60, 0 },
-            // Cheeps that slide in beside the flag and stay.
+            // Sentries that slide in beside the mirror and stay.
             { 4, 0, 1024 }, { 0x3500, 37, 1 }, { 0x9800, -1, 2 },
             { 4, 0, 3584 }, { 0x3500, 40, 1 }, { 0x9800, -1, 2 }, { 0, 60, 0 },
             // A hopper along the bottom.
             { 4, 0, 10240 }, { 4, 1, -32 }, { 4, 2, -160 }, { 0x3700, 47, 1 }, { 0x9800, -1, 2 }, { 0, 300, 0 },
-            // The flag and the cheeps leave to the right.
+            // The mirror and the sentries leave to the right.
             { 4, 3, 10400 }, { 0, 160, 0 },
             // A sweeping beam with its panel.
             { 4, 1, 512 }, { 4, 2, 60 }, { 0x3800, 50, 1 }, { 4, 1, 0 }, { 0x3801, -1, 6 }, { 0, 60, 0 },
@@ -201,7 +201,7 @@ namespace Arcade
             { 0, 60, 0 },
             { 4, 0, 512 }, { 4, 1, 40 }, { 0x4000, 1, 1 }, { 0x9800, -1, 3 }, { 0, 20, 0 },
             { 4, 0, 4096 }, { 4, 1, 40 }, { 0x4000, 5, 1 }, { 0x9800, -1, 3 }, { 0, 40, 0 },
-            // Stars that change when touched.
+            // Stars that wake when touched.
             { 4, 0, 1024 }, { 0x4100, 9, 1 }, { 0x9800, -1, 2 }, { 0, 30, 0 },
             { 4, 0, 2304 }, { 0x4100, 12, 1 }, { 0x9800, -1, 2 },
             { 0, -1, 0 },

@@ -110,7 +110,7 @@ namespace Arcade
             }
         }
 
-        void ScrollFormation()
+        void ScrollStarField()
         {
             for (var i = 0; i <= 14; i++)
             {

@@ -10,7 +10,7 @@ namespace Arcade
         /// Moves left by state each frame. Contact with anchors 1 and 2 drains laserGauge, flashes
         /// frames 128/192 and plays a sound every fourth frame.
         /// </summary>
-        private void UpdateChase(int slot)
+        private void UpdateDrainer(int slot)
         {
             posX[slot] -= state[slot];
             int otherX;
@@ -92,7 +92,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnBullet(int slot)
+        private void SpawnBouncer(int slot)
         {
             posX[slot] = 10240;
             posY[slot] = SpawnArgs[0];
@@ -113,7 +113,7 @@ namespace Arcade
         /// Drifts left and bounces vertically. At 896 or above it accelerates downward by 16 up to
         /// 160. At 3712 or below it accelerates upward down to -160. In between, speed is kept.
         /// </summary>
-        private void UpdateAcceleration(int slot)
+        private void UpdateBouncer(int slot)
         {
             posX[slot] -= 64;
             posY[slot] += state[slot];
@@ -171,7 +171,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnWithPattern(int slot)
+        private void SpawnStraightFlyer(int slot)
         {
             int deltaX;
             int deltaY;
@@ -291,7 +291,7 @@ namespace Arcade
             activeSlot = slot;
         }
 
-        private void UpdateFireShot(int slot)
+        private void UpdateStraightFlyer(int slot)
         {
             posX[slot] += state[slot];
             posY[slot] += Param[slot];
@@ -316,7 +316,7 @@ namespace Arcade
         /// Vertical drift steers back toward the playfield: downward if it spawns above 0, upward
         /// below 4608, none in between. The frame is 128 above 1792, 64 below 2816, else 0.
         /// </summary>
-        private void SpawnAimed(int slot)
+        private void SpawnSteerer(int slot)
         {
             int deltaY;
             int frame;
@@ -367,7 +367,7 @@ namespace Arcade
             activeSlot = slot;
         }
 
-        private void UpdateStream(int slot)
+        private void UpdateSteerer(int slot)
         {
             posX[slot] -= 64;
             posY[slot] += state[slot];
@@ -389,10 +389,10 @@ namespace Arcade
         }
 
         /// <summary>
-        /// Each call takes the next index from SpawnArgs[0]. Consecutive power-ups get successive
+        /// Each call takes the next index from SpawnArgs[0]. Consecutive chain links get successive
         /// frames and state values, so the next trail segment can find its parent at slot - 1.
         /// </summary>
-        private void SpawnPowerUp(int slot)
+        private void SpawnChainLink(int slot)
         {
             posX[slot] = 10240;
             posY[slot] = 0;
@@ -408,11 +408,11 @@ namespace Arcade
         }
 
         /// <summary>
-        /// Line from a parent power-up (the previous slot, template 5632) out to this segment.
+        /// Line from a parent chain link (the previous slot, template 5632) out to this segment.
         /// Param is the angle in degrees and the length is 72 pixels. With no parent, or when state
         /// is 0, it just drifts left.
         /// </summary>
-        private void UpdateTrailSegment(int slot)
+        private void UpdateChainLink(int slot)
         {
             int parent;
             int angle;
@@ -537,7 +537,7 @@ namespace Arcade
         /// Falls or rises at Param until ExtraA frames run out, aiming every 8th frame. Then it
         /// turns and accelerates left from 96 by 16 per frame to at most -384.
         /// </summary>
-        private void UpdateDiveAttack(int slot)
+        private void UpdateRocket(int slot)
         {
             bool cond;
             switch (state[slot])
@@ -586,7 +586,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnBossCore(int slot)
+        private void SpawnCore(int slot)
         {
             posX[slot] = 10240;
             posY[slot] = SpawnArgs[1];
@@ -599,7 +599,7 @@ namespace Arcade
             SpawnArgs[0] = slot;
         }
 
-        private void UpdateTurret2(int slot)
+        private void UpdateCore(int slot)
         {
             posX[slot] -= 32;
             bool cond = posY[slot] >= -64 && !(posY[slot] > 3648);
@@ -639,7 +639,7 @@ namespace Arcade
         /// leader's Health reads -1 it unlinks (-1) and then homes toward y = 1792, 8 per frame,
         /// moving left only while HitBy is -1.
         /// </summary>
-        private void UpdateLinkedFollower(int slot)
+        private void UpdateMine(int slot)
         {
             int leader = state[slot];
             bool cond = leader == -1;
@@ -671,7 +671,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnSwarm(int slot)
+        private void SpawnPatrol(int slot)
         {
             posX[slot] = 10240;
             posY[slot] = SpawnArgs[0];
@@ -802,7 +802,7 @@ namespace Arcade
         /// <summary>
         /// Sits for 200 frames and aims once at frame 100. It then jumps 512 left and starts over.
         /// </summary>
-        private void UpdateBlinker(int slot)
+        private void UpdateSweeper(int slot)
         {
             bool cond = state[slot] >= 200;
             if (!cond)
@@ -856,7 +856,7 @@ namespace Arcade
         /// pressFrames == 1 counts down the 20-frame delay. Once it reaches 0 the guardian falls 80
         /// per frame. Until then it is moved off-screen when activeCount drops to 2 or fewer.
         /// </summary>
-        private void UpdateGuardianAttack(int slot)
+        private void UpdateGuardian(int slot)
         {
             bool cond = !(pressFrames == 1);
             if (!cond)
@@ -908,7 +908,7 @@ namespace Arcade
         /// Follows anchor state[slot] while left of x = 512, creeping right. Past that it flies
         /// right at 128 per frame.
         /// </summary>
-        private void UpdateSpread(int slot)
+        private void UpdateWallTurret(int slot)
         {
             int frame;
             bool cond = posX[slot] >= 512;
@@ -948,7 +948,7 @@ namespace Arcade
         /// <summary>
         /// Health 20 or more means undamaged and fast. Below 20 it slows to 64 and shows frame 128.
         /// </summary>
-        private void UpdateSlide(int slot)
+        private void UpdateMiniBoss(int slot)
         {
             int speed;
             int frame;
@@ -977,7 +977,7 @@ namespace Arcade
         /// Stores its own slot in SpawnArgs[0] so the boss parts spawned next can take it as their
         /// owner. The start point 0x3000 is right of the 10240 screen edge, so it slides in.
         /// </summary>
-        private void InitStage(int slot)
+        private void SpawnBoss(int slot)
         {
             posX[slot] = 0;
             posY[slot] = 0;
@@ -1000,7 +1000,7 @@ namespace Arcade
         /// between 1152 and 3712. 4 pauses. 5/6 dash to an edge. 7 is the death explosion. Health is
         /// the health and also the bar length.
         /// </summary>
-        private void UpdateBossController(int slot)
+        private void UpdateBoss(int slot)
         {
             Color barColor;
             int shade;
@@ -1234,7 +1234,7 @@ namespace Arcade
         /// SpawnArgs[1] picks the upper part (0) or the lower part. The two get opposite vertical
         /// offsets and firing phases 0 and 7.
         /// </summary>
-        private void SpawnRaider(int slot)
+        private void SpawnBossGun(int slot)
         {
             int offsetY;
             int frame;
@@ -1269,7 +1269,7 @@ namespace Arcade
         /// Part fixed 256 units left of its owner's centre. Param holds the vertical offset set at
         /// spawn (-704 or 576).
         /// </summary>
-        private void UpdateSatellite(int slot)
+        private void UpdateBossGun(int slot)
         {
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 256;
@@ -1309,7 +1309,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnShield(int slot)
+        private void SpawnBossCannon(int slot)
         {
             posX[slot] = 0;
             posY[slot] = 0;
@@ -1327,7 +1327,7 @@ namespace Arcade
         /// Fires straight left at -224 per frame, while the owner is in state 2 and the shared
         /// pressFrames is 1.
         /// </summary>
-        private void UpdateShieldOrbit(int slot)
+        private void UpdateBossCannon(int slot)
         {
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 2048;
@@ -1350,7 +1350,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnSpark(int slot)
+        private void SpawnBossSpark(int slot)
         {
             posX[slot] = 0;
             posY[slot] = 0;
@@ -1367,7 +1367,7 @@ namespace Arcade
         /// ExtraA here is the owner's field. The spark sits 1024 right and 384 above the owner's
         /// centre and vanishes past the right edge when the owner dies.
         /// </summary>
-        private void UpdateSparkSpin(int slot)
+        private void UpdateBossSpark(int slot)
         {
             int owner = state[slot];
             posX[slot] = ExtraA[owner] + 1024;
@@ -1397,7 +1397,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnDecoy(int slot)
+        private void SpawnBossBeam(int slot)
         {
             posX[slot] = 0;
             posY[slot] = 0;
@@ -1415,7 +1415,7 @@ namespace Arcade
         /// Beam weapon of the boss, active only in owner states 4 to 6. Leaving that range hides it
         /// and reloads a 40-frame charge.
         /// </summary>
-        private void UpdateDecoyAim(int slot)
+        private void UpdateBossBeam(int slot)
         {
             int owner = state[slot];
             int beamY;
@@ -1496,7 +1496,7 @@ namespace Arcade
             }
         }
 
-        private void SpawnMirror(int slot)
+        private void SpawnBossDrone(int slot)
         {
             posX[slot] = 0;
             posY[slot] = 0;
@@ -1512,7 +1512,7 @@ namespace Arcade
             TemplateId[slot] = 8965;
         }
 
-        private void UpdateMirrorCopy(int slot)
+        private void UpdateBossDrone(int slot)
         {
             int source = state[slot];
             int speed;
@@ -1588,7 +1588,7 @@ namespace Arcade
         /// Puts the slot in its parked layout, health -1, and clears both spawn arguments for the
         /// next spawn.
         /// </summary>
-        private void ResetSlot(int slot)
+        private void SpawnBonusStage(int slot)
         {
             posX[slot] = 10240;
             posY[slot] = 5120;
@@ -1609,7 +1609,7 @@ namespace Arcade
         /// on and sets shipPhase. It waits for SpawnArgs[0] to reach 0, then awards 10000 only if
         /// SpawnArgs[1] is 10, flashes the figure for 100 frames and leaves.
         /// </summary>
-        private void UpdateStageIntro(int slot)
+        private void UpdateBonusStage(int slot)
         {
             int pressed;
             int shade;
@@ -1725,7 +1725,7 @@ namespace Arcade
         /// Bit 0 of the index sets the direction and bit 1 the speed (112 or 128). Indices 9 and up
         /// use frame 32. The index increments so successive spawns differ.
         /// </summary>
-        private void SpawnBackdrop(int slot)
+        private void SpawnBonusTarget(int slot)
         {
             int speed;
             int frame;

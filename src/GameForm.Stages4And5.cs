@@ -7,7 +7,7 @@ public partial class GameForm:Form {
 /// Per-frame update for one slot, switching on state: 0 slides in and bobs, 1 waits, 2 drifts off,
 /// 3 shows the score or 1UP popup and then pays out.
 /// </summary>
-void UpdateKoopa(int p) {
+void UpdateBonusTarget(int p) {
 switch (state[p]) {
 case 0:
 // Moves left 128 per frame but never past the stop column held in Param.
@@ -89,7 +89,7 @@ SpawnArgs[0]-=1;
 break;
 }
 }
-void SpawnGoomba(int p) {
+void SpawnWalker(int p) {
 int timerValue;
 int points;
 // Only SpawnArgs[1]==0 gives a scoring enemy. Any other value gives 0 points and a timer of -1.
@@ -115,7 +115,7 @@ activeSlot=p;
 /// A positive state counts frames down and removes the sprite when it reaches 0. At 0 or below it
 /// scrolls left forever.
 /// </summary>
-void UpdateShellTimer(int p) {
+void UpdateWalker(int p) {
 if (state[p]>0) {
 state[p]--;
 if (state[p]==0) {
@@ -125,7 +125,7 @@ posX[p]=99999;
 posX[p]-=64;
 }
 }
-void SpawnBlockDebris(int p) {
+void SpawnTerrain(int p) {
 int width;
 int frame;
 // A negative SpawnArgs[1] picks the wide variant at frame 0. Otherwise SpawnArgs[1] itself is the
@@ -146,10 +146,10 @@ Health[p]=99999;
 scoreValue[p]=0;
 TemplateId[p]=9728;
 }
-void DriftUp(int p) {
+void UpdateTerrain(int p) {
 posX[p]-=64;
 }
-void SpawnPowerUp2(int p) {
+void SpawnHangingGun(int p) {
 posX[p]=10240;
 posY[p]=SpawnArgs[0];
 spriteKind[p]=35;
@@ -163,7 +163,7 @@ Param[p]=(p&15)+8;
 TemplateId[p]=9984;
 activeSlot=p;
 }
-void UpdateFallingItem(int p) {
+void UpdateHangingGun(int p) {
 posX[p]-=64;
 // A Health of 99999 marks the item before it is released. The item falls only after a hit sets
 // Health to -1.
@@ -188,7 +188,7 @@ posY[p]+=state[p];
 state[p]+=Param[p];
 }
 }
-void SpawnStarter(int p) {
+void SpawnGrower(int p) {
 posX[p]=SpawnArgs[0];
 posY[p]=SpawnArgs[1];
 spriteKind[p]=19;
@@ -201,7 +201,7 @@ Param[p]=0;
 TemplateId[p]=10240;
 activeSlot=p;
 }
-void UpdateMushroomRise(int p) {
+void UpdateGrower(int p) {
 posX[p]-=8;
 switch (state[p]) {
 case 0:
@@ -246,7 +246,7 @@ posX[p]=99999;
 break;
 }
 }
-void SpawnPiranha(int p) {
+void SpawnColumn(int p) {
 int frame;
 if (SpawnArgs[0]<5120) {
 frame=288;
@@ -262,7 +262,7 @@ Health[p]=99999;
 scoreValue[p]=0;
 TemplateId[p]=10496;
 }
-void ScrollSpriteLeft(int p) {
+void UpdateColumn(int p) {
 posY[p]-=32;
 }
 void SpawnFireball(int p) {
@@ -277,7 +277,7 @@ state[p]=0;
 TemplateId[p]=12288;
 activeSlot=p;
 }
-void UpdateSpinner2(int p) {
+void UpdateFireball(int p) {
 int speed;
 int frame;
 // State/4 picks the speed tier, so speed slows every 4 steps: 80, 64, 48, then 32.
@@ -328,7 +328,7 @@ Param[p]=0;
 TemplateId[p]=12544;
 activeSlot=p;
 }
-void UpdateBossHop(int p) {
+void UpdateCloud(int p) {
 switch (state[p]) {
 case 0:
 posX[p]-=Param[p];
@@ -389,7 +389,7 @@ Param[p]=0;
 break;
 }
 }
-void SpawnFlag(int p) {
+void SpawnMirror(int p) {
 posX[p]=10240;
 posY[p]=0;
 spriteKind[p]=36;
@@ -400,19 +400,19 @@ scoreValue[p]=100;
 TemplateId[p]=12800;
 activeSlot=p;
 }
-void UpdateFlagSlide(int p) {
+void UpdateMirror(int p) {
 if (posX[p]<SpawnArgs[3]) {
 posX[p]+=32;
 } else if (posX[p]>SpawnArgs[3]) {
 posX[p]-=32;
 }
-// Flag X maps to a countdown. For example, X 9600 gives 640 - 600 - 4 = 36, and it is clamped at
+// Mirror X sets the mirrored strip width. For example, X 9600 gives 640 - 600 - 4 = 36, and it is clamped at
 // 0.
 mirrorWidth=640-posX[p]/16-4;
 if (mirrorWidth<0) {
 mirrorWidth=0;
 }
-// A hit from slots 3 to 7 pays out and clears the countdown. This repeats on every frame that
+// A hit from slots 3 to 7 pays out and clears the mirror. This repeats on every frame that
 // HitBy stays in range.
 if (HitBy[p]>=3 && HitBy[p]<=7) {
 PlaySoundEffect(22,22);
@@ -421,7 +421,7 @@ mirrorWidth=0;
 activeSlot=p;
 }
 }
-void CopySpriteSlot(int p) {
+void SpawnMirrorItem(int p) {
 posX[p]=0;
 posY[p]=0;
 spriteKind[p]=-1;
@@ -435,7 +435,7 @@ state[p]=activeSlot;
 Param[p]=TemplateId[activeSlot];
 TemplateId[p]=12801;
 }
-void UpdateCarryingSprite(int p) {
+void UpdateMirrorItem(int p) {
 int owner=state[p];
 // The drop happens only once, when the owner is still the active slot and unchanged. Clearing
 // activeSlot stops a second carrier from taking it.
@@ -478,7 +478,7 @@ spriteKind[p]=6;
 }
 }
 }
-void SpawnPlayer2(int p) {
+void SpawnOrbitHub(int p) {
 posX[p]=10240;
 posY[p]=2304;
 spriteKind[p]=13;
@@ -493,7 +493,7 @@ TemplateId[p]=13056;
 SpawnArgs[0]=p;
 activeSlot=p;
 }
-void UpdateBounceEnemy(int p) {
+void UpdateOrbitHub(int p) {
 switch (state[p]) {
 case 0:
 posX[p]+=Param[p];
@@ -548,7 +548,7 @@ AnimFrame[p]=0;
 }
 }
 }
-void SpawnTurtle(int p) {
+void SpawnOrbiter(int p) {
 posX[p]=0;
 posY[p]=0;
 spriteKind[p]=15;
@@ -561,7 +561,7 @@ Param[p]=SpawnArgs[1];
 ExtraA[p]=0-128;
 TemplateId[p]=13057;
 }
-void UpdateOrbitSprite(int p) {
+void UpdateOrbiter(int p) {
 int owner=state[p];
 int angle;
 int radius;
@@ -600,7 +600,7 @@ AnimFrame[p]+=32;
 AnimFrame[p]=0;
 }
 }
-void SpawnBlock(int p) {
+void SpawnLaserWall(int p) {
 posX[p]=10240;
 posY[p]=0;
 spriteKind[p]=37;
@@ -610,7 +610,7 @@ Health[p]=-1;
 scoreValue[p]=0;
 TemplateId[p]=13312;
 }
-void UpdateTargetingSprite(int p) {
+void UpdateLaserWall(int p) {
 posX[p]-=32;
 posY[p]=0;
 HitWidth[p]=64;
@@ -626,7 +626,7 @@ HitWidth[p]=distance;
 }
 }
 }
-void SpawnStar(int p) {
+void SpawnWrapStar(int p) {
 posX[p]=10240;
 posY[p]=SpawnArgs[0];
 spriteKind[p]=14;
@@ -638,7 +638,7 @@ state[p]=SpawnArgs[1];
 TemplateId[p]=13313;
 activeSlot=p;
 }
-void UpdateBubble(int p) {
+void UpdateWrapStar(int p) {
 posX[p]-=32;
 posY[p]+=state[p];
 // Leaving the top or bottom wraps the sprite to the other edge.
@@ -658,7 +658,7 @@ AimAtTarget(0,p);
 }
 }
 }
-void SpawnCheep(int p) {
+void SpawnSentry(int p) {
 posX[p]=10240;
 posY[p]=SpawnArgs[0];
 spriteKind[p]=33;
@@ -669,7 +669,7 @@ scoreValue[p]=500;
 TemplateId[p]=13568;
 activeSlot=p;
 }
-void UpdatePipeEntry(int p) {
+void UpdateSentry(int p) {
 int phase;
 if (posX[p]<SpawnArgs[3]) {
 posX[p]+=16;
@@ -718,7 +718,7 @@ SpawnArgs[1]-=4096;
 }
 SpawnArgs[2]+=6;
 }
-void UpdateLiftPlatform(int p) {
+void UpdatePlatform(int p) {
 int owner=state[p];
 if (Health[p]==-1) {
 if (Param[p]>0) {
@@ -750,7 +750,7 @@ if ((frameCounter&1)==0) {
 AnimFrame[p]=RandomRange(0,1)*32;
 }
 }
-void SpawnBulletBill(int p) {
+void SpawnHopper(int p) {
 posX[p]=SpawnArgs[0];
 posY[p]=5120;
 spriteKind[p]=12;
@@ -765,7 +765,7 @@ ExtraB[p]=SpawnArgs[2];
 TemplateId[p]=14080;
 activeSlot=p;
 }
-void UpdateSpring(int p) {
+void UpdateHopper(int p) {
 int frame=0;
 switch (state[p]) {
 case 0:
@@ -805,7 +805,7 @@ frame+=32;
 }
 AnimFrame[p]=frame;
 }
-void SpawnHammer(int p) {
+void SpawnSweepBeam(int p) {
 posX[p]=7936;
 posY[p]=SpawnArgs[1];
 spriteKind[p]=38;
@@ -820,7 +820,7 @@ ExtraB[p]=63;
 TemplateId[p]=14336;
 SpawnArgs[0]=p;
 }
-void DrawLaserBeam(int p) {
+void UpdateSweepBeam(int p) {
 Color beamColor;
 int shade;
 int beamX;
@@ -936,7 +936,7 @@ break;
 ExtraB[p]=pattern;
 }
 }
-void SpawnShell(int p) {
+void SpawnPanelCell(int p) {
 posX[p]=0;
 posY[p]=0;
 spriteKind[p]=39;
@@ -951,7 +951,7 @@ ExtraB[p]=0;
 TemplateId[p]=14337;
 SpawnArgs[1]++;
 }
-void UpdateFollower(int p) {
+void UpdatePanelCell(int p) {
 int leader=state[p];
 int offsetX, offsetY, mask;
 // The leader counts only while it is template 14336 in state 0 or 1. Otherwise the follower just
@@ -1026,7 +1026,7 @@ AnimFrame[p]=32;
 AnimFrame[p]=0;
 }
 }
-void SpawnGoalPole(int p) {
+void SpawnPole(int p) {
 int frame;
 if (SpawnArgs[1]<2304) {
 frame=0;
@@ -1046,7 +1046,7 @@ ExtraA[p]=frame;
 TemplateId[p]=14592;
 SpawnArgs[0]=p;
 }
-void UpdateBlink(int p) {
+void UpdatePole(int p) {
 int blinkMask=3;
 switch (state[p]) {
 case 0:
@@ -1095,7 +1095,7 @@ if ((frameCounter&blinkMask)==0) {
 AnimFrame[p]+=32;
 }
 }
-void SpawnCoinBlock(int p) {
+void SpawnPoleBeam(int p) {
 posX[p]=0;
 posY[p]=0;
 spriteKind[p]=41;
@@ -1106,7 +1106,7 @@ scoreValue[p]=0;
 state[p]=SpawnArgs[0];
 TemplateId[p]=14593;
 }
-void UpdateMushroomSpawn(int p) {
+void UpdatePoleBeam(int p) {
 int owner=state[p];
 int offsetY;
 int timerValue;
@@ -1157,7 +1157,7 @@ AnimFrame[p]=0;
 }
 }
 }
-void SpawnLevelStart(int p) {
+void SpawnSwayer(int p) {
 posX[p]=0-512;
 posY[p]=SpawnArgs[0];
 spriteKind[p]=14;
@@ -1172,7 +1172,7 @@ ExtraA[p]=SpawnArgs[1]-1;
 TemplateId[p]=16384;
 activeSlot=p;
 }
-void UpdateSway(int p) {
+void UpdateSwayer(int p) {
 switch (state[p]) {
 case 0:
 posX[p]+=80;
@@ -1212,7 +1212,7 @@ AnimFrame[p]+=32;
 AnimFrame[p]=0;
 }
 }
-void SpawnBonusStar(int p) {
+void SpawnWakingStar(int p) {
 posX[p]=10240;
 posY[p]=SpawnArgs[0];
 spriteKind[p]=18;

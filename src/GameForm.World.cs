@@ -145,13 +145,13 @@ namespace Arcade
                     switch (command)
                     {
                     case 256:
-                        this.SpawnPlayer(this.currentSlot);
+                        this.SpawnTitleLogo(this.currentSlot);
                         break;
                     case 512:
                         this.SpawnMissile(this.currentSlot);
                         break;
                     case 768:
-                        this.SpawnLaser(this.currentSlot);
+                        this.SpawnCrosser(this.currentSlot);
                         break;
                     case 1024:
                         this.SpawnRoller(this.currentSlot);
@@ -172,37 +172,37 @@ namespace Arcade
                         this.SpawnTurret(this.currentSlot);
                         break;
                     case 4096:
-                        this.SpawnBoss(this.currentSlot);
+                        this.SpawnFighter(this.currentSlot);
                         break;
                     case 4352:
                         this.SpawnCapsule(this.currentSlot);
                         break;
                     case 4608:
-                        this.SpawnBonus(this.currentSlot);
+                        this.SpawnDrainer(this.currentSlot);
                         break;
                     case 4864:
-                        this.SpawnBullet(this.currentSlot);
+                        this.SpawnBouncer(this.currentSlot);
                         break;
                     case 5120:
-                        this.SpawnWithPattern(this.currentSlot);
+                        this.SpawnStraightFlyer(this.currentSlot);
                         break;
                     case 5376:
-                        this.SpawnAimed(this.currentSlot);
+                        this.SpawnSteerer(this.currentSlot);
                         break;
                     case 5632:
-                        this.SpawnPowerUp(this.currentSlot);
+                        this.SpawnChainLink(this.currentSlot);
                         break;
                     case 5888:
                         this.SpawnRocket(this.currentSlot);
                         break;
                     case 6144:
-                        this.SpawnBossCore(this.currentSlot);
+                        this.SpawnCore(this.currentSlot);
                         break;
                     case 6145:
                         this.SpawnMine(this.currentSlot);
                         break;
                     case 6400:
-                        this.SpawnSwarm(this.currentSlot);
+                        this.SpawnPatrol(this.currentSlot);
                         break;
                     case 8192:
                         this.SpawnSweeper(this.currentSlot);
@@ -217,43 +217,43 @@ namespace Arcade
                         this.SpawnMiniBoss(this.currentSlot);
                         break;
                     case 8960:
-                        this.InitStage(this.currentSlot);
+                        this.SpawnBoss(this.currentSlot);
                         break;
                     case 8961:
-                        this.SpawnRaider(this.currentSlot);
+                        this.SpawnBossGun(this.currentSlot);
                         break;
                     case 8962:
-                        this.SpawnShield(this.currentSlot);
+                        this.SpawnBossCannon(this.currentSlot);
                         break;
                     case 8963:
-                        this.SpawnSpark(this.currentSlot);
+                        this.SpawnBossSpark(this.currentSlot);
                         break;
                     case 8964:
-                        this.SpawnDecoy(this.currentSlot);
+                        this.SpawnBossBeam(this.currentSlot);
                         break;
                     case 8965:
-                        this.SpawnMirror(this.currentSlot);
+                        this.SpawnBossDrone(this.currentSlot);
                         break;
                     case 9216:
-                        this.ResetSlot(this.currentSlot);
+                        this.SpawnBonusStage(this.currentSlot);
                         break;
                     case 9217:
-                        this.SpawnBackdrop(this.currentSlot);
+                        this.SpawnBonusTarget(this.currentSlot);
                         break;
                     case 9472:
-                        this.SpawnGoomba(this.currentSlot);
+                        this.SpawnWalker(this.currentSlot);
                         break;
                     case 9728:
-                        this.SpawnBlockDebris(this.currentSlot);
+                        this.SpawnTerrain(this.currentSlot);
                         break;
                     case 9984:
-                        this.SpawnPowerUp2(this.currentSlot);
+                        this.SpawnHangingGun(this.currentSlot);
                         break;
                     case 10240:
-                        this.SpawnStarter(this.currentSlot);
+                        this.SpawnGrower(this.currentSlot);
                         break;
                     case 10496:
-                        this.SpawnPiranha(this.currentSlot);
+                        this.SpawnColumn(this.currentSlot);
                         break;
                     case 12288:
                         this.SpawnFireball(this.currentSlot);
@@ -262,52 +262,52 @@ namespace Arcade
                         this.SpawnCloud(this.currentSlot);
                         break;
                     case 12800:
-                        this.SpawnFlag(this.currentSlot);
+                        this.SpawnMirror(this.currentSlot);
                         break;
                     case 12801:
-                        this.CopySpriteSlot(this.currentSlot);
+                        this.SpawnMirrorItem(this.currentSlot);
                         break;
                     case 13056:
-                        this.SpawnPlayer2(this.currentSlot);
+                        this.SpawnOrbitHub(this.currentSlot);
                         break;
                     case 13057:
-                        this.SpawnTurtle(this.currentSlot);
+                        this.SpawnOrbiter(this.currentSlot);
                         break;
                     case 13312:
-                        this.SpawnBlock(this.currentSlot);
+                        this.SpawnLaserWall(this.currentSlot);
                         break;
                     case 13313:
-                        this.SpawnStar(this.currentSlot);
+                        this.SpawnWrapStar(this.currentSlot);
                         break;
                     case 13568:
-                        this.SpawnCheep(this.currentSlot);
+                        this.SpawnSentry(this.currentSlot);
                         break;
                     case 13824:
                         this.SpawnPlatform(this.currentSlot);
                         break;
                     case 14080:
-                        this.SpawnBulletBill(this.currentSlot);
+                        this.SpawnHopper(this.currentSlot);
                         break;
                     case 14336:
-                        this.SpawnHammer(this.currentSlot);
+                        this.SpawnSweepBeam(this.currentSlot);
                         break;
                     case 14337:
-                        this.SpawnShell(this.currentSlot);
+                        this.SpawnPanelCell(this.currentSlot);
                         break;
                     case 14592:
-                        this.SpawnGoalPole(this.currentSlot);
+                        this.SpawnPole(this.currentSlot);
                         break;
                     case 14593:
-                        this.SpawnCoinBlock(this.currentSlot);
+                        this.SpawnPoleBeam(this.currentSlot);
                         break;
                     case 16384:
-                        this.SpawnLevelStart(this.currentSlot);
+                        this.SpawnSwayer(this.currentSlot);
                         break;
                     case 16640:
-                        this.SpawnBonusStar(this.currentSlot);
+                        this.SpawnWakingStar(this.currentSlot);
                         break;
                     case 16896:
-                        this.SpawnPlayerShot(this.currentSlot);
+                        this.SpawnJaw(this.currentSlot);
                         break;
                     case 17152:
                         this.SpawnLinearEnemy(this.currentSlot);
@@ -316,46 +316,46 @@ namespace Arcade
                         this.SpawnWaveEnemy(this.currentSlot);
                         break;
                     case 17664:
-                        this.SpawnSwarmLeader(this.currentSlot);
+                        this.SpawnSpiralGun(this.currentSlot);
                         break;
                     case 17920:
-                        this.SpawnEnemyRow(this.currentSlot);
+                        this.SpawnGapWall(this.currentSlot);
                         break;
                     case 18176:
-                        this.SpawnStageController(this.currentSlot);
+                        this.SpawnFinalBoss(this.currentSlot);
                         break;
                     case 18177:
-                        this.SpawnFollower(this.currentSlot);
+                        this.SpawnFinalBossPanel(this.currentSlot);
                         break;
                     case 18178:
-                        this.SpawnTurretMount(this.currentSlot);
+                        this.SpawnFinalBossBeam(this.currentSlot);
                         break;
                     case 18179:
-                        this.SpawnMarker(this.currentSlot);
+                        this.SpawnFinalBossFront(this.currentSlot);
                         break;
                     case 18180:
-                        this.SpawnGuidedShell(this.currentSlot);
+                        this.SpawnFinalBossGun(this.currentSlot);
                         break;
                     case 18181:
                         this.SpawnBeacon(this.currentSlot);
                         break;
                     case 18432:
-                        this.SpawnPlayerShip(this.currentSlot);
+                        this.SpawnEndingShip(this.currentSlot);
                         break;
                     case 18433:
                         this.SpawnDebris(this.currentSlot);
                         break;
                     case 18434:
-                        this.SpawnEnemyWave(this.currentSlot);
+                        this.SpawnStreak(this.currentSlot);
                         break;
                     case 18688:
-                        this.SpawnStar2(this.currentSlot);
+                        this.SpawnTally(this.currentSlot);
                         break;
                     case 38912:
-                        this.SpawnShadow(this.currentSlot);
+                        this.SpawnEnemyBullet(this.currentSlot);
                         break;
                     case 38913:
-                        this.SpawnSideGun(this.currentSlot);
+                        this.SpawnEnemyBeam(this.currentSlot);
                         break;
                     }
 
@@ -461,13 +461,13 @@ namespace Arcade
                     switch (this.TemplateId[slot])
                     {
                     case 256:
-                        this.UpdatePlayer(slot);
+                        this.UpdateTitleLogo(slot);
                         break;
                     case 512:
                         this.UpdateMissile(slot);
                         break;
                     case 768:
-                        this.UpdateLaser(slot);
+                        this.UpdateCrosser(slot);
                         break;
                     case 1024:
                         this.UpdateRoller(slot);
@@ -488,193 +488,193 @@ namespace Arcade
                         this.UpdateTurret(slot);
                         break;
                     case 4096:
-                        this.UpdateBoss(slot);
+                        this.UpdateFighter(slot);
                         break;
                     case 4352:
                         this.UpdateCapsule(slot);
                         break;
                     case 4608:
-                        this.UpdateChase(slot);
+                        this.UpdateDrainer(slot);
                         break;
                     case 4864:
-                        this.UpdateAcceleration(slot);
+                        this.UpdateBouncer(slot);
                         break;
                     case 5120:
-                        this.UpdateFireShot(slot);
+                        this.UpdateStraightFlyer(slot);
                         break;
                     case 5376:
-                        this.UpdateStream(slot);
+                        this.UpdateSteerer(slot);
                         break;
                     case 5632:
-                        this.UpdateTrailSegment(slot);
+                        this.UpdateChainLink(slot);
                         break;
                     case 5888:
-                        this.UpdateDiveAttack(slot);
+                        this.UpdateRocket(slot);
                         break;
                     case 6144:
-                        this.UpdateTurret2(slot);
+                        this.UpdateCore(slot);
                         break;
                     case 6145:
-                        this.UpdateLinkedFollower(slot);
+                        this.UpdateMine(slot);
                         break;
                     case 6400:
                         this.UpdatePatrol(slot);
                         break;
                     case 8192:
-                        this.UpdateBlinker(slot);
+                        this.UpdateSweeper(slot);
                         break;
                     case 8193:
-                        this.UpdateGuardianAttack(slot);
+                        this.UpdateGuardian(slot);
                         break;
                     case 8448:
-                        this.UpdateSpread(slot);
+                        this.UpdateWallTurret(slot);
                         break;
                     case 8704:
-                        this.UpdateSlide(slot);
+                        this.UpdateMiniBoss(slot);
                         break;
                     case 8960:
-                        this.UpdateBossController(slot);
+                        this.UpdateBoss(slot);
                         break;
                     case 8961:
-                        this.UpdateSatellite(slot);
+                        this.UpdateBossGun(slot);
                         break;
                     case 8962:
-                        this.UpdateShieldOrbit(slot);
+                        this.UpdateBossCannon(slot);
                         break;
                     case 8963:
-                        this.UpdateSparkSpin(slot);
+                        this.UpdateBossSpark(slot);
                         break;
                     case 8964:
-                        this.UpdateDecoyAim(slot);
+                        this.UpdateBossBeam(slot);
                         break;
                     case 8965:
-                        this.UpdateMirrorCopy(slot);
+                        this.UpdateBossDrone(slot);
                         break;
                     case 9216:
-                        this.UpdateStageIntro(slot);
+                        this.UpdateBonusStage(slot);
                         break;
                     case 9217:
-                        this.UpdateKoopa(slot);
+                        this.UpdateBonusTarget(slot);
                         break;
                     case 9472:
-                        this.UpdateShellTimer(slot);
+                        this.UpdateWalker(slot);
                         break;
                     case 9728:
-                        this.DriftUp(slot);
+                        this.UpdateTerrain(slot);
                         break;
                     case 9984:
-                        this.UpdateFallingItem(slot);
+                        this.UpdateHangingGun(slot);
                         break;
                     case 10240:
-                        this.UpdateMushroomRise(slot);
+                        this.UpdateGrower(slot);
                         break;
                     case 10496:
-                        this.ScrollSpriteLeft(slot);
+                        this.UpdateColumn(slot);
                         break;
                     case 12288:
-                        this.UpdateSpinner2(slot);
+                        this.UpdateFireball(slot);
                         break;
                     case 12544:
-                        this.UpdateBossHop(slot);
+                        this.UpdateCloud(slot);
                         break;
                     case 12800:
-                        this.UpdateFlagSlide(slot);
+                        this.UpdateMirror(slot);
                         break;
                     case 12801:
-                        this.UpdateCarryingSprite(slot);
+                        this.UpdateMirrorItem(slot);
                         break;
                     case 13056:
-                        this.UpdateBounceEnemy(slot);
+                        this.UpdateOrbitHub(slot);
                         break;
                     case 13057:
-                        this.UpdateOrbitSprite(slot);
+                        this.UpdateOrbiter(slot);
                         break;
                     case 13312:
-                        this.UpdateTargetingSprite(slot);
+                        this.UpdateLaserWall(slot);
                         break;
                     case 13313:
-                        this.UpdateBubble(slot);
+                        this.UpdateWrapStar(slot);
                         break;
                     case 13568:
-                        this.UpdatePipeEntry(slot);
+                        this.UpdateSentry(slot);
                         break;
                     case 13824:
-                        this.UpdateLiftPlatform(slot);
+                        this.UpdatePlatform(slot);
                         break;
                     case 14080:
-                        this.UpdateSpring(slot);
+                        this.UpdateHopper(slot);
                         break;
                     case 14336:
-                        this.DrawLaserBeam(slot);
+                        this.UpdateSweepBeam(slot);
                         break;
                     case 14337:
-                        this.UpdateFollower(slot);
+                        this.UpdatePanelCell(slot);
                         break;
                     case 14592:
-                        this.UpdateBlink(slot);
+                        this.UpdatePole(slot);
                         break;
                     case 14593:
-                        this.UpdateMushroomSpawn(slot);
+                        this.UpdatePoleBeam(slot);
                         break;
                     case 16384:
-                        this.UpdateSway(slot);
+                        this.UpdateSwayer(slot);
                         break;
                     case 16640:
-                        this.UpdateHitFlash(slot);
+                        this.UpdateWakingStar(slot);
                         break;
                     case 16896:
-                        this.UpdateWobble(slot);
+                        this.UpdateJaw(slot);
                         break;
                     case 17152:
                         this.UpdateLinearEnemy(slot);
                         break;
                     case 17408:
-                        this.UpdateBouncingEnemy(slot);
+                        this.UpdateWaveEnemy(slot);
                         break;
                     case 17664:
-                        this.UpdateSpiralShooter(slot);
+                        this.UpdateSpiralGun(slot);
                         break;
                     case 17920:
-                        this.UpdateDiveAttack2(slot);
+                        this.UpdateGapWall(slot);
                         break;
                     case 18176:
-                        this.UpdateBossBattle(slot);
+                        this.UpdateFinalBoss(slot);
                         break;
                     case 18177:
-                        this.UpdateFollowerMotion(slot);
+                        this.UpdateFinalBossPanel(slot);
                         break;
                     case 18178:
-                        this.UpdateAttachedPart(slot);
+                        this.UpdateFinalBossBeam(slot);
                         break;
                     case 18179:
-                        this.UpdateAttachedGun(slot);
+                        this.UpdateFinalBossFront(slot);
                         break;
                     case 18180:
-                        this.UpdateSpreadShot(slot);
+                        this.UpdateFinalBossGun(slot);
                         break;
                     case 18181:
                         this.UpdateBeacon(slot);
                         break;
                     case 18432:
-                        this.UpdateShotTrail(slot);
+                        this.UpdateEndingShip(slot);
                         break;
                     case 18433:
                         this.UpdateDebris(slot);
                         break;
                     case 18434:
-                        this.UpdateSpinner3(slot);
+                        this.UpdateStreak(slot);
                         break;
                     case 18688:
-                        this.UpdateScoreDisplay(slot);
+                        this.UpdateTally(slot);
                         break;
                     case 38912:
-                        this.UpdateHomingMissile(slot);
+                        this.UpdateEnemyBullet(slot);
                         break;
                     case 38913:
-                        this.UpdateSideGun(slot);
+                        this.UpdateEnemyBeam(slot);
                         break;
                     case 39168:
-                        this.UpdateExplosionFrames(slot);
+                        this.UpdateExplosion(slot);
                         break;
                     }
 
@@ -718,7 +718,7 @@ namespace Arcade
         /// Places the slot-256 object at 320,72 pixels. A Health of -1 keeps it out of damage
         /// handling.
         /// </summary>
-        private void SpawnPlayer(int slot)
+        private void SpawnTitleLogo(int slot)
         {
             this.PlaySoundEffect(9, 9);
             this.posX[slot] = 5120;
@@ -737,7 +737,7 @@ namespace Arcade
         /// A three-stage sequence driven by bit 0 of inputFlags. The bit is cleared when it is
         /// read, so one press counts as one trigger.
         /// </summary>
-        private void UpdatePlayer(int slot)
+        private void UpdateTitleLogo(int slot)
         {
             int trigger;
             bool cond = (this.inputFlags & 1) == 0;
@@ -863,7 +863,7 @@ namespace Arcade
         /// Param, taken from SpawnArgs[1], sets both the vertical direction and the animation
         /// direction. Its sign matters, and its size scales both.
         /// </summary>
-        private void SpawnLaser(int slot)
+        private void SpawnCrosser(int slot)
         {
             this.posX[slot] = 10240;
             this.posY[slot] = this.SpawnArgs[0];
@@ -878,7 +878,7 @@ namespace Arcade
             this.activeSlot = slot;
         }
 
-        private void UpdateLaser(int slot)
+        private void UpdateCrosser(int slot)
         {
             bool cond;
             int animMask = 1;
@@ -928,7 +928,7 @@ namespace Arcade
 
                 break;
             case 2:
-                // During the return leg the animation mask is 0, so the laser animates every frame
+                // During the return leg the animation mask is 0, so the crosser animates every frame
                 // instead of every other frame.
                 animMask = 0;
                 this.posX[slot] += 160;
@@ -1454,7 +1454,7 @@ namespace Arcade
         /// Enters from the left edge at 10 pixels per frame. Param (SpawnArgs[1]) sets the vertical
         /// direction.
         /// </summary>
-        private void SpawnBoss(int slot)
+        private void SpawnFighter(int slot)
         {
             this.posX[slot] = -512;
             this.posY[slot] = this.SpawnArgs[0];
@@ -1469,7 +1469,7 @@ namespace Arcade
             this.activeSlot = slot;
         }
 
-        private void UpdateBoss(int slot)
+        private void UpdateFighter(int slot)
         {
             int frame;
 
@@ -1533,7 +1533,7 @@ namespace Arcade
 
             this.posX[slot] += this.state[slot];
             // Vertical speed grows as horizontal speed falls. At a state of 160 it is 0, and at 0
-            // it is 160 times Param, so the boss curves into a U-turn.
+            // it is 160 times Param, so the fighter curves into a U-turn.
             this.posY[slot] += (160 - Math.Abs(this.state[slot])) * this.Param[slot];
             this.AnimFrame[slot] = frame;
 
@@ -1617,7 +1617,7 @@ namespace Arcade
         /// A Health of -1 keeps this object out of damage. It is worth no points and does not set
         /// activeSlot.
         /// </summary>
-        private void SpawnBonus(int slot)
+        private void SpawnDrainer(int slot)
         {
             this.posX[slot] = 10240;
             this.posY[slot] = this.SpawnArgs[0];

@@ -79,7 +79,7 @@ namespace Arcade.Tests
                 game["laserGauge"] = 316;
                 SpawnMissile(game, 10, 2752, 4000);
                 game["activeSlot"] = 10;
-                game.Call("SpawnShadow", 11);
+                game.Call("SpawnEnemyBullet", 11);
                 for (var i = 0; i < 40 && game["laserStage"] == 0; i++)
                     game.Frames();
                 Assert.Equal(1, game["laserStage"]);

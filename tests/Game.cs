@@ -75,7 +75,7 @@ namespace Arcade.Tests
         /// <summary>Clears the field and runs the script from the given row.</summary>
         public void Jump(int row)
         {
-            Call("ResetParticles");
+            Call("ResetPool");
             this["scriptRow"] = row;
         }
 

@@ -19,7 +19,7 @@ namespace Arcade.Tests
             using (var game = new Game())
             {
                 game.Frames();
-                game.Call("ResetParticles");
+                game.Call("ResetPool");
                 game.Array("SpawnArgs")[0] = 1024;
                 game.Set("script", new int[,] { { 0x200, 5, 1 }, { 0x200, 5, 1 }, { 0, -1, 0 }, { 8, 1, 0 }, { 65535, 0, 0 } });
                 game.Frames(3);
