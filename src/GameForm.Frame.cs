@@ -10,7 +10,7 @@ namespace Arcade
         {
             // The deadline is taken before any update or drawing work, so the time spent updating
             // counts toward the 30 ms frame.
-            var ti = Environment.TickCount + 30;
+            var deadline = Environment.TickCount + 30;
             // Sets the last played sound index to 25, which is never a valid buffer index (buffers
             // run 0 to 24). The next effect therefore starts without the interrupt flag unless its
             // priority is above the stored one.
@@ -148,7 +148,7 @@ namespace Arcade
             // ms just ends without waiting.
             do
                 System.Threading.Thread.Sleep(1);
-            while (Environment.TickCount < ti);
+            while (Environment.TickCount < deadline);
         }
 
         void ReleaseSounds()
@@ -203,65 +203,65 @@ namespace Arcade
             // 630..639.
             if (mirrorWidth > 0)
             {
-                var bm = backBuffer.Clone(new Rectangle(640 - mirrorWidth * 2 - 4, 0, mirrorWidth, 320), backBuffer.PixelFormat);
-                bm.RotateFlip(RotateFlipType.RotateNoneFlipX);
-                e.Graphics.DrawImage(bm, 640 - mirrorWidth, 0, mirrorWidth, 320);
-                bm.Dispose();
+                var strip = backBuffer.Clone(new Rectangle(640 - mirrorWidth * 2 - 4, 0, mirrorWidth, 320), backBuffer.PixelFormat);
+                strip.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                e.Graphics.DrawImage(strip, 640 - mirrorWidth, 0, mirrorWidth, 320);
+                strip.Dispose();
             }
         }
 
-        void DrawShadowedText(string s, int x, int y, Color rgb, Color rgb2)
+        void DrawShadowedText(string text, int x, int y, Color color, Color shadowColor)
         {
-            using (var shadow = new SolidBrush(rgb2))
-            using (var brush = new SolidBrush(rgb))
+            using (var shadow = new SolidBrush(shadowColor))
+            using (var brush = new SolidBrush(color))
             {
-                Canvas.DrawString(s, labelFont, shadow, x + 1, y + 1);
-                Canvas.DrawString(s, labelFont, brush, x, y);
+                Canvas.DrawString(text, labelFont, shadow, x + 1, y + 1);
+                Canvas.DrawString(text, labelFont, brush, x, y);
             }
         }
 
-        void DrawCenteredText(string s, int y, Color rgb, Color rgb2)
+        void DrawCenteredText(string text, int y, Color color, Color shadowColor)
         {
             using (var sf = new StringFormat() { Alignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces })
-            using (var shadow = new SolidBrush(rgb2))
-            using (var brush = new SolidBrush(rgb))
+            using (var shadow = new SolidBrush(shadowColor))
+            using (var brush = new SolidBrush(color))
             {
-                Canvas.DrawString(s, labelFont, shadow, new RectangleF(1, y + 1, 640, 20), sf);
-                Canvas.DrawString(s, labelFont, brush, new RectangleF(0, y, 640, 20), sf);
+                Canvas.DrawString(text, labelFont, shadow, new RectangleF(1, y + 1, 640, 20), sf);
+                Canvas.DrawString(text, labelFont, brush, new RectangleF(0, y, 640, 20), sf);
             }
         }
 
-        void DrawSpriteLayer(int[] a0, int[] a1, int[] a2, int[] a3, int[] a4, int a5, int a6)
+        void DrawSpriteLayer(int[] x, int[] y, int[] image, int[] width, int[] frame, int first, int last)
         {
-            for (var i = a6; i >= a5; i--)
+            for (var i = last; i >= first; i--)
             {
                 // Slot kind -1 marks an empty slot. Positions are stored in sixteenths of a pixel,
-                // so /16 gives screen pixels. The sprite frame is the column strip starting at a4
-                // with width a3.
-                if (a2[i] != -1)
-                    Canvas.DrawImage(sprites[a2[i]], a0[i] / 16, a1[i] / 16, new Rectangle(a4[i], 0, a3[i], sprites[a2[i]].Height), GraphicsUnit.Pixel);
+                // so /16 gives screen pixels. The sprite frame is the column strip starting at
+                // frame[i] with width width[i].
+                if (image[i] != -1)
+                    Canvas.DrawImage(sprites[image[i]], x[i] / 16, y[i] / 16, new Rectangle(frame[i], 0, width[i], sprites[image[i]].Height), GraphicsUnit.Pixel);
             }
         }
 
-        void PlaySoundEffect(int a0, int a1)
+        void PlaySoundEffect(int sound, int priority)
         {
-            var wm = 5;
+            var flags = 5;
             // Flags 5 are taken as SND_ASYNC|SND_MEMORY. 0x10 (SND_NOSTOP) is added when the same
             // sound repeats or the new priority is higher than the current one; in either case a
             // playing sound is not cut off. The stored sound and priority change only when
             // playback actually starts.
-            if (a0 == lastSound || a1 > lastPriority) wm |= 0x10;
-            if (PlaySound(soundBuffers[a0].AddrOfPinnedObject(), IntPtr.Zero, wm))
+            if (sound == lastSound || priority > lastPriority) flags |= 0x10;
+            if (PlaySound(soundBuffers[sound].AddrOfPinnedObject(), IntPtr.Zero, flags))
             {
-                lastSound = a0;
-                lastPriority = a1;
+                lastSound = sound;
+                lastPriority = priority;
             }
         }
 
-        int RandomRange(int a0, int a1)
+        int RandomRange(int min, int max)
         {
             // Inclusive on both ends: RandomRange(2, 38) returns one of 37 values from 2 to 38.
-            return random.Next(a1 - a0 + 1) + a0;
+            return random.Next(max - min + 1) + min;
         }
 
         void DrawMessage()
@@ -312,35 +312,35 @@ namespace Arcade
 
         void DrawHud()
         {
-            string s;
+            string text;
             // While the score is at or above the high score, the high score follows it and is
             // shown as HIGH in yellow.
             if (highScore <= score)
             {
                 highScore = score;
-                s = $"{highScore}";
-                DrawShadowedText("HIGH  " + s.PadLeft(8), 126, 285, Color.Yellow, Color.Red);
+                text = $"{highScore}";
+                DrawShadowedText("HIGH  " + text.PadLeft(8), 126, 285, Color.Yellow, Color.Red);
             }
             else
             {
-                s = $"{score}";
-                DrawShadowedText("SCORE " + s.PadLeft(8), 126, 285, Color.White, Color.Navy);
+                text = $"{score}";
+                DrawShadowedText("SCORE " + text.PadLeft(8), 126, 285, Color.White, Color.Navy);
             }
-            s = $"{lives}";
-            DrawShadowedText("LEFT " + s.PadLeft(2), 439, 285, Color.White, Color.Navy);
-            // r cycles 0..248 in steps of 8 every 32 frames. It drives the pulsing gauge colors.
-            var r = (frameCounter & 31) * 8;
-            Color c;
+            text = $"{lives}";
+            DrawShadowedText("LEFT " + text.PadLeft(2), 439, 285, Color.White, Color.Navy);
+            // pulse cycles 0..248 in steps of 8 every 32 frames. It drives the pulsing gauge colors.
+            var pulse = (frameCounter & 31) * 8;
+            Color color;
             if (laserStage == 0)
-                c = Color.Gold;
+                color = Color.Gold;
             else
-                c = Color.FromArgb(0, 248 - r, 255);
+                color = Color.FromArgb(0, 248 - pulse, 255);
             Canvas.DrawRectangle(Pens.Navy, 191, 305, 319, 10);
             if (laserStage == 1)
-                using (var flash = new SolidBrush(Color.FromArgb(255, 255, r)))
+                using (var flash = new SolidBrush(Color.FromArgb(255, 255, pulse)))
                     Canvas.FillRectangle(flash, 190, 304, 320, 11);
             // laserGauge is the gauge fill width in pixels, ranging from 0 to 320.
-            using (var fill = new SolidBrush(c))
+            using (var fill = new SolidBrush(color))
                 Canvas.FillRectangle(fill, 190, 304, laserGauge, 11);
             Canvas.DrawRectangle(Pens.White, 190, 304, 319, 10);
             if (laserStage <= 1)
@@ -478,7 +478,7 @@ namespace Arcade
 
         void UpdateShip()
         {
-            int pc, r2, a1, a2, cy;
+            int shade, jitter, optionX, optionY, blink;
             // Phase entry code runs once per phase change: the new phase is written with bit
             // 0x8000 set and the bit is cleared here. It resets the ship and option sprites first.
             if ((shipPhase & 0x8000) != 0)
@@ -512,23 +512,23 @@ namespace Arcade
                 pressFrames = 0;
             if (invulnerableTime > 0)
                 invulnerableTime--;
-            pc = 0;
+            shade = 0;
             switch (shipPhase)
             {
                 case 0: break;
                 case 1:
-                    pc = 0;
-                    if (pressFrames > 0) { shipPhase = 0x8002; pc = 255; }
+                    shade = 0;
+                    if (pressFrames > 0) { shipPhase = 0x8002; shade = 255; }
                     if (optionSpread > 0) optionSpread--;
                     // Phases 1 and 2 switch to phase 10 (destroyed) once invulnerableTime has run
                     // out and something has hit the ship.
                     if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
                     AnchorX[0] = spreadTable[optionSpread, 0];
                     // The XOR with the table's column 3 sets the trail brightness for this row.
-                    pc ^= spreadTable[optionSpread, 3];
+                    shade ^= spreadTable[optionSpread, 3];
                     break;
                 case 2:
-                    pc = 255;
+                    shade = 255;
                     if (pressFrames > 0)
                         playerSpeed = 7;
                     if (optionSpread < 8)
@@ -541,12 +541,12 @@ namespace Arcade
                         {
                             PlaySoundEffect(23, 24);
                             shipPhase = 0x8001;
-                            pc = 0;
+                            shade = 0;
                         }
                     }
                     if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
                     AnchorX[0] = spreadTable[optionSpread, 0];
-                    pc ^= spreadTable[optionSpread, 3];
+                    shade ^= spreadTable[optionSpread, 3];
                     break;
                 case 3:
                     if (invulnerableTime == 0) invulnerableTime = 2;
@@ -554,12 +554,12 @@ namespace Arcade
                     // laser fires. For example, 8 becomes 2, then 0.
                     optionSpread >>= 2;
                     if (recoilTime > 0)
-                        r2 = 8;
+                        jitter = 8;
                     else
-                        r2 = 1;
+                        jitter = 1;
                     // While the laser fires the ship jitters on alternate frames, by 8 px during
                     // recoil and by 1 px otherwise.
-                    AnchorX[0] = spreadTable[optionSpread, 0] - (frameCounter & 1) * r2 * 16;
+                    AnchorX[0] = spreadTable[optionSpread, 0] - (frameCounter & 1) * jitter * 16;
                     break;
                 case 4:
                     AnchorX[0] += 512;
@@ -634,33 +634,33 @@ namespace Arcade
                     }
                     break;
             }
-            trailShade = pc;
-            a1 = spreadTable[optionSpread, 1];
-            a2 = spreadTable[optionSpread, 2];
-            cy = frameCounter >> 1 & 1;
+            trailShade = shade;
+            optionX = spreadTable[optionSpread, 1];
+            optionY = spreadTable[optionSpread, 2];
+            blink = frameCounter >> 1 & 1;
             if (ImageIndex[0] == 4)
             {
                 AnchorY[0] = 2304;
                 if ((invulnerableTime & 1) == 0)
-                    ImageFrame[0] = cy * 48;
+                    ImageFrame[0] = blink * 48;
                 else
                     ImageFrame[0] = 96;
             }
             if (ImageIndex[1] == 5)
             {
-                AnchorX[1] = AnchorX[0] + a1;
-                AnchorY[1] = AnchorY[0] + a2;
+                AnchorX[1] = AnchorX[0] + optionX;
+                AnchorY[1] = AnchorY[0] + optionY;
                 if (AnchorHit[1] == -1)
-                    ImageFrame[1] = cy * 32;
+                    ImageFrame[1] = blink * 32;
                 else
                     ImageFrame[1] = 64;
             }
             if (ImageIndex[2] == 5)
             {
-                AnchorX[2] = AnchorX[0] + a1;
-                AnchorY[2] = AnchorY[0] - a2;
+                AnchorX[2] = AnchorX[0] + optionX;
+                AnchorY[2] = AnchorY[0] - optionY;
                 if (AnchorHit[2] == -1)
-                    ImageFrame[2] = (cy + 3) * 32;
+                    ImageFrame[2] = (blink + 3) * 32;
                 else
                     ImageFrame[2] = 160;
             }
@@ -682,34 +682,34 @@ namespace Arcade
 
         void UpdateShots()
         {
-            for (var cy = 3; cy <= 11; cy++)
+            for (var i = 3; i <= 11; i++)
             {
-                int a3 = AnchorHit[cy];
-                if (ImageIndex[cy] == 10) ImageIndex[cy] = -1;
-                if (ImageIndex[cy] == 6)
+                int hit = AnchorHit[i];
+                if (ImageIndex[i] == 10) ImageIndex[i] = -1;
+                if (ImageIndex[i] == 6)
                 {
-                    if (a3 == -1)
+                    if (hit == -1)
                     {
-                        AnchorX[cy] += 16 * 28;
-                        ImageFrame[cy] = 16 * 3;
-                        if (AnchorX[cy] > 10240) ImageIndex[cy] = -1;
+                        AnchorX[i] += 16 * 28;
+                        ImageFrame[i] = 16 * 3;
+                        if (AnchorX[i] > 10240) ImageIndex[i] = -1;
                     }
                     else
                     {
                         // A linked particle whose Health lies between 10 and 99999 makes the shot
                         // bounce off with a random kick. Otherwise the shot is sent off screen. In
                         // both cases it becomes a one-frame spark, kind 10.
-                        if (Health[a3] > 10 && Health[a3] < 99999)
+                        if (Health[hit] > 10 && Health[hit] < 99999)
                         {
                             PlaySoundEffect(18, 18);
-                            AnchorX[cy] += RandomRange(24, 32) * 16;
-                            AnchorY[cy] -= RandomRange(4, 12) * 16;
+                            AnchorX[i] += RandomRange(24, 32) * 16;
+                            AnchorY[i] -= RandomRange(4, 12) * 16;
                         }
                         else
-                            AnchorX[cy] = 10240;
-                        ImageIndex[cy] = 10;
-                        ImageWidth[cy] = 24;
-                        ImageFrame[cy] = 0;
+                            AnchorX[i] = 10240;
+                        ImageIndex[i] = 10;
+                        ImageWidth[i] = 24;
+                        ImageFrame[i] = 0;
                     }
                 }
             }
@@ -719,16 +719,16 @@ namespace Arcade
                 // button auto-fires every 4 frames until pressFrames caps at 20.
                 if ((pressFrames & 3) == 1)
                 {
-                    for (var cy = 3; cy <= 7; cy++)
+                    for (var i = 3; i <= 7; i++)
                     {
-                        if (ImageIndex[cy] == -1)
+                        if (ImageIndex[i] == -1)
                         {
                             PlaySoundEffect(24, 24);
-                            AnchorX[cy] = AnchorX[0] + 16 * 48;
-                            AnchorY[cy] = AnchorY[0] + 16 * 12;
-                            ImageIndex[cy] = 6;
-                            ImageWidth[cy] = 48;
-                            ImageFrame[cy] = 0;
+                            AnchorX[i] = AnchorX[0] + 16 * 48;
+                            AnchorY[i] = AnchorY[0] + 16 * 12;
+                            ImageIndex[i] = 6;
+                            ImageWidth[i] = 48;
+                            ImageFrame[i] = 0;
                             break;
                         }
                     }
@@ -737,27 +737,27 @@ namespace Arcade
                 // spread out (optionSpread > 0). Each option has two slots.
                 if (pressFrames == 1 && optionSpread > 0)
                 {
-                    for (var cy = 8; cy <= 9; cy++)
+                    for (var i = 8; i <= 9; i++)
                     {
-                        if (ImageIndex[cy] == -1)
+                        if (ImageIndex[i] == -1)
                         {
-                            AnchorX[cy] = AnchorX[1] + 32 * 16;
-                            AnchorY[cy] = AnchorY[1] + 16 * 12;
-                            ImageIndex[cy] = 6;
-                            ImageWidth[cy] = 48;
-                            ImageFrame[cy] = 0;
+                            AnchorX[i] = AnchorX[1] + 32 * 16;
+                            AnchorY[i] = AnchorY[1] + 16 * 12;
+                            ImageIndex[i] = 6;
+                            ImageWidth[i] = 48;
+                            ImageFrame[i] = 0;
                             break;
                         }
                     }
-                    for (var cy = 10; cy <= 11; cy++)
+                    for (var i = 10; i <= 11; i++)
                     {
-                        if (ImageIndex[cy] == -1)
+                        if (ImageIndex[i] == -1)
                         {
-                            AnchorX[cy] = AnchorX[2] + 32 * 16;
-                            AnchorY[cy] = AnchorY[2] + 16 * 12;
-                            ImageIndex[cy] = 6;
-                            ImageWidth[cy] = 48;
-                            ImageFrame[cy] = 0;
+                            AnchorX[i] = AnchorX[2] + 32 * 16;
+                            AnchorY[i] = AnchorY[2] + 16 * 12;
+                            ImageIndex[i] = 6;
+                            ImageWidth[i] = 48;
+                            ImageFrame[i] = 0;
                             break;
                         }
                     }
@@ -767,22 +767,22 @@ namespace Arcade
 
         void UpdateLaser()
         {
-            var e2 = 0;
+            var caught = 0;
             if (AnchorHit[1] != -1)
-                e2++;
+                caught++;
             if (AnchorHit[2] != -1)
-                e2++;
+                caught++;
             // Laser sprites 12-14 are cleared every frame and are redrawn only by the current
             // stage.
             ImageIndex[12] = ImageIndex[13] = ImageIndex[14] = -1;
             switch (laserStage)
             {
                 case 0:
-                    if (e2 > 0)
+                    if (caught > 0)
                     {
                         // Each attached option adds 5 px of charge per frame. A full 320 px gauge
                         // moves to stage 1.
-                        laserGauge += e2 * 5;
+                        laserGauge += caught * 5;
                         if (laserGauge >= 320)
                         {
                             PlaySoundEffect(15, 15);
@@ -794,7 +794,7 @@ namespace Arcade
                     }
                     break;
                 case 1:
-                    if (e2 > 0) PlaySoundEffect(22, 24);
+                    if (caught > 0) PlaySoundEffect(22, 24);
                     if (pressFrames > 0 && shipPhase == 2)
                     {
                         laserGauge += 10;
@@ -819,7 +819,7 @@ namespace Arcade
                     ImageIndex[13] = 7;
                     ImageWidth[13] = 64;
                     ImageFrame[13] = 64 - ImageFrame[12];
-                    if (e2 > 0) PlaySoundEffect(22, 24);
+                    if (caught > 0) PlaySoundEffect(22, 24);
                     // Releasing the button in stage 2 fires the laser. This puts the ship in phase
                     // 3 and starts the gauge drain.
                     if (pressFrames == 0 && shipPhase == 2)
@@ -833,28 +833,28 @@ namespace Arcade
                 case 3:
                     if (pressFrames == 1 && recoilTime == 0)
                         recoilTime = 8;
-                    int r2, r3;
+                    int shake, drain;
                     if (recoilTime > 0)
                     {
                         recoilTime--;
-                        r2 = 16 * 8;
-                        r3 = frameCounter & 1;
+                        shake = 16 * 8;
+                        drain = frameCounter & 1;
                     }
                     else
                     {
-                        r2 = 16 * 2;
-                        r3 = 4;
+                        shake = 16 * 2;
+                        drain = 4;
                     }
-                    // The beam sits at 112 px and shakes by r2/16 px on odd frames: 8 px during
+                    // The beam sits at 112 px and shakes by shake/16 px on odd frames: 8 px during
                     // the 8-frame recoil and 2 px otherwise.
-                    AnchorX[14] = (16 * (112 + ((frameCounter & 1) * r2 >> 4)));
+                    AnchorX[14] = (16 * (112 + ((frameCounter & 1) * shake >> 4)));
                     AnchorY[14] = 0;
                     ImageIndex[14] = 8;
                     ImageWidth[14] = 16 * 33;
                     ImageFrame[14] = 0;
                     // The gauge drains 4 px per frame, or 0 or 1 px during recoil, so the beam
                     // lasts about 80 frames.
-                    laserGauge -= r3;
+                    laserGauge -= drain;
                     if (laserGauge <= 0)
                     {
                         laserStage = 4;

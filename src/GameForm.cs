@@ -234,11 +234,11 @@ namespace Arcade
         public static void Main()
         {
             // 二重起動防止
-            Mutex mu = new Mutex(false, "METAL CLAP");
+            Mutex mutex = new Mutex(false, "METAL CLAP");
             // A zero timeout makes this a non-blocking test: if another process already owns the
             // named mutex, this returns false at once and Main falls through without opening a
             // window, so only the first copy runs.
-            if (mu.WaitOne(0, false))
+            if (mutex.WaitOne(0, false))
             {
                 GameForm form = new GameForm();
                 // Show rather than ShowDialog returns at once, letting the loop below take over
@@ -264,11 +264,11 @@ namespace Arcade
             // Keeps the mutex object reachable until this point; without it the collector could
             // finalize the mutex while the game loop runs, releasing the name and letting a second
             // copy start.
-            GC.KeepAlive(mu);
+            GC.KeepAlive(mutex);
             // Closing the handle here also frees the name for the next launch; when WaitOne
             // failed, this only drops this process's handle and leaves the owner's mutex
             // untouched.
-            mu.Close();
+            mutex.Close();
         }
     }
 }
