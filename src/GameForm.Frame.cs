@@ -41,7 +41,7 @@ namespace Arcade
                 if ((inputFlags & 2) != 0)
                 {
                     inputFlags &= ~2;
-                    Text = $"METAL CLAP  [PAUSE]";
+                    Text = AppName + "  [PAUSE]";
                     gameMode = 2;
                 }
                 else
@@ -74,7 +74,7 @@ namespace Arcade
                 if ((inputFlags & 2) != 0)
                 {
                     inputFlags &= ~2;
-                    Text = $"METAL CLAP";
+                    Text = AppName;
                     gameMode = 1;
                 }
             }
@@ -131,7 +131,7 @@ namespace Arcade
                 // Darkens the frozen playfield with a 144/255-alpha black overlay behind the
                 // continue text.
                 using (var shade = new SolidBrush(Color.FromArgb(144, Color.Black)))
-                    Canvas.FillRectangle(shade, 0, 0, 640, 320);
+                    Canvas.FillRectangle(shade, 0, 0, WindowWidth, WindowHeight);
                 DrawMessage();
                 DrawHud();
                 Refresh();
@@ -153,7 +153,7 @@ namespace Arcade
 
         void ReleaseSounds()
         {
-            PlaySound(IntPtr.Zero, IntPtr.Zero, 0);
+            PlaySound(IntPtr.Zero, IntPtr.Zero, SND_SYNC);
             for (var i = 0; i < 25; i++) soundBuffers[i].Free();
         }
 
@@ -196,16 +196,16 @@ namespace Arcade
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            e.Graphics.DrawImage(backBuffer, 0, 0, 640, 320);
+            e.Graphics.DrawImage(backBuffer, 0, 0, WindowWidth, WindowHeight);
             // A nonzero mirrorWidth mirrors a strip of width mirrorWidth, copied from just left
             // of the right edge, into the rightmost mirrorWidth pixels. The source starts at x =
             // 640 - 2*mirrorWidth - 4. For example, mirrorWidth 10 copies x 616..625 into x
             // 630..639.
             if (mirrorWidth > 0)
             {
-                var strip = backBuffer.Clone(new Rectangle(640 - mirrorWidth * 2 - 4, 0, mirrorWidth, 320), backBuffer.PixelFormat);
+                var strip = backBuffer.Clone(new Rectangle(WindowWidth - mirrorWidth * 2 - 4, 0, mirrorWidth, WindowHeight), backBuffer.PixelFormat);
                 strip.RotateFlip(RotateFlipType.RotateNoneFlipX);
-                e.Graphics.DrawImage(strip, 640 - mirrorWidth, 0, mirrorWidth, 320);
+                e.Graphics.DrawImage(strip, WindowWidth - mirrorWidth, 0, mirrorWidth, WindowHeight);
                 strip.Dispose();
             }
         }
@@ -226,8 +226,8 @@ namespace Arcade
             using (var shadow = new SolidBrush(shadowColor))
             using (var brush = new SolidBrush(color))
             {
-                Canvas.DrawString(text, labelFont, shadow, new RectangleF(1, y + 1, 640, 20), sf);
-                Canvas.DrawString(text, labelFont, brush, new RectangleF(0, y, 640, 20), sf);
+                Canvas.DrawString(text, labelFont, shadow, new RectangleF(1, y + 1, WindowWidth, 20), sf);
+                Canvas.DrawString(text, labelFont, brush, new RectangleF(0, y, WindowWidth, 20), sf);
             }
         }
 
@@ -245,12 +245,11 @@ namespace Arcade
 
         void PlaySoundEffect(int sound, int priority)
         {
-            var flags = 5;
-            // Flags 5 are taken as SND_ASYNC|SND_MEMORY. 0x10 (SND_NOSTOP) is added when the same
-            // sound repeats or the new priority is higher than the current one; in either case a
-            // playing sound is not cut off. The stored sound and priority change only when
-            // playback actually starts.
-            if (sound == lastSound || priority > lastPriority) flags |= 0x10;
+            var flags = SND_ASYNC | SND_MEMORY;
+            // SND_NOSTOP is added when the same sound repeats or the new priority is higher than
+            // the current one; in either case a playing sound is not cut off. The stored sound
+            // and priority change only when playback actually starts.
+            if (sound == lastSound || priority > lastPriority) flags |= SND_NOSTOP;
             if (PlaySound(soundBuffers[sound].AddrOfPinnedObject(), IntPtr.Zero, flags))
             {
                 lastSound = sound;
@@ -459,7 +458,7 @@ namespace Arcade
                 var g = (backgroundParams[0] & 0xff00) >> 8;
                 var b = backgroundParams[0] & 0xff;
                 using (var backdrop = new SolidBrush(Color.FromArgb(r, g, b)))
-                    Canvas.FillRectangle(backdrop, 0, 0, 640, 320);
+                    Canvas.FillRectangle(backdrop, 0, 0, WindowWidth, WindowHeight);
             }
         }
 

@@ -94,7 +94,7 @@ namespace Arcade
             ClientSize = new Size(WindowWidth, WindowHeight);
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
-            Text = AppMutexName;
+            Text = AppName;
             backBuffer = new Bitmap(WindowWidth, WindowHeight);
             Canvas = Graphics.FromImage(backBuffer);
             labelFont = new Font(FontFamily.GenericMonospace, 16.5f, FontStyle.Bold, GraphicsUnit.Pixel);
@@ -117,7 +117,7 @@ namespace Arcade
                 // A star that has left at the left edge comes back in at the right edge.
                 backgroundX[i] -= backgroundParams[0];
                 if (backgroundX[i] < 0)
-                    backgroundX[i] += 640 * 16;
+                    backgroundX[i] += WindowWidth * 16;
             }
         }
     }

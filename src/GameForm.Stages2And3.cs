@@ -448,8 +448,8 @@ namespace Arcade
                 startY = posY[parent];
                 // Degrees to radians, then 72 pixels times 16 gives position units. For example,
                 // 90 degrees points straight down, 1152 units below the parent.
-                endX = (int)(Math.Cos((double)angle * 3.141592653589793 / 180.0) * (double)radius * 16.0);
-                endY = (int)(Math.Sin((double)angle * 3.141592653589793 / 180.0) * (double)radius * 16.0);
+                endX = (int)(Math.Cos(angle * Math.PI / 180.0) * radius * 16.0);
+                endY = (int)(Math.Sin(angle * Math.PI / 180.0) * radius * 16.0);
                 endX += startX;
                 endY += startY;
                 cond = endX <= 10240;

@@ -408,7 +408,7 @@ posX[slot]-=32;
 }
 // Mirror X sets the mirrored strip width. For example, X 9600 gives 640 - 600 - 4 = 36, and it is clamped at
 // 0.
-mirrorWidth=640-posX[slot]/16-4;
+mirrorWidth=WindowWidth-posX[slot]/16-4;
 if (mirrorWidth<0) {
 mirrorWidth=0;
 }

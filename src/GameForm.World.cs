@@ -693,7 +693,7 @@ namespace Arcade
                         // HitWidth is used as the on-screen width and the sprite image height as
                         // the height. The object is dropped once it is fully past any edge of the
                         // 640x320 field.
-                        cond = screenX + this.HitWidth[slot] < 0 || screenX > 640 || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > 320;
+                        cond = screenX + this.HitWidth[slot] < 0 || screenX > WindowWidth || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > WindowHeight;
 
                         if (cond)
                         {
@@ -1175,8 +1175,8 @@ namespace Arcade
                     angle = 225 - this.Param[slot] * 15;
 
                     this.activeSlot = slot;
-                    this.ShotDeltaX = (int)(Math.Cos((double)angle * Math.PI / 180.0) * 8.0 * 16.0);
-                    this.ShotDeltaY = (int)(Math.Sin((double)angle * Math.PI / 180.0) * 8.0 * 16.0);
+                    this.ShotDeltaX = (int)(Math.Cos(angle * Math.PI / 180.0) * 8.0 * 16.0);
+                    this.ShotDeltaY = (int)(Math.Sin(angle * Math.PI / 180.0) * 8.0 * 16.0);
                 }
                 else
                 {

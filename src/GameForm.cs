@@ -9,20 +9,20 @@ namespace Arcade
     public partial class GameForm : Form
     {
         /// <summary>
-        /// Values 0, 1, 4, 8, 16 and 8192 are distinct bits, so they can be combined with bitwise
-        /// OR into one flags value.
+        /// PlaySound flags. All but SND_SYNC (0) are distinct bits, so they can be combined with
+        /// bitwise OR into one flags value.
         /// </summary>
-        private const int Setting001 = 0;
-        private const int Setting002 = 1;
-        private const int Setting003 = 4;
-        private const int Setting004 = 8;
-        private const int Setting005 = 16;
-        private const int Setting006 = 8192;
+        private const int SND_SYNC = 0;
+        private const int SND_ASYNC = 1;
+        private const int SND_MEMORY = 4;
+        private const int SND_LOOP = 8;
+        private const int SND_NOSTOP = 16;
+        private const int SND_NOWAIT = 8192;
         /// <summary>
-        /// Must match the literal passed to the Mutex constructor in Main, which repeats the name
-        /// instead of using this constant.
+        /// The window title, and the name of the mutex in Main that keeps a second copy from
+        /// starting.
         /// </summary>
-        private const string AppMutexName = "METAL CLAP";
+        private const string AppName = "METAL CLAP";
         /// <summary>
         /// Width and height of the game window in pixels.
         /// </summary>
@@ -234,7 +234,7 @@ namespace Arcade
         public static void Main()
         {
             // 二重起動防止
-            Mutex mutex = new Mutex(false, "METAL CLAP");
+            Mutex mutex = new Mutex(false, AppName);
             // A zero timeout makes this a non-blocking test: if another process already owns the
             // named mutex, this returns false at once and Main falls through without opening a
             // window, so only the first copy runs.
