@@ -20,8 +20,7 @@ namespace Arcade
             int hits;
             // Frame 64 shows for 2 of every 64 frames (counter & 63 equal to 0 or 1), otherwise
             // frame 0. Contact below overrides this.
-            bool cond = (frameCounter & 63) > 1;
-            if (!cond)
+            if ((frameCounter & 63) <= 1)
             {
                 AnimFrame[slot] = 64;
             }
@@ -37,45 +36,37 @@ namespace Arcade
             otherX = AnchorX[1] / 16;
             otherY = AnchorY[1] / 16;
             // Overlap test in whole pixels: a 32-pixel box at the anchor, shrunk by 2 on each
-            // side, against this 64-pixel box. Written as !(x && y && z) || !w, so cond is false
-            // only when all four bounds overlap.
-            cond = !(otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY) || !(otherY + 2 < selfY + 64);
-            if (!cond)
+            // side, against this 64-pixel box; it counts only when all four bounds overlap.
+            if (otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY && otherY + 2 < selfY + 64)
             {
                 hits++;
             }
             otherX = AnchorX[2] / 16;
             otherY = AnchorY[2] / 16;
-            cond = !(otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY) || !(otherY + 2 < selfY + 64);
-            if (!cond)
+            if (otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY && otherY + 2 < selfY + 64)
             {
                 hits++;
             }
-            cond = hits <= 0;
-            if (!cond)
+            if (hits > 0)
             {
                 // The first frame that sees laserStage == 1 switches it to 0 and refills
                 // laserGauge to 320. The check below then runs in that same frame, so the first
                 // drain happens at once.
-                cond = !(laserStage == 1);
-                if (!cond)
+                if (laserStage == 1)
                 {
                     laserStage = 0;
                     laserGauge = 320;
                 }
-                cond = !(laserStage == 0);
-                if (!cond)
+                if (laserStage == 0)
                 {
                     // Drains 2 per overlapping anchor per frame: with both anchors touching, 320
                     // empties in 80 frames. It is clamped at 0 and never goes negative.
                     laserGauge -= hits * 2;
-                    cond = laserGauge > 0;
-                    if (!cond)
+                    if (laserGauge <= 0)
                     {
                         laserGauge = 0;
                     }
-                    cond = !((frameCounter & 1) == 0);
-                    if (!cond)
+                    if ((frameCounter & 1) == 0)
                     {
                         AnimFrame[slot] = 128;
                     }
@@ -83,8 +74,7 @@ namespace Arcade
                     {
                         AnimFrame[slot] = 192;
                     }
-                    cond = !((frameCounter & 3) == 0);
-                    if (!cond)
+                    if ((frameCounter & 3) == 0)
                     {
                         PlaySoundEffect(22, 22);
                     }
@@ -117,54 +107,45 @@ namespace Arcade
         {
             posX[slot] -= 64;
             posY[slot] += state[slot];
-            bool cond = posY[slot] > 896;
-            if (!cond)
+            if (posY[slot] <= 896)
             {
-                cond = state[slot] >= 160;
-                if (!cond)
+                if (state[slot] < 160)
                 {
                     state[slot] += 16;
                 }
             }
             else
             {
-                cond = posY[slot] < 3712;
-                if (!cond)
+                if (posY[slot] >= 3712)
                 {
-                    cond = state[slot] <= -160;
-                    if (!cond)
+                    if (state[slot] > -160)
                     {
                         state[slot] -= 16;
                     }
                 }
             }
-            cond = !((frameCounter & 1) == 0);
-            if (!cond)
+            if ((frameCounter & 1) == 0)
             {
                 // Param sets the spin direction. The frame steps by 32 within 0 to 160 and wraps
                 // at either end.
                 AnimFrame[slot] += Param[slot] * 32;
-                cond = AnimFrame[slot] >= 0;
-                if (!cond)
+                if (AnimFrame[slot] < 0)
                 {
                     AnimFrame[slot] = 160;
                 }
                 else
                 {
-                    cond = AnimFrame[slot] <= 160;
-                    if (!cond)
+                    if (AnimFrame[slot] > 160)
                     {
                         AnimFrame[slot] = 0;
                     }
                 }
             }
-            cond = !((frameCounter & 7) == 0);
-            if (!cond)
+            if ((frameCounter & 7) == 0)
             {
                 // Aims only while x is at least 3840 (240 pixels), so it stops aiming once near
                 // the left side.
-                cond = posX[slot] < 3840;
-                if (!cond)
+                if (posX[slot] >= 3840)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -296,16 +277,13 @@ namespace Arcade
             posX[slot] += state[slot];
             posY[slot] += Param[slot];
             AnimFrame[slot] = ExtraA[slot];
-            bool cond = (frameCounter & 3) > 1;
-            if (!cond)
+            if ((frameCounter & 3) <= 1)
             {
                 AnimFrame[slot] += 32;
             }
-            cond = !((frameCounter & 3) == 0);
-            if (!cond)
+            if ((frameCounter & 3) == 0)
             {
-                cond = posX[slot] < 6400;
-                if (!cond)
+                if (posX[slot] >= 6400)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -320,15 +298,13 @@ namespace Arcade
         {
             int deltaY;
             int frame;
-            bool cond = SpawnArgs[1] >= 0;
-            if (!cond)
+            if (SpawnArgs[1] < 0)
             {
                 deltaY = 32;
             }
             else
             {
-                cond = SpawnArgs[1] <= 4608;
-                if (!cond)
+                if (SpawnArgs[1] > 4608)
                 {
                     deltaY = -32;
                 }
@@ -337,15 +313,13 @@ namespace Arcade
                     deltaY = 0;
                 }
             }
-            cond = SpawnArgs[1] >= 1792;
-            if (!cond)
+            if (SpawnArgs[1] < 1792)
             {
                 frame = 128;
             }
             else
             {
-                cond = SpawnArgs[1] <= 2816;
-                if (!cond)
+                if (SpawnArgs[1] > 2816)
                 {
                     frame = 64;
                 }
@@ -372,16 +346,13 @@ namespace Arcade
             posX[slot] -= 64;
             posY[slot] += state[slot];
             AnimFrame[slot] = Param[slot];
-            bool cond = (frameCounter & 3) > 1;
-            if (!cond)
+            if ((frameCounter & 3) <= 1)
             {
                 AnimFrame[slot] += 32;
             }
-            cond = !((frameCounter & 15) == 0);
-            if (!cond)
+            if ((frameCounter & 15) == 0)
             {
-                cond = posX[slot] < 6400;
-                if (!cond)
+                if (posX[slot] >= 6400)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -421,22 +392,19 @@ namespace Arcade
             int startY;
             int endX;
             int endY;
-            bool cond = !(state[slot] == 0);
-            if (!cond)
+            if (state[slot] == 0)
             {
                 parent = -1;
             }
             else
             {
                 parent = slot - 1;
-                cond = TemplateId[parent] == 5632;
-                if (!cond)
+                if (TemplateId[parent] != 5632)
                 {
                     parent = -1;
                 }
             }
-            cond = !(parent == -1);
-            if (!cond)
+            if (parent == -1)
             {
                 posX[slot] -= 32;
             }
@@ -452,8 +420,7 @@ namespace Arcade
                 endY = (int)(Math.Sin(angle * Math.PI / 180.0) * radius * 16.0);
                 endX += startX;
                 endY += startY;
-                cond = endX <= 10240;
-                if (!cond)
+                if (endX > 10240)
                 {
                     endX = 10240;
                 }
@@ -482,22 +449,18 @@ namespace Arcade
                     Canvas.DrawLine(pen, startX, startY, endX, endY);
                 // The angle swings toward 90 degrees (straight down) by 1 every other frame. Each
                 // frame HitBy is set, it is knocked back by 40, not below 0.
-                cond = !((frameCounter & 1) == 0);
-                if (!cond)
+                if ((frameCounter & 1) == 0)
                 {
                     Param[slot]++;
-                    cond = Param[slot] <= 90;
-                    if (!cond)
+                    if (Param[slot] > 90)
                     {
                         Param[slot] = 90;
                     }
                 }
-                cond = HitBy[slot] == -1;
-                if (!cond)
+                if (HitBy[slot] != -1)
                 {
                     Param[slot] -= 40;
-                    cond = Param[slot] >= 0;
-                    if (!cond)
+                    if (Param[slot] < 0)
                     {
                         Param[slot] = 0;
                     }
@@ -539,17 +502,14 @@ namespace Arcade
         /// </summary>
         private void UpdateRocket(int slot)
         {
-            bool cond;
             switch (state[slot])
             {
                 case 0:
                     posY[slot] += Param[slot];
-                    cond = ExtraA[slot] <= 0;
-                    if (!cond)
+                    if (ExtraA[slot] > 0)
                     {
                         ExtraA[slot]--;
-                        cond = !((frameCounter & 7) == 0);
-                        if (!cond)
+                        if ((frameCounter & 7) == 0)
                         {
                             AimAtTarget(0, slot);
                         }
@@ -563,19 +523,16 @@ namespace Arcade
                     break;
                 case 1:
                     posX[slot] += Param[slot];
-                    cond = Param[slot] <= -384;
-                    if (!cond)
+                    if (Param[slot] > -384)
                     {
                         Param[slot] -= 16;
                     }
 
                     break;
             }
-            cond = !((frameCounter & 1) == 0);
-            if (!cond)
+            if ((frameCounter & 1) == 0)
             {
-                cond = AnimFrame[slot] >= 40;
-                if (!cond)
+                if (AnimFrame[slot] < 40)
                 {
                     AnimFrame[slot] += 40;
                 }
@@ -602,15 +559,13 @@ namespace Arcade
         private void UpdateCore(int slot)
         {
             posX[slot] -= 32;
-            bool cond = posY[slot] >= -64 && !(posY[slot] > 3648);
-            if (!cond)
+            if (posY[slot] < -64 || posY[slot] > 3648)
             {
                 AnimFrame[slot] = 0;
             }
             else
             {
-                cond = (frameCounter & 31) > 15;
-                if (!cond)
+                if ((frameCounter & 31) <= 15)
                 {
                     AnimFrame[slot] = 32;
                 }
@@ -642,25 +597,21 @@ namespace Arcade
         private void UpdateMine(int slot)
         {
             int leader = state[slot];
-            bool cond = leader == -1;
-            if (!cond)
+            if (leader != -1)
             {
                 posX[slot] -= 32;
-                cond = !(Health[leader] == -1);
-                if (!cond)
+                if (Health[leader] == -1)
                 {
                     state[slot] = -1;
                 }
             }
             else
             {
-                cond = !(HitBy[slot] == -1);
-                if (!cond)
+                if (HitBy[slot] == -1)
                 {
                     posX[slot] -= 16;
                 }
-                cond = posY[slot] >= 1792;
-                if (!cond)
+                if (posY[slot] < 1792)
                 {
                     posY[slot] += 8;
                 }
@@ -694,16 +645,13 @@ namespace Arcade
         private void UpdatePatrol(int slot)
         {
             int frame = 0;
-            bool cond;
             switch (state[slot])
             {
                 case 0:
                     posX[slot] -= 128;
-                    cond = posX[slot] > Param[slot];
-                    if (!cond)
+                    if (posX[slot] <= Param[slot])
                     {
-                        cond = posY[slot] >= 2304;
-                        if (!cond)
+                        if (posY[slot] < 2304)
                         {
                             Param[slot] = 128;
                         }
@@ -713,11 +661,9 @@ namespace Arcade
                         }
                         state[slot] += 1;
                     }
-                    cond = !((frameCounter & 7) == 0);
-                    if (!cond)
+                    if ((frameCounter & 7) == 0)
                     {
-                        cond = posX[slot] < 3840;
-                        if (!cond)
+                        if (posX[slot] >= 3840)
                         {
                             AimAtTarget(0, slot);
                         }
@@ -733,8 +679,7 @@ namespace Arcade
                 case 6:
                 case 7:
                     state[slot]++;
-                    cond = Param[slot] >= 0;
-                    if (!cond)
+                    if (Param[slot] < 0)
                     {
                         frame = 64;
                     }
@@ -749,8 +694,7 @@ namespace Arcade
                 case 11:
                 case 12:
                     state[slot]++;
-                    cond = Param[slot] >= 0;
-                    if (!cond)
+                    if (Param[slot] < 0)
                     {
                         frame = 128;
                     }
@@ -761,8 +705,7 @@ namespace Arcade
                     break;
                 default:
                     posY[slot] += Param[slot];
-                    cond = Param[slot] >= 0;
-                    if (!cond)
+                    if (Param[slot] < 0)
                     {
                         frame = 128;
                     }
@@ -774,8 +717,7 @@ namespace Arcade
             }
             // Adds 32 on 2 of every 4 frames for a two-frame flicker over whichever base frame was
             // chosen.
-            cond = (frameCounter & 3) > 1;
-            if (!cond)
+            if ((frameCounter & 3) <= 1)
             {
                 frame += 32;
             }
@@ -804,15 +746,12 @@ namespace Arcade
         /// </summary>
         private void UpdateSweeper(int slot)
         {
-            bool cond = state[slot] >= 200;
-            if (!cond)
+            if (state[slot] < 200)
             {
                 state[slot]++;
-                cond = !(state[slot] == 100);
-                if (!cond)
+                if (state[slot] == 100)
                 {
-                    cond = posX[slot] < 3840;
-                    if (!cond)
+                    if (posX[slot] >= 3840)
                     {
                         AimAtTarget(0, slot);
                     }
@@ -823,11 +762,9 @@ namespace Arcade
                 state[slot] = 0;
                 posX[slot] -= 512;
             }
-            cond = !((frameCounter & 1) == 0);
-            if (!cond)
+            if ((frameCounter & 1) == 0)
             {
-                cond = AnimFrame[slot] >= 32;
-                if (!cond)
+                if (AnimFrame[slot] < 32)
                 {
                     AnimFrame[slot] += 32;
                 }
@@ -858,21 +795,17 @@ namespace Arcade
         /// </summary>
         private void UpdateGuardian(int slot)
         {
-            bool cond = !(pressFrames == 1);
-            if (!cond)
+            if (pressFrames == 1)
             {
-                cond = state[slot] <= 0;
-                if (!cond)
+                if (state[slot] > 0)
                 {
                     state[slot]--;
                 }
             }
-            cond = !(state[slot] == 0);
-            if (!cond)
+            if (state[slot] == 0)
             {
                 posY[slot] += 80;
-                cond = AnimFrame[slot] >= 224;
-                if (!cond)
+                if (AnimFrame[slot] < 224)
                 {
                     AnimFrame[slot] += 32;
                 }
@@ -883,8 +816,7 @@ namespace Arcade
             }
             else
             {
-                cond = activeCount > 2;
-                if (!cond)
+                if (activeCount <= 2)
                 {
                     posX[slot] = 99999;
                 }
@@ -911,8 +843,7 @@ namespace Arcade
         private void UpdateWallTurret(int slot)
         {
             int frame;
-            bool cond = posX[slot] >= 512;
-            if (!cond)
+            if (posX[slot] < 512)
             {
                 posX[slot] += 16;
                 posY[slot] = AnchorY[state[slot]];
@@ -923,8 +854,7 @@ namespace Arcade
                 posX[slot] += 128;
                 frame = 32;
             }
-            cond = (frameCounter & 7) <= 1;
-            if (!cond)
+            if ((frameCounter & 7) > 1)
             {
                 frame = 0;
             }
@@ -952,8 +882,7 @@ namespace Arcade
         {
             int speed;
             int frame;
-            bool cond = Health[slot] >= 20;
-            if (!cond)
+            if (Health[slot] < 20)
             {
                 speed = 64;
                 frame = 128;
@@ -963,8 +892,7 @@ namespace Arcade
                 speed = 256;
                 frame = 64;
             }
-            cond = (frameCounter & 7) <= 1;
-            if (!cond)
+            if ((frameCounter & 7) > 1)
             {
                 frame = 0;
             }
@@ -1007,12 +935,10 @@ namespace Arcade
             // Defaults to the current health. States 0 and 1 override it, 0 to hide the bar and a
             // growing value to animate the fill.
             int barLength = Health[slot];
-            bool cond;
             switch (state[slot])
             {
                 case 0:
-                    cond = ExtraA[slot] <= 7936;
-                    if (!cond)
+                    if (ExtraA[slot] > 7936)
                     {
                         ExtraA[slot] -= 32;
                     }
@@ -1027,12 +953,10 @@ namespace Arcade
                     // Stage 1 lasts while the boss creeps from 7936 to 8192 in steps of 4, which
                     // is 64 frames. The bar gains 8 per frame up to 320, so it is full after 40
                     // frames.
-                    cond = ExtraA[slot] >= 8192;
-                    if (!cond)
+                    if (ExtraA[slot] < 8192)
                     {
                         ExtraA[slot] += 4;
-                        cond = Param[slot] >= 320;
-                        if (!cond)
+                        if (Param[slot] < 320)
                         {
                             Param[slot] += 8;
                         }
@@ -1052,8 +976,7 @@ namespace Arcade
                     }
                     break;
                 case 2:
-                    cond = ExtraB[slot] <= 1152;
-                    if (!cond)
+                    if (ExtraB[slot] > 1152)
                     {
                         ExtraB[slot] -= 32;
                     }
@@ -1063,8 +986,7 @@ namespace Arcade
                     }
                     break;
                 case 3:
-                    cond = ExtraB[slot] >= 3712;
-                    if (!cond)
+                    if (ExtraB[slot] < 3712)
                     {
                         ExtraB[slot] += 32;
                     }
@@ -1074,11 +996,9 @@ namespace Arcade
                     }
                     // Each frame pressFrames is 1 while the boss is moving down counts toward an
                     // attack. After 15 such frames it stops for 80 frames (state 4).
-                    cond = !(pressFrames == 1);
-                    if (!cond)
+                    if (pressFrames == 1)
                     {
-                        cond = Param[slot] >= 15;
-                        if (!cond)
+                        if (Param[slot] < 15)
                         {
                             Param[slot]++;
                         }
@@ -1090,8 +1010,7 @@ namespace Arcade
                     }
                     break;
                 case 4:
-                    cond = Param[slot] <= 0;
-                    if (!cond)
+                    if (Param[slot] > 0)
                     {
                         Param[slot]--;
                     }
@@ -1100,8 +1019,7 @@ namespace Arcade
                         // After the pause it dashes toward the farther edge: the lower edge if it
                         // is in the upper half (2432 or less), otherwise the upper edge. Dashes
                         // move 64 per frame, twice the bobbing speed.
-                        cond = ExtraB[slot] <= 2432;
-                        if (!cond)
+                        if (ExtraB[slot] > 2432)
                         {
                             state[slot] = 5;
                         }
@@ -1113,8 +1031,7 @@ namespace Arcade
                     }
                     break;
                 case 5:
-                    cond = ExtraB[slot] <= 1152;
-                    if (!cond)
+                    if (ExtraB[slot] > 1152)
                     {
                         ExtraB[slot] -= 64;
                     }
@@ -1124,8 +1041,7 @@ namespace Arcade
                     }
                     break;
                 case 6:
-                    cond = ExtraB[slot] >= 3712;
-                    if (!cond)
+                    if (ExtraB[slot] < 3712)
                     {
                         ExtraB[slot] += 64;
                     }
@@ -1139,15 +1055,12 @@ namespace Arcade
                     // 6400 the body is moved far past the right edge.
                     ExtraA[slot] += 8;
                     ExtraB[slot] += 32;
-                    cond = ExtraB[slot] >= 6400;
-                    if (!cond)
+                    if (ExtraB[slot] < 6400)
                     {
                         posX[slot] -= 192;
-                        cond = !((frameCounter & 1) == 0);
-                        if (!cond)
+                        if ((frameCounter & 1) == 0)
                         {
-                            cond = AnimFrame[slot] >= 96;
-                            if (!cond)
+                            if (AnimFrame[slot] < 96)
                             {
                                 AnimFrame[slot] += 32;
                             }
@@ -1162,13 +1075,11 @@ namespace Arcade
                                 posX[slot] = ExtraA[slot] + RandomRange(-64, 16) * 16;
                                 posY[slot] = ExtraB[slot] + RandomRange(-40, 24) * 16;
                                 AnimFrame[slot] = 0;
-                                cond = posX[slot] <= 10112;
-                                if (!cond)
+                                if (posX[slot] > 10112)
                                 {
                                     posX[slot] = 10112;
                                 }
-                                cond = posY[slot] <= 4992;
-                                if (!cond)
+                                if (posY[slot] > 4992)
                                 {
                                     posY[slot] = 4992;
                                 }
@@ -1181,20 +1092,17 @@ namespace Arcade
                     }
                     break;
             }
-            cond = state[slot] > 6;
-            if (!cond)
+            if (state[slot] <= 6)
             {
                 posX[slot] = ExtraA[slot];
                 posY[slot] = ExtraB[slot];
-                cond = posX[slot] <= 10240;
-                if (!cond)
+                if (posX[slot] > 10240)
                 {
                     posX[slot] = 10240;
                 }
                 // At 10 health or less it scores, switches to the explosion sprite and marks Health
                 // = -1. The parts linked to this slot watch for state 7 to follow.
-                cond = Health[slot] > 10;
-                if (!cond)
+                if (Health[slot] <= 10)
                 {
                     AddScore(scoreValue[slot]);
                     spriteKind[slot] = 51;
@@ -1204,8 +1112,7 @@ namespace Arcade
                     state[slot] = 7;
                 }
             }
-            cond = barLength <= 0;
-            if (!cond)
+            if (barLength > 0)
             {
                 // Precedence makes this ((frameCounter << 3) & 255) ^ 255, a brightness falling
                 // from 255 in steps of 8 and repeating every 32 frames. For example, a counter of
@@ -1213,8 +1120,7 @@ namespace Arcade
                 shade = frameCounter << 3 & 255 ^ 255;
                 // Above 80 health the bar pulses between yellow and white. At 80 or below it
                 // pulses between red and yellow.
-                cond = barLength <= 80;
-                if (!cond)
+                if (barLength > 80)
                 {
                     barColor = Color.FromArgb(255, 255, shade);
                 }
@@ -1274,36 +1180,30 @@ namespace Arcade
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 256;
             posY[slot] = ExtraB[owner] + Param[slot];
-            bool cond = posX[slot] <= 10240;
-            if (!cond)
+            if (posX[slot] > 10240)
             {
                 posX[slot] = 10240;
             }
             // Health 99999 acts as invulnerable during the boss's entry. The first frame the owner
             // reaches state 2 or later, it drops to 640, once.
-            cond = state[owner] < 2;
-            if (!cond)
+            if (state[owner] >= 2)
             {
-                cond = !(Health[slot] == 99999);
-                if (!cond)
+                if (Health[slot] == 99999)
                 {
                     Health[slot] = 640;
                 }
             }
-            cond = !(state[owner] == 3);
-            if (!cond)
+            if (state[owner] == 3)
             {
                 // Fires only in state 3. ExtraA is its phase (0 or 7), so the two parts fire on
                 // different frames of each 16-frame cycle.
-                cond = !((frameCounter & 15) == ExtraA[slot]);
-                if (!cond)
+                if ((frameCounter & 15) == ExtraA[slot])
                 {
                     activeSlot = slot;
                 }
             }
             // Any owner state of 7 or more marks this part destroyed along with the boss.
-            cond = state[owner] < 7;
-            if (!cond)
+            if (state[owner] >= 7)
             {
                 Health[slot] = -1;
             }
@@ -1332,16 +1232,13 @@ namespace Arcade
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 2048;
             posY[slot] = ExtraB[owner] - 896;
-            bool cond = posX[slot] <= 10240;
-            if (!cond)
+            if (posX[slot] > 10240)
             {
                 posX[slot] = 10240;
             }
-            cond = !(state[owner] == 2);
-            if (!cond)
+            if (state[owner] == 2)
             {
-                cond = !(pressFrames == 1);
-                if (!cond)
+                if (pressFrames == 1)
                 {
                     activeSlot = slot;
                     ShotDeltaX = -224;
@@ -1372,16 +1269,13 @@ namespace Arcade
             int owner = state[slot];
             posX[slot] = ExtraA[owner] + 1024;
             posY[slot] = ExtraB[owner] - 384;
-            bool cond = posX[slot] <= 10240;
-            if (!cond)
+            if (posX[slot] > 10240)
             {
                 posX[slot] = 10240;
             }
-            cond = !((frameCounter & 1) == 0);
-            if (!cond)
+            if ((frameCounter & 1) == 0)
             {
-                cond = AnimFrame[slot] >= 16;
-                if (!cond)
+                if (AnimFrame[slot] < 16)
                 {
                     AnimFrame[slot] += 16;
                 }
@@ -1390,8 +1284,7 @@ namespace Arcade
                     AnimFrame[slot] = 0;
                 }
             }
-            cond = state[owner] < 7;
-            if (!cond)
+            if (state[owner] >= 7)
             {
                 posX[slot] = 99999;
             }
@@ -1421,43 +1314,36 @@ namespace Arcade
             int beamY;
             int beamX;
             int width;
-            bool cond = state[owner] < 4 || state[owner] > 6;
-            if (!cond)
+            if (state[owner] >= 4 && state[owner] <= 6)
             {
-                cond = Param[slot] <= 0;
-                if (!cond)
+                if (Param[slot] > 0)
                 {
                     Param[slot]--;
                 }
                 // The beam appears once the charge is below 2. At Param == 1 it fires at a fixed x
                 // 2432 left of the boss. At 0 it tracks anchors 1 and 2.
-                cond = Param[slot] >= 2;
-                if (!cond)
+                if (Param[slot] < 2)
                 {
                     beamY = ExtraB[owner] - 320;
                     beamX = -896;
                     // An anchor counts as in the beam when its y is within 640 above to 256 below
                     // the beam. The beam is then cut 256 units in front of it. Anchor 2 is tested
                     // last, so it wins when both qualify.
-                    cond = beamY < AnchorY[1] - 640 || !(beamY < AnchorY[1] + 256);
-                    if (!cond)
+                    if (beamY >= AnchorY[1] - 640 && beamY < AnchorY[1] + 256)
                     {
                         beamX = AnchorX[1] + 256;
                     }
-                    cond = beamY < AnchorY[2] - 640 || !(beamY < AnchorY[2] + 256);
-                    if (!cond)
+                    if (beamY >= AnchorY[2] - 640 && beamY < AnchorY[2] + 256)
                     {
                         beamX = AnchorX[2] + 256;
                     }
-                    cond = beamX >= -896;
-                    if (!cond)
+                    if (beamX < -896)
                     {
                         beamX = -896;
                     }
                     // Adds 7 pixels on odd frames so the beam tip flickers.
                     beamX = beamX + ((frameCounter & 1) * 7 * 16);
-                    cond = Param[slot] <= 0;
-                    if (!cond)
+                    if (Param[slot] > 0)
                     {
                         beamX = ExtraA[owner] - 2432;
                     }
@@ -1465,8 +1351,7 @@ namespace Arcade
                     // capped at 512. For example, a boss at 8000 and a tip at -896 give (8896 /
                     // 16) - 76 = 480.
                     width = (ExtraA[owner] - beamX) / 16 - 76;
-                    cond = width <= 512;
-                    if (!cond)
+                    if (width > 512)
                     {
                         width = 512;
                     }
@@ -1475,8 +1360,7 @@ namespace Arcade
                     HitWidth[slot] = width;
                     // The sound and the visible sprite are set only on the first frame of each
                     // firing, when the kind is still -1.
-                    cond = !(spriteKind[slot] == -1);
-                    if (!cond)
+                    if (spriteKind[slot] == -1)
                     {
                         PlaySoundEffect(16, 16);
                         spriteKind[slot] = 31;
@@ -1488,8 +1372,7 @@ namespace Arcade
                 spriteKind[slot] = -1;
                 Param[slot] = 40;
             }
-            cond = state[owner] < 7;
-            if (!cond)
+            if (state[owner] >= 7)
             {
                 posX[slot] = 99999;
                 spriteKind[slot] = 31;
@@ -1520,8 +1403,7 @@ namespace Arcade
             // Triggers once, when the source slot is active again under the same template and no
             // copy exists yet. Setting activeSlot to -1 consumes that activation so nothing else
             // reacts to it.
-            bool cond = !(activeSlot == source && TemplateId[source] == Param[slot]) || !(spriteKind[slot] == -1);
-            if (!cond)
+            if (activeSlot == source && TemplateId[source] == Param[slot] && spriteKind[slot] == -1)
             {
                 PlaySoundEffect(20, 20);
                 posX[slot] = posX[source] - 384;
@@ -1530,25 +1412,21 @@ namespace Arcade
                 AnimFrame[slot] = 0;
                 Health[slot] = 30;
                 // Keeps the copy out of a band near anchor 0's y by moving it 64 down or up.
-                cond = posY[slot] <= AnchorY[0] - 128 || posY[slot] > AnchorY[0] - 64;
-                if (!cond)
+                if (posY[slot] > AnchorY[0] - 128 && posY[slot] <= AnchorY[0] - 64)
                 {
                     posY[slot] += 64;
                 }
-                cond = posY[slot] < AnchorY[0] + 320 || !(posY[slot] < AnchorY[0] + 384);
-                if (!cond)
+                if (posY[slot] >= AnchorY[0] + 320 && posY[slot] < AnchorY[0] + 384)
                 {
                     posY[slot] -= 64;
                 }
                 activeSlot = -1;
             }
-            cond = spriteKind[slot] == -1;
-            if (!cond)
+            if (spriteKind[slot] != -1)
             {
                 // Moves 256 per frame while Health is at least 30, which is its starting health.
                 // Once damaged it slows to 64 and shows frame 128.
-                cond = Health[slot] >= 30;
-                if (!cond)
+                if (Health[slot] < 30)
                 {
                     speed = 64;
                     frame = 128;
@@ -1558,15 +1436,13 @@ namespace Arcade
                     speed = 256;
                     frame = 64;
                 }
-                cond = (frameCounter & 7) <= 1;
-                if (!cond)
+                if ((frameCounter & 7) > 1)
                 {
                     frame = 0;
                 }
                 posX[slot] -= speed;
                 AnimFrame[slot] = frame;
-                cond = posX[slot] >= -1024;
-                if (!cond)
+                if (posX[slot] < -1024)
                 {
                     spriteKind[slot] = -1;
                 }
@@ -1575,8 +1451,7 @@ namespace Arcade
             {
                 // If the source slot now holds a different template, the source is gone. The copy
                 // is moved off-screen unspawned.
-                cond = TemplateId[source] == Param[slot];
-                if (!cond)
+                if (TemplateId[source] != Param[slot])
                 {
                     posX[slot] = 99999;
                     spriteKind[slot] = 26;
@@ -1614,8 +1489,7 @@ namespace Arcade
             int pressed;
             int shade;
             // Bit 0 of inputFlags is cleared as it is read, so one press is acted on only once.
-            bool cond = (inputFlags & 1) == 0;
-            if (!cond)
+            if ((inputFlags & 1) != 0)
             {
                 inputFlags &= -2;
                 pressed = 1;
@@ -1627,8 +1501,7 @@ namespace Arcade
             switch (state[slot])
             {
                 case 0:
-                    cond = Param[slot] <= 0;
-                    if (!cond)
+                    if (Param[slot] > 0)
                     {
                         Param[slot] -= 1;
                     }
@@ -1640,8 +1513,7 @@ namespace Arcade
                     }
                     break;
                 case 1:
-                    cond = pressed == 0;
-                    if (!cond)
+                    if (pressed != 0)
                     {
                         shipPhase = 32772;
                         messageCode = -1;
@@ -1650,8 +1522,7 @@ namespace Arcade
                     // Fades from 255 in steps of 4 every 64 frames. The two cyan lines are hidden
                     // while the shade is below 80, which makes them blink.
                     shade = frameCounter << 2 & 255 ^ 255;
-                    cond = shade < 80;
-                    if (!cond)
+                    if (shade >= 80)
                     {
                         using (var pen = new Pen(Color.FromArgb(0, shade, shade), 1f))
                         {
@@ -1661,11 +1532,9 @@ namespace Arcade
                     }
                     break;
                 case 2:
-                    cond = !(SpawnArgs[0] == 0);
-                    if (!cond)
+                    if (SpawnArgs[0] == 0)
                     {
-                        cond = !(SpawnArgs[1] == 10);
-                        if (!cond)
+                        if (SpawnArgs[1] == 10)
                         {
                             scoreValue[slot] = 10000;
                         }
@@ -1678,15 +1547,13 @@ namespace Arcade
                     }
                     break;
                 case 3:
-                    cond = Param[slot] <= 0;
-                    if (!cond)
+                    if (Param[slot] > 0)
                     {
                         Param[slot] -= 1;
                     }
                     else
                     {
-                        cond = scoreValue[slot] <= 0;
-                        if (!cond)
+                        if (scoreValue[slot] > 0)
                         {
                             PlaySoundEffect(5, 5);
                             messageCode = 2;
@@ -1701,14 +1568,12 @@ namespace Arcade
                     }
                     break;
                 case 4:
-                    cond = !((frameCounter & 1) == 0);
-                    if (!cond)
+                    if ((frameCounter & 1) == 0)
                     {
                         // Drawn on even frames only, so the bonus figure flashes.
                         DrawCenteredText("" + scoreValue[slot], 160, Color.Cyan, Color.Navy);
                     }
-                    cond = Param[slot] <= 0;
-                    if (!cond)
+                    if (Param[slot] > 0)
                     {
                         Param[slot] -= 1;
                     }
@@ -1729,8 +1594,7 @@ namespace Arcade
         {
             int speed;
             int frame;
-            bool cond = !((SpawnArgs[0] & 1) == 0);
-            if (!cond)
+            if ((SpawnArgs[0] & 1) == 0)
             {
                 speed = -1;
             }
@@ -1738,8 +1602,7 @@ namespace Arcade
             {
                 speed = 1;
             }
-            cond = !((SpawnArgs[0] & 2) == 0);
-            if (!cond)
+            if ((SpawnArgs[0] & 2) == 0)
             {
                 speed *= 112;
             }
@@ -1747,8 +1610,7 @@ namespace Arcade
             {
                 speed *= 128;
             }
-            cond = SpawnArgs[0] >= 9;
-            if (!cond)
+            if (SpawnArgs[0] < 9)
             {
                 frame = 0;
             }

@@ -7,8 +7,6 @@ namespace Arcade
     {
         private void UpdateWorld()
         {
-            bool cond;
-
             int command;
             int arg1;
             int arg2;
@@ -23,27 +21,21 @@ namespace Arcade
             {
                 // A SpawnDelay of -1 means "wait until the field is empty". The script holds here
                 // while any object is counted in activeCount.
-                cond = this.SpawnDelay != -1 || this.activeCount <= 0;
-
-                if (!cond)
+                if (this.SpawnDelay == -1 && this.activeCount > 0)
                 {
                     break;
                 }
 
                 // A SpawnDelay of -2 holds the script until shipPhase is 1 or 2 and laserStage is
                 // below 2.
-                cond = this.SpawnDelay != -2 || (this.shipPhase >= 1 && this.shipPhase <= 2 && this.laserStage < 2);
-
-                if (!cond)
+                if (this.SpawnDelay == -2 && !(this.shipPhase >= 1 && this.shipPhase <= 2 && this.laserStage < 2))
                 {
                     break;
                 }
 
                 // A positive delay is counted down by one per frame and ends the pass. A delay of
                 // N therefore holds the script for N frames.
-                cond = this.SpawnDelay <= 0;
-
-                if (!cond)
+                if (this.SpawnDelay > 0)
                 {
                     this.SpawnDelay--;
                     break;
@@ -60,9 +52,7 @@ namespace Arcade
 
                 // 65535 ends the script. scriptRow is not advanced, so every later frame reads
                 // the same end row and sets gameMode to 0 again.
-                cond = command == 65535;
-
-                if (cond)
+                if (command == 65535)
                 {
                     this.gameMode = 0;
                     break;
@@ -70,9 +60,7 @@ namespace Arcade
 
                 // Commands with a zero high byte are control commands. They always advance to the
                 // next row right away, before they run.
-                cond = (command & 65280) == 0;
-
-                if (cond)
+                if ((command & 65280) == 0)
                 {
                     this.scriptRow++;
                     switch (command)
@@ -118,13 +106,9 @@ namespace Arcade
                     // A repeatCount of 0 means this spawn row is being started. arg1 picks the
                     // first slot, and -1 keeps the slot where the last spawn left off. arg2 is how
                     // many objects the row places.
-                    cond = this.repeatCount == 0;
-
-                    if (cond)
+                    if (this.repeatCount == 0)
                     {
-                        cond = arg1 == -1;
-
-                        if (!cond)
+                        if (arg1 != -1)
                         {
                             this.currentSlot = arg1;
                         }
@@ -135,9 +119,7 @@ namespace Arcade
                     // If the target slot is still in use, stop for this frame. The same row and
                     // the remaining count are tried again next frame, so the spawn waits instead
                     // of overwriting a live object.
-                    cond = this.TemplateId[this.currentSlot] == 0;
-
-                    if (!cond)
+                    if (this.TemplateId[this.currentSlot] != 0)
                     {
                         break;
                     }
@@ -361,17 +343,13 @@ namespace Arcade
 
                     // activeCount is capped at the pool size of 64. It is only a count, and never
                     // a list of which slots are in use.
-                    cond = this.activeCount >= 64;
-
-                    if (!cond)
+                    if (this.activeCount < 64)
                     {
                         this.activeCount++;
                     }
 
                     // Successive spawns fill consecutive slots, wrapping from 63 back to 0.
-                    cond = this.currentSlot >= 63;
-
-                    if (!cond)
+                    if (this.currentSlot < 63)
                     {
                         this.currentSlot++;
                     }
@@ -382,11 +360,9 @@ namespace Arcade
 
                     this.repeatCount--;
 
-                    cond = this.repeatCount == 0;
-
                     // The row advances only after its last repeat. Until then the loop runs the
                     // same row again for the next slot.
-                    if (cond)
+                    if (this.repeatCount == 0)
                     {
                         this.scriptRow++;
                     }
@@ -400,16 +376,12 @@ namespace Arcade
             // Update every slot in use. TemplateId 0 marks a free slot.
             for (int slot = 0; slot < 64; slot++)
             {
-                cond = this.TemplateId[slot] == 0;
-
-                if (!cond)
+                if (this.TemplateId[slot] != 0)
                 {
                     // Health holds hit points; the values -1 and 99999 (and 0) skip damage, so
                     // objects spawned with those cannot be destroyed this way. A HitBy other
                     // than -1 means the object was hit this frame.
-                    cond = this.HitBy[slot] != -1 && this.Health[slot] > 0 && this.Health[slot] < 99999;
-
-                    if (cond)
+                    if (this.HitBy[slot] != -1 && this.Health[slot] > 0 && this.Health[slot] < 99999)
                     {
                         switch (this.HitBy[slot])
                         {
@@ -430,22 +402,16 @@ namespace Arcade
                             break;
                         }
 
-                        cond = this.Health[slot] <= 0;
-
-                        if (!cond)
+                        if (this.Health[slot] > 0)
                         {
-                            cond = this.HitBy[slot] == 14;
-
-                            if (cond)
+                            if (this.HitBy[slot] == 14)
                             {
                                 this.AddScore(100);
                             }
                         }
                         else
                         {
-                            cond = this.HitBy[slot] == 0;
-
-                            if (!cond)
+                            if (this.HitBy[slot] != 0)
                             {
                                 // Score is awarded only for kills by a hit kind other than 0. The
                                 // explosion is spawned in either case.
@@ -680,9 +646,7 @@ namespace Arcade
 
                     // Off-screen culling applies only to objects with a sprite. Slots with
                     // spriteKind -1 stay alive until they are cleared elsewhere.
-                    cond = this.spriteKind[slot] != -1;
-
-                    if (cond)
+                    if (this.spriteKind[slot] != -1)
                     {
                         // Positions are stored in sixteenths of a pixel. For example, 10240 / 16 =
                         // 640, the right edge, and that value passes the `> 640` test, so
@@ -693,18 +657,14 @@ namespace Arcade
                         // HitWidth is used as the on-screen width and the sprite image height as
                         // the height. The object is dropped once it is fully past any edge of the
                         // 640x320 field.
-                        cond = screenX + this.HitWidth[slot] < 0 || screenX > WindowWidth || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > WindowHeight;
-
-                        if (cond)
+                        if (screenX + this.HitWidth[slot] < 0 || screenX > WindowWidth || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > WindowHeight)
                         {
                             // Clearing TemplateId frees the slot so the spawn script can reuse it.
                             // activeCount is decremented to match, but never below 0.
                             this.spriteKind[slot] = -1;
                             this.TemplateId[slot] = 0;
 
-                            cond = this.activeCount > 0;
-
-                            if (cond)
+                            if (this.activeCount > 0)
                             {
                                 this.activeCount--;
                             }
@@ -740,9 +700,7 @@ namespace Arcade
         private void UpdateTitleLogo(int slot)
         {
             int trigger;
-            bool cond = (this.inputFlags & 1) == 0;
-
-            if (!cond)
+            if ((this.inputFlags & 1) != 0)
             {
                 this.inputFlags &= -2;
                 trigger = 1;
@@ -755,8 +713,7 @@ namespace Arcade
             switch (this.state[slot])
             {
             case 0:
-                cond = trigger == 0;
-                if (!cond)
+                if (trigger != 0)
                 {
                     // A trigger during the growing stage jumps straight to the full width of 384.
                     this.HitWidth[slot] = 384;
@@ -774,8 +731,7 @@ namespace Arcade
 
                 // Reaching the full width always moves on to stage 1, whether it got there by
                 // growth or by trigger.
-                cond = this.HitWidth[slot] < 384;
-                if (!cond)
+                if (this.HitWidth[slot] >= 384)
                 {
                     this.messageCode = 0;
                     this.state[slot] = 1;
@@ -783,9 +739,7 @@ namespace Arcade
 
                 break;
             case 1:
-                cond = trigger == 0;
-
-                if (!cond)
+                if (trigger != 0)
                 {
                     // A trigger in stage 1 resets score to 0, sets lives to 5 and sets
                     // messageCode to -1 before the object starts leaving.
@@ -831,13 +785,10 @@ namespace Arcade
             // Moves 4 pixels per frame left.
             this.posX[slot] -= 64;
 
-            bool cond = (this.frameCounter & 1) != 0;
-
             // Alternates between frames 0 and 32 every other frame.
-            if (!cond)
+            if ((this.frameCounter & 1) == 0)
             {
-                cond = this.AnimFrame[slot] >= 32;
-                if (!cond)
+                if (this.AnimFrame[slot] < 32)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -849,9 +800,7 @@ namespace Arcade
 
             // Fires every 8th frame, straight left at 8 pixels per frame (a delta of -128 in
             // sixteenths).
-            cond = (this.frameCounter & 7) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 7) == 0)
             {
                 this.activeSlot = slot;
                 this.ShotDeltaX = -128;
@@ -880,7 +829,6 @@ namespace Arcade
 
         private void UpdateCrosser(int slot)
         {
-            bool cond;
             int animMask = 1;
 
             // Three legs: left across the screen, then vertical, then back right.
@@ -890,9 +838,7 @@ namespace Arcade
                 this.posX[slot] -= 80;
 
                 // The left leg ends once posX reaches 0, at the left edge.
-                cond = this.posX[slot] > 0;
-
-                if (!cond)
+                if (this.posX[slot] <= 0)
                 {
                     this.state[slot] = 1;
                 }
@@ -903,24 +849,18 @@ namespace Arcade
                 // frame.
                 this.posY[slot] += this.Param[slot] * 5 * 16;
 
-                cond = this.Param[slot] >= 0;
-
-                if (!cond)
+                if (this.Param[slot] < 0)
                 {
                     // Upward travel stops at y 64 px (1024), and downward travel at y 224 px
                     // (3584).
-                    cond = this.posY[slot] > 1024;
-
-                    if (!cond)
+                    if (this.posY[slot] <= 1024)
                     {
                         this.state[slot] = 2;
                     }
                 }
                 else
                 {
-                    cond = this.posY[slot] < 3584;
-
-                    if (!cond)
+                    if (this.posY[slot] >= 3584)
                     {
                         this.state[slot] = 2;
                     }
@@ -933,15 +873,11 @@ namespace Arcade
                 animMask = 0;
                 this.posX[slot] += 160;
 
-                cond = (this.frameCounter & 3) != 0;
-
-                if (!cond)
+                if ((this.frameCounter & 3) == 0)
                 {
                     // While it is at or right of x 240 px (3840), it aims at target 0 every 4th
                     // frame.
-                    cond = this.posX[slot] < 3840;
-
-                    if (!cond)
+                    if (this.posX[slot] >= 3840)
                     {
                         this.AimAtTarget(0, slot);
                     }
@@ -950,25 +886,19 @@ namespace Arcade
                 break;
             }
 
-            cond = (this.frameCounter & animMask) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & animMask) == 0)
             {
                 // The frame steps by Param times 32 and wraps within 0 to 160 in either direction.
                 // Param values of size greater than 1 skip frames.
                 this.AnimFrame[slot] += this.Param[slot] * 32;
 
-                cond = this.AnimFrame[slot] >= 0;
-
-                if (!cond)
+                if (this.AnimFrame[slot] < 0)
                 {
                     this.AnimFrame[slot] = 160;
                 }
                 else
                 {
-                    cond = this.AnimFrame[slot] <= 160;
-
-                    if (!cond)
+                    if (this.AnimFrame[slot] > 160)
                     {
                         this.AnimFrame[slot] = 0;
                     }
@@ -1012,27 +942,21 @@ namespace Arcade
             // -64 to 64, so a fast entry slows to a steady drift.
             this.posY[slot] += this.state[slot];
 
-            bool cond = this.state[slot] >= -64;
-
-            if (!cond)
+            if (this.state[slot] < -64)
             {
                 this.state[slot] += 16;
             }
             else
             {
-                cond = this.state[slot] <= 64;
-                if (!cond)
+                if (this.state[slot] > 64)
                 {
                     this.state[slot] -= 16;
                 }
             }
 
-            cond = (this.frameCounter & 1) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 1) == 0)
             {
-                cond = this.AnimFrame[slot] >= 40;
-                if (!cond)
+                if (this.AnimFrame[slot] < 40)
                 {
                     this.AnimFrame[slot] += 40;
                 }
@@ -1042,15 +966,11 @@ namespace Arcade
                 }
             }
 
-            cond = (this.frameCounter & 7) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 7) == 0)
             {
                 // It fires only while inside the band from y 64 to 224 pixels, and then only every
                 // 8th frame.
-                cond = this.posY[slot] < 1024 || this.posY[slot] > 3584;
-
-                if (!cond)
+                if (this.posY[slot] >= 1024 && this.posY[slot] <= 3584)
                 {
                     this.activeSlot = slot;
                     this.ShotDeltaX = -128;
@@ -1081,7 +1001,6 @@ namespace Arcade
 
         private void UpdateSpinner(int slot)
         {
-            bool cond;
             int angle;
 
             switch (this.state[slot])
@@ -1091,9 +1010,7 @@ namespace Arcade
                 // below 2 pixels, it switches to a steady drift.
                 this.posX[slot] -= this.Param[slot];
 
-                cond = this.Param[slot] <= 32;
-
-                if (!cond)
+                if (this.Param[slot] > 32)
                 {
                     this.Param[slot] -= 4;
                 }
@@ -1103,9 +1020,7 @@ namespace Arcade
                     this.Param[slot] = 0;
                 }
 
-                cond = this.AnimFrame[slot] >= 160;
-
-                if (!cond)
+                if (this.AnimFrame[slot] < 160)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -1118,9 +1033,7 @@ namespace Arcade
             case 1:
                 this.posX[slot] -= 32;
 
-                cond = (this.frameCounter & 15) != 0;
-
-                if (!cond)
+                if ((this.frameCounter & 15) == 0)
                 {
                     // Every 16 frames Param steps from 0 to 1, 3 and then 7, where it stays. Used
                     // as a mask below, this slows the spin from every frame to every 2nd, 4th and
@@ -1130,13 +1043,9 @@ namespace Arcade
                     this.Param[slot] &= 7;
                 }
 
-                cond = (this.frameCounter & this.Param[slot]) != 0;
-
-                if (!cond)
+                if ((this.frameCounter & this.Param[slot]) == 0)
                 {
-                    cond = this.AnimFrame[slot] >= 160;
-
-                    if (!cond)
+                    if (this.AnimFrame[slot] < 160)
                     {
                         this.AnimFrame[slot] += 32;
                     }
@@ -1146,11 +1055,9 @@ namespace Arcade
                     }
                 }
 
-                cond = this.HitBy[slot] == -1;
-
                 // When hit, it swaps to sprite 51 and sets a Health of -1 so generic damage ignores
                 // it. It then fires a burst instead of exploding.
-                if (!cond)
+                if (this.HitBy[slot] != -1)
                 {
                     this.PlaySoundEffect(17, 17);
                     this.AddScore(this.scoreValue[slot]);
@@ -1165,9 +1072,7 @@ namespace Arcade
             case 2:
                 this.AnimFrame[slot] = this.RandomRange(0, 3) * 32;
 
-                cond = this.Param[slot] >= 5;
-
-                if (!cond)
+                if (this.Param[slot] < 5)
                 {
                     this.Param[slot]++;
                     // Five shots fan out at 210, 195, 180, 165 and 150 degrees at 8 pixels per
@@ -1219,19 +1124,14 @@ namespace Arcade
             // 16 pixels.
             this.posX[slot] -= this.state[slot];
 
-            bool cond = this.state[slot] >= 256;
-
-            if (!cond)
+            if (this.state[slot] < 256)
             {
                 this.state[slot] += 4;
             }
 
-            cond = (this.frameCounter & 1) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 1) == 0)
             {
-                cond = this.AnimFrame[slot] >= 32;
-                if (!cond)
+                if (this.AnimFrame[slot] < 32)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -1264,35 +1164,25 @@ namespace Arcade
         {
             this.posX[slot] += this.state[slot];
 
-            bool cond = this.state[slot] >= 192;
-
-            if (!cond)
+            if (this.state[slot] < 192)
             {
                 this.state[slot] += 8;
             }
 
-            cond = this.state[slot] < 0;
-
-            if (!cond)
+            if (this.state[slot] >= 0)
             {
                 // The chaser is immune while moving left (Health 99999). It becomes a 10-point
                 // target the first frame its speed is no longer negative.
-                cond = this.Health[slot] != 99999;
-
-                if (!cond)
+                if (this.Health[slot] == 99999)
                 {
                     this.Health[slot] = 10;
                 }
 
-                cond = (this.frameCounter & 1) != 0;
-
-                if (!cond)
+                if ((this.frameCounter & 1) == 0)
                 {
                     // Frames run 0, 40, 80, 120, 160 and then loop between 120 and 160. It aims at
                     // target 0 each time the frame lands on 120.
-                    cond = this.AnimFrame[slot] >= 160;
-
-                    if (!cond)
+                    if (this.AnimFrame[slot] < 160)
                     {
                         this.AnimFrame[slot] += 40;
                     }
@@ -1301,9 +1191,7 @@ namespace Arcade
                         this.AnimFrame[slot] = 120;
                     }
 
-                    cond = this.AnimFrame[slot] != 120;
-
-                    if (!cond)
+                    if (this.AnimFrame[slot] == 120)
                     {
                         this.AimAtTarget(0, slot);
                     }
@@ -1335,16 +1223,13 @@ namespace Arcade
             this.posY[slot] += this.state[slot];
             this.state[slot] += this.Param[slot] * 16;
 
-            bool cond = this.state[slot] > -128;
-
-            if (!cond)
+            if (this.state[slot] <= -128)
             {
                 this.Param[slot] = 1;
             }
             else
             {
-                cond = this.state[slot] < 128;
-                if (!cond)
+                if (this.state[slot] >= 128)
                 {
                     this.Param[slot] = -1;
                 }
@@ -1352,9 +1237,7 @@ namespace Arcade
 
             // The frame advances every frame through 0 to 224. A shot is fired each time it wraps,
             // once every 8 frames.
-            cond = this.AnimFrame[slot] >= 224;
-
-            if (!cond)
+            if (this.AnimFrame[slot] < 224)
             {
                 this.AnimFrame[slot] += 32;
             }
@@ -1406,24 +1289,19 @@ namespace Arcade
             // leaves by the top or bottom.
             this.posY[slot] += this.SpawnArgs[3];
 
-            bool cond = this.posY[slot] >= -512;
-
-            if (!cond)
+            if (this.posY[slot] < -512)
             {
                 this.posY[slot] = 5120;
             }
             else
             {
-                cond = this.posY[slot] <= 5120;
-                if (!cond)
+                if (this.posY[slot] > 5120)
                 {
                     this.posY[slot] = -512;
                 }
             }
 
-            cond = (this.frameCounter & 15) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 15) == 0)
             {
                 // Every 16 frames it fires. The base shot drifts left at 2 pixels and follows the
                 // scroll. Facing frames 32 to 128 replace one component with a speed of 8 pixels,
@@ -1475,30 +1353,25 @@ namespace Arcade
 
             // The frame is chosen by the speed band. For example, a state of 160 gives frame 256
             // and a state of 0 gives 384. Below -96 it uses frame 0.
-            bool cond = this.state[slot] < 112;
-
-            if (!cond)
+            if (this.state[slot] >= 112)
             {
                 frame = 256;
             }
             else
             {
-                cond = this.state[slot] < 48;
-                if (!cond)
+                if (this.state[slot] >= 48)
                 {
                     frame = 320;
                 }
                 else
                 {
-                    cond = this.state[slot] < -32;
-                    if (!cond)
+                    if (this.state[slot] >= -32)
                     {
                         frame = 384;
                     }
                     else
                     {
-                        cond = this.state[slot] < -96;
-                        if (!cond)
+                        if (this.state[slot] >= -96)
                         {
                             frame = 448;
                         }
@@ -1510,12 +1383,9 @@ namespace Arcade
                 }
             }
 
-            cond = this.Param[slot] >= 0;
-
-            if (!cond)
+            if (this.Param[slot] < 0)
             {
-                cond = frame <= 0;
-                if (!cond)
+                if (frame > 0)
                 {
                     // For negative Param, nonzero frames are mirrored about 256 (for example, 320
                     // becomes 192) to match the upward path.
@@ -1524,9 +1394,7 @@ namespace Arcade
             }
 
             // Adds 32 on two of every four frames for a two-frame flicker.
-            cond = (this.frameCounter & 3) > 1;
-
-            if (!cond)
+            if ((this.frameCounter & 3) <= 1)
             {
                 frame += 32;
             }
@@ -1537,22 +1405,16 @@ namespace Arcade
             this.posY[slot] += (160 - Math.Abs(this.state[slot])) * this.Param[slot];
             this.AnimFrame[slot] = frame;
 
-            cond = this.posX[slot] < 5120;
-
             // Once it is past x 320 pixels, its horizontal speed drops by 8 each frame, turning it
             // back to the left.
-            if (!cond)
+            if (this.posX[slot] >= 5120)
             {
                 this.state[slot] -= 8;
             }
 
-            cond = (this.frameCounter & 3) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 3) == 0)
             {
-                cond = this.posX[slot] < 6400;
-
-                if (!cond)
+                if (this.posX[slot] >= 6400)
                 {
                     this.AimAtTarget(0, slot);
                 }
@@ -1579,33 +1441,23 @@ namespace Arcade
 
         private void UpdateCapsule(int slot)
         {
-            bool cond;
-
             this.posX[slot] -= 64;
             // Y is overwritten, not added to, so the capsule follows AnchorY exactly.
             this.posY[slot] = this.AnchorY[this.state[slot]];
 
-            cond = (this.frameCounter & 1) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 1) == 0)
             {
                 this.AnimFrame[slot] = this.RandomRange(0, 1) * 32;
             }
 
-            cond = (this.frameCounter & 7) != 0;
-
-            if (!cond)
+            if ((this.frameCounter & 7) == 0)
             {
-                cond = this.posX[slot] < 6400;
-
-                if (!cond)
+                if (this.posX[slot] >= 6400)
                 {
                     this.AimAtTarget(0, slot);
                     // With no extra lives, its aimed shots are flattened to travel horizontally
                     // only.
-                    cond = this.optionSpread != 0;
-
-                    if (!cond)
+                    if (this.optionSpread == 0)
                     {
                         this.ShotDeltaY = 0;
                     }
