@@ -419,20 +419,20 @@ namespace Arcade
 
         void ScrollTiles()
         {
-            int i;
+            int frame;
             // The tile frame alternates every 8 frames only when backgroundParams[1] has bit 0 set.
             if (((frameCounter >> 3) & backgroundParams[1]) == 1)
-                i = 80;
+                frame = 80;
             else
-                i = 0;
-            for (var j = 0; j <= 8; j++)
+                frame = 0;
+            for (var i = 0; i <= 8; i++)
             {
-                backgroundX[j] -= backgroundParams[0];
+                backgroundX[i] -= backgroundParams[0];
                 // A tile that has fully left at -80 px jumps forward by 9 tiles (720 px), keeping
                 // the strip continuous.
-                if (backgroundX[j] <= -1280)
-                    backgroundX[j] += 80 * 16 * 9;
-                backgroundFrame[j] = i;
+                if (backgroundX[i] <= -1280)
+                    backgroundX[i] += 80 * 16 * 9;
+                backgroundFrame[i] = frame;
             }
         }
 
@@ -669,12 +669,12 @@ namespace Arcade
         {
             if (trailShade != 0)
             {
-                var p0 = AnchorX[0] / 16;
-                var p1 = AnchorY[0] / 16;
+                var shipX = AnchorX[0] / 16;
+                var shipY = AnchorY[0] / 16;
                 using (var pen = new Pen(Color.FromArgb(0, trailShade, 255)))
                 {
-                    Canvas.DrawLine(pen, p0 + 31, p1 + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
-                    Canvas.DrawLine(pen, p0 + 31, p1 + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
+                    Canvas.DrawLine(pen, shipX + 31, shipY + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
+                    Canvas.DrawLine(pen, shipX + 31, shipY + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
                 }
             }
         }
