@@ -136,10 +136,10 @@ namespace Arcade.Tests
             {
                 game.Frames(3);
                 Assert.Equal(0, game["laserStage"]);
-                var timer = game.Array("Health");
-                Assert.NotEqual(-1, timer[43]);
+                var health = game.Array("Health");
+                Assert.NotEqual(-1, health[43]);
                 for (var i = 44; i <= 46; i++)
-                    Assert.Equal(-1, timer[i]);
+                    Assert.Equal(-1, health[i]);
 
                 Assert.True(game.Until(() => game.Array("TemplateId")[43] != 0x3600, 800));
                 Assert.True(game.Until(() => game.Count(0x3600) == 0, 5));
