@@ -32,7 +32,7 @@ namespace Arcade
             }
             if (gameMode == 1)
             {
-                // Until the script sets pauseEnabled, any pause request is thrown away, so pause never
+                // Until the script sets pauseEnabled, pause requests are thrown away, so pause never
                 // works in the attract mode.
                 if (pauseEnabled == 0)
                     inputFlags &= ~2;
@@ -52,8 +52,8 @@ namespace Arcade
                     frameCounter &= 0xffff;
                     UpdateBackground();
                     // The draw order sets the layers: background slots 0-15 first, then the laser
-                    // object 14 behind the particles, then particles 63..0, then the trail, then
-                    // objects 13..0 on top.
+                    // anchor 14 behind the pool, then pool slots 63..0, then the trail, then
+                    // anchors 13..0 on top.
                     DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
                     UpdateShip();
                     UpdateShots();
@@ -358,7 +358,7 @@ namespace Arcade
             for (var i = 0; i < 2; i++)
                 backgroundParams[i] = 0;
             // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdateBackground.
-            // The low bits choose the pattern, with 0 being the formation.
+            // The low bits choose the pattern, with 0 being the star field.
             backgroundPattern = 0x8000;
         }
 
@@ -695,7 +695,7 @@ namespace Arcade
                     }
                     else
                     {
-                        // A linked particle whose Health lies between 10 and 99999 makes the shot
+                        // A linked pool object whose Health lies between 10 and 99999 makes the shot
                         // bounce off with a random kick. Otherwise the shot is sent off screen. In
                         // both cases it becomes a one-frame spark, kind 10.
                         if (Health[hit] > 10 && Health[hit] < 99999)
