@@ -18,62 +18,62 @@ namespace Arcade
             if (gameMode == 0)
             {
                 ResetBackground();
-                ResetAnchors();
+                ResetObjects();
                 ResetPool();
                 mirrorWidth = 0;
-                messageCode = -1;
+                StageCode = -1;
                 // Carries the high score value into the score for the attract screen. DrawHud then
                 // takes the HIGH branch because highScore <= score.
                 score = highScore;
                 lives = 0;
                 pauseEnabled = 0;
                 gameMode = 1;
-                frameCounter = 0;
+                frameCounter2 = 0;
             }
             if (gameMode == 1)
             {
                 // Until the script sets pauseEnabled, pause requests are thrown away, so pause never
                 // works in the attract mode.
                 if (pauseEnabled == 0)
-                    inputFlags &= ~2;
+                    FrameFlags &= ~2;
                 // Bit 2 is consumed as soon as it is read, so one Escape press toggles pause only
                 // once. Modes 1 and 2 both clear it.
-                if ((inputFlags & 2) != 0)
+                if ((FrameFlags & 2) != 0)
                 {
-                    inputFlags &= ~2;
+                    FrameFlags &= ~2;
                     Text = AppName + "  [PAUSE]";
                     gameMode = 2;
                 }
                 else
                 {
-                    frameCounter++;
+                    frameCounter2++;
                     // The counter wraps at 16 bits. The blink tests below read only its low bits,
                     // so wrapping does not disturb them.
-                    frameCounter &= 0xffff;
-                    UpdateBackground();
+                    frameCounter2 &= 0xffff;
+                    UpdatePattern();
                     // The draw order sets the layers: background slots 0-15 first, then the laser
                     // anchor 14 behind the pool, then pool slots 63..0, then the trail, then
                     // anchors 13..0 on top.
                     DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
                     UpdateShip();
                     UpdateShots();
-                    UpdateLaser();
+                    UpdateWeaponPhase();
                     DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 14, 15);
                     UpdateWorld();
                     DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                     DrawTrail();
                     DrawSpriteLayer(AnchorX, AnchorY, ImageIndex, ImageWidth, ImageFrame, 0, 13);
                     DetectHits();
-                    DrawMessage();
+                    DrawStageText();
                     DrawHud();
                     Refresh();
                 }
             }
             if (gameMode == 2)
             {
-                if ((inputFlags & 2) != 0)
+                if ((FrameFlags & 2) != 0)
                 {
-                    inputFlags &= ~2;
+                    FrameFlags &= ~2;
                     Text = AppName;
                     gameMode = 1;
                 }
@@ -81,67 +81,67 @@ namespace Arcade
             if (gameMode == 3)
             {
                 // The continue countdown starts at 133 and shows 3, 2, 1, 0 at frames 133, 100, 66
-                // and 33, about one second apart at 33 fps. messageCode minus 3 is the digit that is
+                // and 33, about one second apart at 33 fps. StageCode minus 3 is the digit that is
                 // drawn.
-                if (frameCounter == 133)
+                if (frameCounter2 == 133)
                 {
                     PlaySoundEffect(23, 10);
-                    messageCode = 6;
+                    StageCode = 6;
                 }
-                if (frameCounter == 100)
+                if (frameCounter2 == 100)
                 {
                     PlaySoundEffect(23, 10);
-                    messageCode = 5;
+                    StageCode = 5;
                 }
-                if (frameCounter == 66)
+                if (frameCounter2 == 66)
                 {
                     PlaySoundEffect(23, 10);
-                    messageCode = 4;
+                    StageCode = 4;
                 }
-                if (frameCounter == 33)
+                if (frameCounter2 == 33)
                 {
                     PlaySoundEffect(23, 10);
-                    messageCode = 3;
+                    StageCode = 3;
                 }
-                if (frameCounter <= 0)
+                if (frameCounter2 <= 0)
                 {
                     // If the button is held when the countdown reaches zero, the game continues
                     // with score 0 and 5 lives. Otherwise it goes to game over, which waits 233
                     // frames before returning to mode 0.
-                    if ((inputFlags & 1) != 0)
+                    if ((FrameFlags & 1) != 0)
                     {
-                        messageCode = -1;
+                        StageCode = -1;
                         score = 0;
                         lives = 5;
                         gameMode = 1;
-                        frameCounter = 0;
+                        frameCounter2 = 0;
                     }
                     else
                     {
                         PlaySoundEffect(10, 10);
-                        messageCode = 7;
+                        StageCode = 7;
                         gameMode = 4;
-                        frameCounter = 233;
+                        frameCounter2 = 233;
                     }
                 }
                 else
-                    frameCounter--;
+                    frameCounter2--;
                 DrawSpriteLayer(backgroundX, backgroundY, backgroundImage, backgroundWidth, backgroundFrame, 0, 15);
                 DrawSpriteLayer(posX, posY, spriteKind, HitWidth, AnimFrame, 0, 63);
                 // Darkens the frozen playfield with a 144/255-alpha black overlay behind the
                 // continue text.
                 using (var shade = new SolidBrush(Color.FromArgb(144, Color.Black)))
                     Canvas.FillRectangle(shade, 0, 0, WindowWidth, WindowHeight);
-                DrawMessage();
+                DrawStageText();
                 DrawHud();
                 Refresh();
             }
             if (gameMode == 4)
             {
-                if (frameCounter <= 0)
+                if (frameCounter2 <= 0)
                     gameMode = 0;
                 else
-                    frameCounter--;
+                    frameCounter2--;
             }
             // Busy-waits in 1 ms sleeps until 30 ms after the frame began, so the frame rate stays
             // near 33 per second when the update work is short; a frame that runs longer than 30
@@ -164,10 +164,10 @@ namespace Arcade
             {
                 // Bit 256 latches the key as held, so auto-repeat KeyDown events do not set the
                 // press bit 1 again. Value 257 sets both the held bit and the press bit.
-                default: if ((inputFlags & 256) == 0) inputFlags |= 257; break;
+                default: if ((FrameFlags & 256) == 0) FrameFlags |= 257; break;
                 // Escape uses bit 512 as its held latch and bit 2 as the pause toggle request.
                 // That way, holding Escape produces only one toggle.
-                case Keys.Escape: if ((inputFlags & 512) == 0) inputFlags |= 514; break;
+                case Keys.Escape: if ((FrameFlags & 512) == 0) FrameFlags |= 514; break;
             }
         }
 
@@ -176,21 +176,21 @@ namespace Arcade
             base.OnKeyUp(e);
             switch (e.KeyCode)
             {
-                default: inputFlags &= ~257; break;
-                case Keys.Escape: inputFlags &= ~514; break;
+                default: FrameFlags &= ~257; break;
+                case Keys.Escape: FrameFlags &= ~514; break;
             }
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if ((inputFlags & 256) == 0) inputFlags |= 257;
+            if ((FrameFlags & 256) == 0) FrameFlags |= 257;
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            inputFlags &= ~257;
+            FrameFlags &= ~257;
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -263,18 +263,18 @@ namespace Arcade
             return random.Next(max - min + 1) + min;
         }
 
-        void DrawMessage()
+        void DrawStageText()
         {
-            switch (messageCode)
+            switch (StageCode)
             {
                 case 0:
-                    if ((frameCounter & 0x10) == 0)
+                    if ((frameCounter2 & 0x10) == 0)
                         DrawCenteredText("P U S H   A N Y   K E Y", 195, Color.Red, Color.Maroon);
                     DrawCenteredText("2015 ixneno", 240, Color.White, Color.Navy);
                     break;
                 case 1:
                     DrawCenteredText("B O N U S   S T A G E", 40, Color.Yellow, Color.Red);
-                    if ((frameCounter & 0x10) == 0)
+                    if ((frameCounter2 & 0x10) == 0)
                         DrawCenteredText("P U S H   A N Y   K E Y", 256, Color.Red, Color.Maroon);
                     break;
                 case 2: DrawCenteredText("P E R F E C T   B O N U S", 136, Color.Yellow, Color.Red); break;
@@ -283,8 +283,8 @@ namespace Arcade
                 case 5:
                 case 6:
                     DrawCenteredText("C O N T I N U E ?", 120, Color.White, Color.Navy);
-                    DrawCenteredText($"{messageCode - 3}", 135, Color.Cyan, Color.Navy);
-                    if ((inputFlags & 1) != 0)
+                    DrawCenteredText($"{StageCode - 3}", 135, Color.Cyan, Color.Navy);
+                    if ((FrameFlags & 1) != 0)
                     {
                         DrawCenteredText("[ Y E S ]", 165, Color.Yellow, Color.Red);
                         DrawCenteredText("N O", 180, Color.Gray, Color.Black);
@@ -328,7 +328,7 @@ namespace Arcade
             text = $"{lives}";
             DrawShadowedText("LEFT " + text.PadLeft(2), 439, 285, Color.White, Color.Navy);
             // pulse cycles 0..248 in steps of 8 every 32 frames. It drives the pulsing gauge colors.
-            var pulse = (frameCounter & 31) * 8;
+            var pulse = (frameCounter2 & 31) * 8;
             Color color;
             if (laserStage == 0)
                 color = Color.Gold;
@@ -344,7 +344,7 @@ namespace Arcade
             Canvas.DrawRectangle(Pens.White, 190, 304, 319, 10);
             if (laserStage <= 1)
                 DrawShadowedText("LASER", 126, 300, Color.White, Color.Navy);
-            else if ((frameCounter & 8) == 0)
+            else if ((frameCounter2 & 8) == 0)
                 DrawShadowedText("FIRE!", 126, 300, Color.Yellow, Color.Red);
         }
 
@@ -357,12 +357,12 @@ namespace Arcade
             }
             for (var i = 0; i < 2; i++)
                 backgroundParams[i] = 0;
-            // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdateBackground.
+            // Bit 0x8000 on the pattern code requests a one-time spawn on the next UpdatePattern.
             // The low bits choose the pattern, with 0 being the star field.
             backgroundPattern = 0x8000;
         }
 
-        void UpdateBackground()
+        void UpdatePattern()
         {
             // The request bit is cleared before the spawn, so the spawn runs once and the
             // per-frame motion for the same code follows.
@@ -419,20 +419,20 @@ namespace Arcade
 
         void ScrollTiles()
         {
-            int frame;
+            int i;
             // The tile frame alternates every 8 frames only when backgroundParams[1] has bit 0 set.
-            if (((frameCounter >> 3) & backgroundParams[1]) == 1)
-                frame = 80;
+            if (((frameCounter2 >> 3) & backgroundParams[1]) == 1)
+                i = 80;
             else
-                frame = 0;
-            for (var i = 0; i <= 8; i++)
+                i = 0;
+            for (var j = 0; j <= 8; j++)
             {
-                backgroundX[i] -= backgroundParams[0];
+                backgroundX[j] -= backgroundParams[0];
                 // A tile that has fully left at -80 px jumps forward by 9 tiles (720 px), keeping
                 // the strip continuous.
-                if (backgroundX[i] <= -1280)
-                    backgroundX[i] += 80 * 16 * 9;
-                backgroundFrame[i] = frame;
+                if (backgroundX[j] <= -1280)
+                    backgroundX[j] += 80 * 16 * 9;
+                backgroundFrame[j] = i;
             }
         }
 
@@ -462,7 +462,7 @@ namespace Arcade
             }
         }
 
-        void ResetAnchors()
+        void ResetObjects()
         {
             for (var i = 0; i <= 15; i++)
             {
@@ -471,8 +471,8 @@ namespace Arcade
             }
             // Bit 0x8000 asks UpdateShip to run phase 0 setup once. That setup hides the ship
             // and its options.
-            shipPhase = 0x8000;
-            playerSpeed = invulnerableTime = optionSpread = trailShade = pressFrames = laserStage = laserGauge = recoilTime = 0;
+            PhaseCode = 0x8000;
+            playerSpeed = invulnerableTime = optionSpread = trailShade = SfxState = laserStage = laserGauge = recoilTime = 0;
         }
 
         void UpdateShip()
@@ -480,13 +480,13 @@ namespace Arcade
             int shade, jitter, optionX, optionY, blink;
             // Phase entry code runs once per phase change: the new phase is written with bit
             // 0x8000 set and the bit is cleared here. It resets the ship and option sprites first.
-            if ((shipPhase & 0x8000) != 0)
+            if ((PhaseCode & 0x8000) != 0)
             {
-                shipPhase &= ~0x8000;
+                PhaseCode &= ~0x8000;
                 ImageIndex[0] = 4; ImageWidth[0] = 48;
                 ImageIndex[1] = 5; ImageWidth[1] = 32;
                 ImageIndex[2] = 5; ImageWidth[2] = 32;
-                switch (shipPhase)
+                switch (PhaseCode)
                 {
                     case 0: ImageIndex[0] = ImageIndex[1] = ImageIndex[2] = -1; optionSpread = 0; break;
                     case 1: break;
@@ -501,34 +501,34 @@ namespace Arcade
                     case 10: PlaySoundEffect(11, 11); ImageIndex[0] = 9; ImageWidth[0] = 48; ImageFrame[0] = 0; playerSpeed = 0; break;
                 }
             }
-            // pressFrames counts held-button frames while the ship is controllable (phases 1-3) and
+            // SfxState counts held-button frames while the ship is controllable (phases 1-3) and
             // caps at 20. Value 1 means the first frame of a press.
-            if ((inputFlags & 1) != 0 && shipPhase >= 1 && shipPhase <= 3)
+            if ((FrameFlags & 1) != 0 && PhaseCode >= 1 && PhaseCode <= 3)
             {
-                if (pressFrames < 20) pressFrames++;
+                if (SfxState < 20) SfxState++;
             }
             else
-                pressFrames = 0;
+                SfxState = 0;
             if (invulnerableTime > 0)
                 invulnerableTime--;
             shade = 0;
-            switch (shipPhase)
+            switch (PhaseCode)
             {
                 case 0: break;
                 case 1:
                     shade = 0;
-                    if (pressFrames > 0) { shipPhase = 0x8002; shade = 255; }
+                    if (SfxState > 0) { PhaseCode = 0x8002; shade = 255; }
                     if (optionSpread > 0) optionSpread--;
                     // Phases 1 and 2 switch to phase 10 (destroyed) once invulnerableTime has run
                     // out and something has hit the ship.
-                    if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
+                    if (invulnerableTime == 0 && AnchorHit[0] != -1) PhaseCode = 0x800A;
                     AnchorX[0] = spreadTable[optionSpread, 0];
                     // The XOR with the table's column 3 sets the trail brightness for this row.
                     shade ^= spreadTable[optionSpread, 3];
                     break;
                 case 2:
                     shade = 255;
-                    if (pressFrames > 0)
+                    if (SfxState > 0)
                         playerSpeed = 7;
                     if (optionSpread < 8)
                         optionSpread++;
@@ -539,11 +539,11 @@ namespace Arcade
                         else
                         {
                             PlaySoundEffect(23, 24);
-                            shipPhase = 0x8001;
+                            PhaseCode = 0x8001;
                             shade = 0;
                         }
                     }
-                    if (invulnerableTime == 0 && AnchorHit[0] != -1) shipPhase = 0x800A;
+                    if (invulnerableTime == 0 && AnchorHit[0] != -1) PhaseCode = 0x800A;
                     AnchorX[0] = spreadTable[optionSpread, 0];
                     shade ^= spreadTable[optionSpread, 3];
                     break;
@@ -558,18 +558,18 @@ namespace Arcade
                         jitter = 1;
                     // While the laser fires the ship jitters on alternate frames, by 8 px during
                     // recoil and by 1 px otherwise.
-                    AnchorX[0] = spreadTable[optionSpread, 0] - (frameCounter & 1) * jitter * 16;
+                    AnchorX[0] = spreadTable[optionSpread, 0] - (frameCounter2 & 1) * jitter * 16;
                     break;
                 case 4:
                     AnchorX[0] += 512;
                     if (AnchorX[0] > 10240)
-                        shipPhase = 0x8000;
+                        PhaseCode = 0x8000;
                     break;
                 case 5:
                     AnchorX[0] += playerSpeed;
                     playerSpeed -= 8;
                     if (AnchorX[0] <= -1280)
-                        shipPhase = 0x8000;
+                        PhaseCode = 0x8000;
                     break;
                 case 6:
                     AnchorX[0] += playerSpeed;
@@ -578,7 +578,7 @@ namespace Arcade
                     if (AnchorX[0] <= spreadTable[optionSpread, 0])
                     {
                         AnchorX[0] = spreadTable[optionSpread, 0];
-                        shipPhase = 0x8001;
+                        PhaseCode = 0x8001;
                     }
                     break;
                 case 7:
@@ -590,7 +590,7 @@ namespace Arcade
                         if (AnchorX[0] <= spreadTable[optionSpread, 0])
                         {
                             AnchorX[0] = spreadTable[optionSpread, 0];
-                            shipPhase = 0x8001;
+                            PhaseCode = 0x8001;
                         }
                     }
                     break;
@@ -598,7 +598,7 @@ namespace Arcade
                     AnchorX[0] += playerSpeed;
                     playerSpeed += 32;
                     if (AnchorX[0] > 10240)
-                        shipPhase = 0x8000;
+                        PhaseCode = 0x8000;
                     break;
                 case 9:
                     if (optionSpread > 0)
@@ -620,7 +620,7 @@ namespace Arcade
                         playerSpeed++;
                     else
                     {
-                        shipPhase = 0x8007;
+                        PhaseCode = 0x8007;
                         // After the explosion the ship respawns through phase 7 while lives
                         // remain. With no lives left, the continue countdown starts.
                         if (lives > 0)
@@ -628,7 +628,7 @@ namespace Arcade
                         else
                         {
                             gameMode = 3;
-                            frameCounter = 133;
+                            frameCounter2 = 133;
                         }
                     }
                     break;
@@ -636,7 +636,7 @@ namespace Arcade
             trailShade = shade;
             optionX = spreadTable[optionSpread, 1];
             optionY = spreadTable[optionSpread, 2];
-            blink = frameCounter >> 1 & 1;
+            blink = frameCounter2 >> 1 & 1;
             if (ImageIndex[0] == 4)
             {
                 AnchorY[0] = 2304;
@@ -669,94 +669,94 @@ namespace Arcade
         {
             if (trailShade != 0)
             {
-                var shipX = AnchorX[0] / 16;
-                var shipY = AnchorY[0] / 16;
+                var p0 = AnchorX[0] / 16;
+                var p1 = AnchorY[0] / 16;
                 using (var pen = new Pen(Color.FromArgb(0, trailShade, 255)))
                 {
-                    Canvas.DrawLine(pen, shipX + 31, shipY + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
-                    Canvas.DrawLine(pen, shipX + 31, shipY + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
+                    Canvas.DrawLine(pen, p0 + 31, p1 + 15, AnchorX[1] / 16 + 16, AnchorY[1] / 16 + 16);
+                    Canvas.DrawLine(pen, p0 + 31, p1 + 16, AnchorX[2] / 16 + 16, AnchorY[2] / 16 + 15);
                 }
             }
         }
 
         void UpdateShots()
         {
-            for (var i = 3; i <= 11; i++)
+            for (var cy = 3; cy <= 11; cy++)
             {
-                int hit = AnchorHit[i];
-                if (ImageIndex[i] == 10) ImageIndex[i] = -1;
-                if (ImageIndex[i] == 6)
+                int hit = AnchorHit[cy];
+                if (ImageIndex[cy] == 10) ImageIndex[cy] = -1;
+                if (ImageIndex[cy] == 6)
                 {
                     if (hit == -1)
                     {
-                        AnchorX[i] += 16 * 28;
-                        ImageFrame[i] = 16 * 3;
-                        if (AnchorX[i] > 10240) ImageIndex[i] = -1;
+                        AnchorX[cy] += 16 * 28;
+                        ImageFrame[cy] = 16 * 3;
+                        if (AnchorX[cy] > 10240) ImageIndex[cy] = -1;
                     }
                     else
                     {
-                        // A linked pool object whose Health lies between 10 and 99999 makes the shot
+                        // A linked pool object whose Timer lies between 10 and 99999 makes the shot
                         // bounce off with a random kick. Otherwise the shot is sent off screen. In
                         // both cases it becomes a one-frame spark, kind 10.
-                        if (Health[hit] > 10 && Health[hit] < 99999)
+                        if (Timer[hit] > 10 && Timer[hit] < 99999)
                         {
                             PlaySoundEffect(18, 18);
-                            AnchorX[i] += RandomRange(24, 32) * 16;
-                            AnchorY[i] -= RandomRange(4, 12) * 16;
+                            AnchorX[cy] += RandomRange(24, 32) * 16;
+                            AnchorY[cy] -= RandomRange(4, 12) * 16;
                         }
                         else
-                            AnchorX[i] = 10240;
-                        ImageIndex[i] = 10;
-                        ImageWidth[i] = 24;
-                        ImageFrame[i] = 0;
+                            AnchorX[cy] = 10240;
+                        ImageIndex[cy] = 10;
+                        ImageWidth[cy] = 24;
+                        ImageFrame[cy] = 0;
                     }
                 }
             }
             if (laserStage <= 1)
             {
-                // (pressFrames & 3) == 1 fires on press frames 1, 5, 9, 13 and 17, so holding the
-                // button auto-fires every 4 frames until pressFrames caps at 20.
-                if ((pressFrames & 3) == 1)
+                // (SfxState & 3) == 1 fires on press frames 1, 5, 9, 13 and 17, so holding the
+                // button auto-fires every 4 frames until SfxState caps at 20.
+                if ((SfxState & 3) == 1)
                 {
-                    for (var i = 3; i <= 7; i++)
+                    for (var cy = 3; cy <= 7; cy++)
                     {
-                        if (ImageIndex[i] == -1)
+                        if (ImageIndex[cy] == -1)
                         {
                             PlaySoundEffect(24, 24);
-                            AnchorX[i] = AnchorX[0] + 16 * 48;
-                            AnchorY[i] = AnchorY[0] + 16 * 12;
-                            ImageIndex[i] = 6;
-                            ImageWidth[i] = 48;
-                            ImageFrame[i] = 0;
+                            AnchorX[cy] = AnchorX[0] + 16 * 48;
+                            AnchorY[cy] = AnchorY[0] + 16 * 12;
+                            ImageIndex[cy] = 6;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
                 }
                 // Option shots fire only on the first press frame and only when the options are
                 // spread out (optionSpread > 0). Each option has two slots.
-                if (pressFrames == 1 && optionSpread > 0)
+                if (SfxState == 1 && optionSpread > 0)
                 {
-                    for (var i = 8; i <= 9; i++)
+                    for (var cy = 8; cy <= 9; cy++)
                     {
-                        if (ImageIndex[i] == -1)
+                        if (ImageIndex[cy] == -1)
                         {
-                            AnchorX[i] = AnchorX[1] + 32 * 16;
-                            AnchorY[i] = AnchorY[1] + 16 * 12;
-                            ImageIndex[i] = 6;
-                            ImageWidth[i] = 48;
-                            ImageFrame[i] = 0;
+                            AnchorX[cy] = AnchorX[1] + 32 * 16;
+                            AnchorY[cy] = AnchorY[1] + 16 * 12;
+                            ImageIndex[cy] = 6;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
-                    for (var i = 10; i <= 11; i++)
+                    for (var cy = 10; cy <= 11; cy++)
                     {
-                        if (ImageIndex[i] == -1)
+                        if (ImageIndex[cy] == -1)
                         {
-                            AnchorX[i] = AnchorX[2] + 32 * 16;
-                            AnchorY[i] = AnchorY[2] + 16 * 12;
-                            ImageIndex[i] = 6;
-                            ImageWidth[i] = 48;
-                            ImageFrame[i] = 0;
+                            AnchorX[cy] = AnchorX[2] + 32 * 16;
+                            AnchorY[cy] = AnchorY[2] + 16 * 12;
+                            ImageIndex[cy] = 6;
+                            ImageWidth[cy] = 48;
+                            ImageFrame[cy] = 0;
                             break;
                         }
                     }
@@ -764,7 +764,7 @@ namespace Arcade
             }
         }
 
-        void UpdateLaser()
+        void UpdateWeaponPhase()
         {
             var caught = 0;
             if (AnchorHit[1] != -1)
@@ -794,7 +794,7 @@ namespace Arcade
                     break;
                 case 1:
                     if (caught > 0) PlaySoundEffect(22, 24);
-                    if (pressFrames > 0 && shipPhase == 2)
+                    if (SfxState > 0 && PhaseCode == 2)
                     {
                         laserGauge += 10;
                         if (laserGauge >= 320)
@@ -812,7 +812,7 @@ namespace Arcade
                     AnchorY[12] = AnchorY[1] - 256;
                     ImageIndex[12] = 7;
                     ImageWidth[12] = 64;
-                    ImageFrame[12] = (frameCounter & 1) * 64;
+                    ImageFrame[12] = (frameCounter2 & 1) * 64;
                     AnchorX[13] = AnchorX[2] - 256;
                     AnchorY[13] = AnchorY[2] - 256;
                     ImageIndex[13] = 7;
@@ -821,23 +821,23 @@ namespace Arcade
                     if (caught > 0) PlaySoundEffect(22, 24);
                     // Releasing the button in stage 2 fires the laser. This puts the ship in phase
                     // 3 and starts the gauge drain.
-                    if (pressFrames == 0 && shipPhase == 2)
+                    if (SfxState == 0 && PhaseCode == 2)
                     {
                         PlaySoundEffect(13, 13);
-                        shipPhase = 0x8003;
+                        PhaseCode = 0x8003;
                         laserStage = 3;
                         recoilTime = 0;
                     }
                     break;
                 case 3:
-                    if (pressFrames == 1 && recoilTime == 0)
+                    if (SfxState == 1 && recoilTime == 0)
                         recoilTime = 8;
                     int shake, drain;
                     if (recoilTime > 0)
                     {
                         recoilTime--;
                         shake = 16 * 8;
-                        drain = frameCounter & 1;
+                        drain = frameCounter2 & 1;
                     }
                     else
                     {
@@ -846,7 +846,7 @@ namespace Arcade
                     }
                     // The beam sits at 112 px and shakes by shake/16 px on odd frames: 8 px during
                     // the 8-frame recoil and 2 px otherwise.
-                    AnchorX[14] = (16 * (112 + ((frameCounter & 1) * shake >> 4)));
+                    AnchorX[14] = (16 * (112 + ((frameCounter2 & 1) * shake >> 4)));
                     AnchorY[14] = 0;
                     ImageIndex[14] = 8;
                     ImageWidth[14] = 16 * 33;
@@ -865,7 +865,7 @@ namespace Arcade
                     ImageIndex[14] = 8;
                     if (AnchorX[14] > 10240)
                     {
-                        shipPhase = 0x8001;
+                        PhaseCode = 0x8001;
                         laserStage = 0;
                     }
                     break;
@@ -876,8 +876,8 @@ namespace Arcade
         {
             for (var i = 0; i <= 63; i++)
             {
-                posX[i] = posY[i] = HitWidth[i] = AnimFrame[i] = Health[i] = scoreValue[i] = state[i] = Param[i] = ExtraA[i] = ExtraB[i] = TemplateId[i] = 0;
-                spriteKind[i] = HitBy[i] = -1;
+                posX[i] = posY[i] = HitWidth[i] = AnimFrame[i] = Timer[i] = scoreValue[i] = state[i] = Param[i] = ExtraA[i] = ExtraB[i] = TemplateId[i] = 0;
+                spriteKind[i] = TargetIndex[i] = -1;
             }
             for (var i = 0; i <= 3; i++)
                 SpawnArgs[i] = 0;

@@ -18,14 +18,14 @@ namespace Arcade
         private int[] spriteKind = new int[64];
         private int[] HitWidth = new int[64];
         private int[] AnimFrame = new int[64];
-        private int[] Health = new int[64];
+        private int[] Timer = new int[64];
         private int[] scoreValue = new int[64];
         private int[] state = new int[64];
         private int[] Param = new int[64];
         private int[] ExtraA = new int[64];
         private int[] ExtraB = new int[64];
         private int[] TemplateId = new int[64];
-        private int[] HitBy = new int[64];
+        private int[] TargetIndex = new int[64];
         private int[] SpawnArgs = new int[4];
         /// <summary>
         /// Player layer: 0 ship, 1-2 options, 3-11 shots, 12-13 charge orbs, 14 laser.
@@ -66,7 +66,7 @@ namespace Arcade
             { 768, 128, 2048, 192 }
         };
         /// <summary>
-        /// One row per anchor: pickup mode (0 all, 1 Health 0 only, 2 Health above 0 only) and the
+        /// One row per anchor: pickup mode (0 all, 1 Timer 0 only, 2 Timer above 0 only) and the
         /// margin in pixels that pulls the anchor's box in.
         /// </summary>
         private int[,] hitTable =

@@ -15,15 +15,15 @@ namespace Arcade
             posX[slot] -= 32;
             if (state[slot] == 0)
             {
-                Health[slot] = 99999;
-                if ((frameCounter & 1) == 0)
+                Timer[slot] = 99999;
+                if ((frameCounter2 & 1) == 0)
                 {
                     if (AnimFrame[slot] > 0)
                     {
                         AnimFrame[slot] -= 40;
                     }
                 }
-                if (HitBy[slot] != -1)
+                if (TargetIndex[slot] != -1)
                 {
                     PlaySoundEffect(18, 18);
                     state[slot] = 5;
@@ -31,11 +31,11 @@ namespace Arcade
             }
             else
             {
-                if (Health[slot] == 99999)
+                if (Timer[slot] == 99999)
                 {
-                    Health[slot] = 10;
+                    Timer[slot] = 10;
                 }
-                if ((frameCounter & 1) == 0)
+                if ((frameCounter2 & 1) == 0)
                 {
                     if (AnimFrame[slot] < 160)
                     {
@@ -46,7 +46,7 @@ namespace Arcade
                         AnimFrame[slot] = 120;
                     }
                 }
-                if ((frameCounter & 7) == 0)
+                if ((frameCounter2 & 7) == 0)
                 {
                     state[slot]--;
                     if (posX[slot] >= 3840)
@@ -80,7 +80,7 @@ namespace Arcade
             spriteKind[slot] = 42;
             HitWidth[slot] = 32;
             AnimFrame[slot] = frame;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = 0;
             TemplateId[slot] = 0x4200;
@@ -126,14 +126,14 @@ namespace Arcade
                     }
                     if (hits > 0)
                     {
-                        if (shipPhase == 2)
+                        if (PhaseCode == 2)
                         {
                             PlaySoundEffect(19, 19);
                             state[slot] = 1;
                         }
                         else
                         {
-                            if ((frameCounter & 3) == 0)
+                            if ((frameCounter2 & 3) == 0)
                             {
                                 PlaySoundEffect(18, 19);
                                 if (AnimFrame[slot] == 0)
@@ -185,7 +185,7 @@ namespace Arcade
             spriteKind[slot] = 17;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[1];
             Param[slot] = SpawnArgs[2];
@@ -221,7 +221,7 @@ namespace Arcade
                     frame = 64;
                 }
             }
-            if ((frameCounter & 3) <= 1)
+            if ((frameCounter2 & 3) <= 1)
             {
                 frame += 32;
             }
@@ -294,7 +294,7 @@ namespace Arcade
             spriteKind[slot] = 15;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = -128;
             Param[slot] = speedY;
@@ -310,7 +310,7 @@ namespace Arcade
         /// Bounces happen only off the top and left edges and the bottom at 18*256. The animation runs
         /// backward while moving left, wrapping 0..160.
         /// </summary>
-        private void UpdateWaveEnemy(int slot)
+        private void UpdateBouncingEnemy(int slot)
         {
             posX[slot] += state[slot];
             posY[slot] += Param[slot];
@@ -341,7 +341,7 @@ namespace Arcade
                     Param[slot] *= -1;
                 }
             }
-            if ((frameCounter & 1) == 0)
+            if ((frameCounter2 & 1) == 0)
             {
                 AnimFrame[slot] += step;
                 if (AnimFrame[slot] < 0)
@@ -365,7 +365,7 @@ namespace Arcade
             spriteKind[slot] = 29;
             HitWidth[slot] = 208;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 10000;
             state[slot] = 640;
             Param[slot] = -2048;
@@ -379,7 +379,7 @@ namespace Arcade
         /// The angle advances 71 degrees each frame, wrapping at 360. Speed cycles through 2 to 9, scaled
         /// by 16. For example, 71 degrees at speed 2 gives ShotDeltaX=(int)(cos 71° * 32)=10.
         /// </summary>
-        private void UpdateSpiralGun(int slot)
+        private void UpdateSpiralShooter(int slot)
         {
             int angle, speed;
             if (state[slot] > 0)
@@ -388,7 +388,7 @@ namespace Arcade
                 if (state[slot] > 48)
                 {
                     posX[slot] = Param[slot] + 3584;
-                    posY[slot] = Param[slot] + (frameCounter & 3) * 16;
+                    posY[slot] = Param[slot] + (frameCounter2 & 3) * 16;
                     if (Param[slot] < 1536)
                     {
                         Param[slot] += 16;
@@ -413,7 +413,7 @@ namespace Arcade
                 {
                     if (state[slot] == 48)
                     {
-                        Health[slot] = 10;
+                        Timer[slot] = 10;
                     }
                     else
                     {
@@ -446,7 +446,7 @@ namespace Arcade
             spriteKind[slot] = 34;
             HitWidth[slot] = 320;
             AnimFrame[slot] = 0;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 0;
@@ -485,7 +485,7 @@ namespace Arcade
                         }
                         break;
                     case 1:
-                        if (HitBy[slot] != -1)
+                        if (TargetIndex[slot] != -1)
                         {
                             if (posY[slot] > -768)
                             {
@@ -535,7 +535,7 @@ namespace Arcade
             spriteKind[slot] = 43;
             HitWidth[slot] = 352;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 10000;
             state[slot] = 0;
             Param[slot] = 0;
@@ -554,7 +554,7 @@ namespace Arcade
             {
                 case 0:
                     PlaySoundEffect(23, 23);
-                    shipPhase = 0x8009;
+                    PhaseCode = 0x8009;
                     state[slot] = 1;
                     break;
                 case 1:
@@ -587,7 +587,7 @@ namespace Arcade
                     else
                     {
                         PlaySoundEffect(1, 1);
-                        shipPhase = 0x8001;
+                        PhaseCode = 0x8001;
                         state[slot] = 4;
                     }
                     break;
@@ -599,12 +599,12 @@ namespace Arcade
                     }
                     break;
                 case 5:
-                    if (pressFrames == 1)
+                    if (SfxState == 1)
                     {
                         PlaySoundEffect(17, 17);
                     }
                     laserGauge = 320;
-                    posX[slot] = 6528 + (frameCounter & 1) * 2 * 16;
+                    posX[slot] = 6528 + (frameCounter2 & 1) * 2 * 16;
                     if (Param[slot] < 220 || Param[slot] > 360)
                     {
                         offset = 1;
@@ -639,8 +639,8 @@ namespace Arcade
                     }
                     break;
                 case 6:
-                    posX[slot] = 6528 + (frameCounter & 1) * 2 * 16;
-                    if (shipPhase == 7)
+                    posX[slot] = 6528 + (frameCounter2 & 1) * 2 * 16;
+                    if (PhaseCode == 7)
                     {
                         state[slot] = 7;
                         Param[slot] = 0;
@@ -652,14 +652,14 @@ namespace Arcade
                     {
                         Param[slot] = -492;
                     }
-                    if (shipPhase != 7)
+                    if (PhaseCode != 7)
                     {
                         state[slot] = 0;
                     }
                     break;
                 case 8:
                     laserGauge = 320;
-                    posX[slot] = (408 + (352 - HitWidth[slot]) + (frameCounter & 1) * 16) * 16;
+                    posX[slot] = (408 + (352 - HitWidth[slot]) + (frameCounter2 & 1) * 16) * 16;
                     if (Param[slot] > 0)
                     {
                         Param[slot] -= 1;
@@ -681,7 +681,7 @@ namespace Arcade
             }
             if (state[slot] <= 3)
             {
-                shade = (frameCounter << 3) & 0xff ^ 0xff;
+                shade = (frameCounter2 << 3) & 0xff ^ 0xff;
                 offset = posX[slot] / 16 + 72;
                 jitter = RandomRange(14, 18);
                 using (var pen = new Pen(Color.FromArgb(0, shade, 255)))
@@ -699,7 +699,7 @@ namespace Arcade
             spriteKind[slot] = 44;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 0x4701;
@@ -708,7 +708,7 @@ namespace Arcade
         /// <summary>
         /// Frame 0 holds for 64 frames, frame 32 for 8 and the rest for 2. The cycle runs 0..352.
         /// </summary>
-        private void UpdateFinalBossPanel(int slot)
+        private void UpdateFollowerMotion(int slot)
         {
             var owner = state[slot];
             posX[slot] = posX[owner] + 2240;
@@ -730,7 +730,7 @@ namespace Arcade
                     mask = 1;
                     break;
             }
-            if ((frameCounter & mask) == 0)
+            if ((frameCounter2 & mask) == 0)
             {
                 if (AnimFrame[slot] < 352)
                 {
@@ -754,7 +754,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 0;
             AnimFrame[slot] = 0;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 0x4702;
@@ -764,7 +764,7 @@ namespace Arcade
         /// Sizes here are in pixels. The width is 492-beamX, so the beam's right end stays fixed at 492
         /// while its left end follows the boss meter.
         /// </summary>
-        private void UpdateFinalBossBeam(int slot)
+        private void UpdateAttachedPart(int slot)
         {
             var owner = state[slot];
             spriteKind[slot] = -1;
@@ -774,12 +774,12 @@ namespace Arcade
                 posY[slot] = posY[owner] + 2048;
                 spriteKind[slot] = 45;
                 HitWidth[slot] = 64;
-                AnimFrame[slot] = (frameCounter & 1) * 64;
+                AnimFrame[slot] = (frameCounter2 & 1) * 64;
             }
             if (state[owner] >= 5 && state[owner] <= 6)
             {
                 int beamX = Param[owner] + 24;
-                posX[slot] = (beamX - (frameCounter & 1) * 4) * 16;
+                posX[slot] = (beamX - (frameCounter2 & 1) * 4) * 16;
                 posY[slot] = 0;
                 spriteKind[slot] = 46;
                 HitWidth[slot] = 492 - beamX;
@@ -807,7 +807,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 24;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 0x4703;
@@ -816,7 +816,7 @@ namespace Arcade
         /// <summary>
         /// The wreck fire x is clamped to 480..576 pixels, then scattered ±32 around that.
         /// </summary>
-        private void UpdateFinalBossFront(int slot)
+        private void UpdateAttachedGun(int slot)
         {
             var owner = state[slot];
             spriteKind[slot] = -1;
@@ -832,7 +832,7 @@ namespace Arcade
                 {
                     frame = RandomRange(1, 2) * 12;
                 }
-                posX[slot] = (x - (frameCounter & 1) * 4) * 16;
+                posX[slot] = (x - (frameCounter2 & 1) * 4) * 16;
                 posY[slot] = 0;
                 spriteKind[slot] = 47;
                 AnimFrame[slot] = frame;
@@ -862,7 +862,7 @@ namespace Arcade
                 }
                 spriteKind[slot] = 7;
                 HitWidth[slot] = 64;
-                AnimFrame[slot] = (frameCounter & 1) * 64;
+                AnimFrame[slot] = (frameCounter2 & 1) * 64;
             }
         }
 
@@ -873,7 +873,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 24;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 165;
@@ -887,14 +887,14 @@ namespace Arcade
         /// corner 0, so all four corners fire with the same angle in each cycle. The lower corners mirror
         /// it as 360-angle.
         /// </summary>
-        private void UpdateFinalBossGun(int slot)
+        private void UpdateSpreadShot(int slot)
         {
             var owner = state[slot];
             spriteKind[slot] = -1;
             int offsetX, offsetY, angle, corner;
             if (state[owner] == 2)
             {
-                corner = frameCounter & 3;
+                corner = frameCounter2 & 3;
                 switch (corner)
                 {
                     case 0:
@@ -962,7 +962,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 320;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 0x4705;
@@ -992,7 +992,7 @@ namespace Arcade
             spriteKind[slot] = 46;
             HitWidth[slot] = 256;
             AnimFrame[slot] = 256;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 100;
             state[slot] = 0;
             TemplateId[slot] = 0x4800;
@@ -1004,12 +1004,12 @@ namespace Arcade
         /// </summary>
         private void UpdateEndingShip(int slot)
         {
-            if (pressFrames == 1)
+            if (SfxState == 1)
             {
                 PlaySoundEffect(17, 17);
                 AddScore(scoreValue[slot]);
             }
-            posX[slot] = SpawnArgs[3] - (frameCounter & 1) * 128;
+            posX[slot] = SpawnArgs[3] - (frameCounter2 & 1) * 128;
             if (posX[slot] < -4096)
             {
                 posX[slot] = -4096;
@@ -1027,7 +1027,7 @@ namespace Arcade
             spriteKind[slot] = 51;
             HitWidth[slot] = 32;
             AnimFrame[slot] = (slot & 3) * 32;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 0x4801;
@@ -1047,7 +1047,7 @@ namespace Arcade
                 {
                     posX[slot] = -512;
                 }
-                if ((frameCounter & 1) == 0)
+                if ((frameCounter2 & 1) == 0)
                 {
                     if (AnimFrame[slot] < 96)
                     {
@@ -1077,7 +1077,7 @@ namespace Arcade
             spriteKind[slot] = 48;
             HitWidth[slot] = 4;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = (12 + (slot & 3) * 6) * 16;
             TemplateId[slot] = 0x4802;
@@ -1087,7 +1087,7 @@ namespace Arcade
         private void UpdateStreak(int slot)
         {
             posX[slot] += state[slot];
-            if ((frameCounter & 1) == 0)
+            if ((frameCounter2 & 1) == 0)
             {
                 if (AnimFrame[slot] < 28)
                 {
@@ -1107,7 +1107,7 @@ namespace Arcade
             spriteKind[slot] = 0;
             HitWidth[slot] = 1;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = 0;
             Param[slot] = 0;
@@ -1117,16 +1117,16 @@ namespace Arcade
         }
 
         /// <summary>
-        /// Bit 0 of inputFlags is consumed as a one-shot press. The press can skip the tally only after the
+        /// Bit 0 of FrameFlags is consumed as a one-shot press. The press can skip the tally only after the
         /// first 100 of its 333 frames.
         /// </summary>
         private void UpdateTally(int slot)
         {
             string text;
             int pressed;
-            if ((inputFlags & 1) != 0)
+            if ((FrameFlags & 1) != 0)
             {
-                inputFlags &= -2;
+                FrameFlags &= -2;
                 pressed = 1;
             }
             else
@@ -1137,7 +1137,7 @@ namespace Arcade
             {
                 case 0:
                     PlaySoundEffect(5, 5);
-                    messageCode = 8;
+                    StageCode = 8;
                     state[slot] = 1;
                     Param[slot] = 333;
                     ExtraA[slot] = lives;
@@ -1167,7 +1167,7 @@ namespace Arcade
                     }
                     else
                     {
-                        messageCode = -1;
+                        StageCode = -1;
                         state[slot] = 2;
                         Param[slot] = 33;
                     }
@@ -1179,7 +1179,7 @@ namespace Arcade
                     }
                     else
                     {
-                        shipPhase = 0x8008;
+                        PhaseCode = 0x8008;
                         state[slot] = 3;
                         Param[slot] = 100;
                     }
@@ -1192,7 +1192,7 @@ namespace Arcade
                     else
                     {
                         PlaySoundEffect(0, 0);
-                        messageCode = 9;
+                        StageCode = 9;
                         state[slot] = 4;
                         Param[slot] = 300;
                     }
@@ -1220,7 +1220,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 16;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = activeSlot;
             Param[slot] = TemplateId[activeSlot];
@@ -1243,7 +1243,7 @@ namespace Arcade
                 posY[slot] = posY[owner] + (sprites[spriteKind[owner]].Height / 2 - 8) * 16;
                 spriteKind[slot] = 49;
                 AnimFrame[slot] = RandomRange(0, 3) * 16;
-                Health[slot] = 0;
+                Timer[slot] = 0;
                 ExtraA[slot] = ShotDeltaX;
                 ExtraB[slot] = ShotDeltaY;
                 activeSlot = -1;
@@ -1258,13 +1258,13 @@ namespace Arcade
             }
             else
             {
-                if (Health[slot] == 0)
+                if (Timer[slot] == 0)
                 {
-                    if (HitBy[slot] == -1)
+                    if (TargetIndex[slot] == -1)
                     {
                         posX[slot] += ExtraA[slot];
                         posY[slot] += ExtraB[slot];
-                        if ((frameCounter & 1) == 0)
+                        if ((frameCounter2 & 1) == 0)
                         {
                             if (AnimFrame[slot] < 32 + 16)
                             {
@@ -1283,7 +1283,7 @@ namespace Arcade
                     else
                     {
                         AnimFrame[slot] = 64;
-                        Health[slot] = -1;
+                        Timer[slot] = -1;
                     }
                 }
                 else
@@ -1300,7 +1300,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 0;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = activeSlot;
             Param[slot] = TemplateId[activeSlot];
@@ -1331,7 +1331,7 @@ namespace Arcade
                 {
                     beamX = -384;
                 }
-                beamX += (frameCounter & 1) * 3 * 16;
+                beamX += (frameCounter2 & 1) * 3 * 16;
                 length = (posX[owner] - beamX) / 16 + HitWidth[owner] / 2;
                 if (length < 24)
                 {
@@ -1347,13 +1347,13 @@ namespace Arcade
                 posX[slot] = beamX;
                 posY[slot] = beamY;
                 HitWidth[slot] = length;
-                if ((frameCounter & 3) == 0)
+                if ((frameCounter2 & 3) == 0)
                 {
-                    Health[slot] = 0;
+                    Timer[slot] = 0;
                 }
                 else
                 {
-                    Health[slot] = -1;
+                    Timer[slot] = -1;
                 }
                 if (posY[slot] < -256 || posY[slot] > 5120)
                 {
@@ -1406,7 +1406,7 @@ namespace Arcade
             spriteKind[slot] = 51;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = stage;
             state[slot] = posX[slot];
             Param[slot] = posY[slot];
@@ -1420,7 +1420,7 @@ namespace Arcade
         /// the whole screen white. After that, frame=(n&gt;&gt;1)*32, giving 0, 0, 32, 32 and so on up to
         /// 96. The explosion ends when the count reaches 7.
         /// </summary>
-        private void UpdateExplosion(int slot)
+        private void UpdateExplosionFrames(int slot)
         {
             int frame;
             if (scoreValue[slot] < 0)

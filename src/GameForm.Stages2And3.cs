@@ -20,7 +20,8 @@ namespace Arcade
             int hits;
             // Frame 64 shows for 2 of every 64 frames (counter & 63 equal to 0 or 1), otherwise
             // frame 0. Contact below overrides this.
-            if ((frameCounter & 63) <= 1)
+            bool cond = (frameCounter2 & 63) > 1;
+            if (!cond)
             {
                 AnimFrame[slot] = 64;
             }
@@ -36,37 +37,45 @@ namespace Arcade
             otherX = AnchorX[1] / 16;
             otherY = AnchorY[1] / 16;
             // Overlap test in whole pixels: a 32-pixel box at the anchor, shrunk by 2 on each
-            // side, against this 64-pixel box; it counts only when all four bounds overlap.
-            if (otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY && otherY + 2 < selfY + 64)
+            // side, against this 64-pixel box. Written as !(x && y && z) || !w, so cond is false
+            // only when all four bounds overlap.
+            cond = !(otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY) || !(otherY + 2 < selfY + 64);
+            if (!cond)
             {
                 hits++;
             }
             otherX = AnchorX[2] / 16;
             otherY = AnchorY[2] / 16;
-            if (otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY && otherY + 2 < selfY + 64)
+            cond = !(otherX + 32 - 2 > selfX && otherX + 2 < selfX + 64 && otherY + 32 - 2 > selfY) || !(otherY + 2 < selfY + 64);
+            if (!cond)
             {
                 hits++;
             }
-            if (hits > 0)
+            cond = hits <= 0;
+            if (!cond)
             {
                 // The first frame that sees laserStage == 1 switches it to 0 and refills
                 // laserGauge to 320. The check below then runs in that same frame, so the first
                 // drain happens at once.
-                if (laserStage == 1)
+                cond = !(laserStage == 1);
+                if (!cond)
                 {
                     laserStage = 0;
                     laserGauge = 320;
                 }
-                if (laserStage == 0)
+                cond = !(laserStage == 0);
+                if (!cond)
                 {
                     // Drains 2 per overlapping anchor per frame: with both anchors touching, 320
                     // empties in 80 frames. It is clamped at 0 and never goes negative.
                     laserGauge -= hits * 2;
-                    if (laserGauge <= 0)
+                    cond = laserGauge > 0;
+                    if (!cond)
                     {
                         laserGauge = 0;
                     }
-                    if ((frameCounter & 1) == 0)
+                    cond = !((frameCounter2 & 1) == 0);
+                    if (!cond)
                     {
                         AnimFrame[slot] = 128;
                     }
@@ -74,7 +83,8 @@ namespace Arcade
                     {
                         AnimFrame[slot] = 192;
                     }
-                    if ((frameCounter & 3) == 0)
+                    cond = !((frameCounter2 & 3) == 0);
+                    if (!cond)
                     {
                         PlaySoundEffect(22, 22);
                     }
@@ -89,7 +99,7 @@ namespace Arcade
             spriteKind[slot] = 15;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             // Horizontal speed grows tenfold from the spawn argument: an argument of 2 gives 320
             // units, or 20 pixels, per frame.
@@ -107,45 +117,54 @@ namespace Arcade
         {
             posX[slot] -= 64;
             posY[slot] += state[slot];
-            if (posY[slot] <= 896)
+            bool cond = posY[slot] > 896;
+            if (!cond)
             {
-                if (state[slot] < 160)
+                cond = state[slot] >= 160;
+                if (!cond)
                 {
                     state[slot] += 16;
                 }
             }
             else
             {
-                if (posY[slot] >= 3712)
+                cond = posY[slot] < 3712;
+                if (!cond)
                 {
-                    if (state[slot] > -160)
+                    cond = state[slot] <= -160;
+                    if (!cond)
                     {
                         state[slot] -= 16;
                     }
                 }
             }
-            if ((frameCounter & 1) == 0)
+            cond = !((frameCounter2 & 1) == 0);
+            if (!cond)
             {
                 // Param sets the spin direction. The frame steps by 32 within 0 to 160 and wraps
                 // at either end.
                 AnimFrame[slot] += Param[slot] * 32;
-                if (AnimFrame[slot] < 0)
+                cond = AnimFrame[slot] >= 0;
+                if (!cond)
                 {
                     AnimFrame[slot] = 160;
                 }
                 else
                 {
-                    if (AnimFrame[slot] > 160)
+                    cond = AnimFrame[slot] <= 160;
+                    if (!cond)
                     {
                         AnimFrame[slot] = 0;
                     }
                 }
             }
-            if ((frameCounter & 7) == 0)
+            cond = !((frameCounter2 & 7) == 0);
+            if (!cond)
             {
                 // Aims only while x is at least 3840 (240 pixels), so it stops aiming once near
                 // the left side.
-                if (posX[slot] >= 3840)
+                cond = posX[slot] < 3840;
+                if (!cond)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -263,7 +282,7 @@ namespace Arcade
             spriteKind[slot] = kind;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = deltaX;
             Param[slot] = deltaY;
@@ -277,13 +296,16 @@ namespace Arcade
             posX[slot] += state[slot];
             posY[slot] += Param[slot];
             AnimFrame[slot] = ExtraA[slot];
-            if ((frameCounter & 3) <= 1)
+            bool cond = (frameCounter2 & 3) > 1;
+            if (!cond)
             {
                 AnimFrame[slot] += 32;
             }
-            if ((frameCounter & 3) == 0)
+            cond = !((frameCounter2 & 3) == 0);
+            if (!cond)
             {
-                if (posX[slot] >= 6400)
+                cond = posX[slot] < 6400;
+                if (!cond)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -298,13 +320,15 @@ namespace Arcade
         {
             int deltaY;
             int frame;
-            if (SpawnArgs[1] < 0)
+            bool cond = SpawnArgs[1] >= 0;
+            if (!cond)
             {
                 deltaY = 32;
             }
             else
             {
-                if (SpawnArgs[1] > 4608)
+                cond = SpawnArgs[1] <= 4608;
+                if (!cond)
                 {
                     deltaY = -32;
                 }
@@ -313,13 +337,15 @@ namespace Arcade
                     deltaY = 0;
                 }
             }
-            if (SpawnArgs[1] < 1792)
+            cond = SpawnArgs[1] >= 1792;
+            if (!cond)
             {
                 frame = 128;
             }
             else
             {
-                if (SpawnArgs[1] > 2816)
+                cond = SpawnArgs[1] <= 2816;
+                if (!cond)
                 {
                     frame = 64;
                 }
@@ -333,7 +359,7 @@ namespace Arcade
             spriteKind[slot] = 12;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = deltaY;
             Param[slot] = frame;
@@ -346,13 +372,16 @@ namespace Arcade
             posX[slot] -= 64;
             posY[slot] += state[slot];
             AnimFrame[slot] = Param[slot];
-            if ((frameCounter & 3) <= 1)
+            bool cond = (frameCounter2 & 3) > 1;
+            if (!cond)
             {
                 AnimFrame[slot] += 32;
             }
-            if ((frameCounter & 15) == 0)
+            cond = !((frameCounter2 & 15) == 0);
+            if (!cond)
             {
-                if (posX[slot] >= 6400)
+                cond = posX[slot] < 6400;
+                if (!cond)
                 {
                     AimAtTarget(0, slot);
                 }
@@ -370,7 +399,7 @@ namespace Arcade
             spriteKind[slot] = 23;
             HitWidth[slot] = 32;
             AnimFrame[slot] = SpawnArgs[0] * 32;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 90;
@@ -392,19 +421,22 @@ namespace Arcade
             int startY;
             int endX;
             int endY;
-            if (state[slot] == 0)
+            bool cond = !(state[slot] == 0);
+            if (!cond)
             {
                 parent = -1;
             }
             else
             {
                 parent = slot - 1;
-                if (TemplateId[parent] != 5632)
+                cond = TemplateId[parent] == 5632;
+                if (!cond)
                 {
                     parent = -1;
                 }
             }
-            if (parent == -1)
+            cond = !(parent == -1);
+            if (!cond)
             {
                 posX[slot] -= 32;
             }
@@ -420,7 +452,8 @@ namespace Arcade
                 endY = (int)(Math.Sin(angle * Math.PI / 180.0) * radius * 16.0);
                 endX += startX;
                 endY += startY;
-                if (endX > 10240)
+                cond = endX <= 10240;
+                if (!cond)
                 {
                     endX = 10240;
                 }
@@ -448,19 +481,23 @@ namespace Arcade
                 using (var pen = new Pen(Color.FromArgb(0x70, 0x70, 0x70), 1f))
                     Canvas.DrawLine(pen, startX, startY, endX, endY);
                 // The angle swings toward 90 degrees (straight down) by 1 every other frame. Each
-                // frame HitBy is set, it is knocked back by 40, not below 0.
-                if ((frameCounter & 1) == 0)
+                // frame TargetIndex is set, it is knocked back by 40, not below 0.
+                cond = !((frameCounter2 & 1) == 0);
+                if (!cond)
                 {
                     Param[slot]++;
-                    if (Param[slot] > 90)
+                    cond = Param[slot] <= 90;
+                    if (!cond)
                     {
                         Param[slot] = 90;
                     }
                 }
-                if (HitBy[slot] != -1)
+                cond = TargetIndex[slot] == -1;
+                if (!cond)
                 {
                     Param[slot] -= 40;
-                    if (Param[slot] < 0)
+                    cond = Param[slot] >= 0;
+                    if (!cond)
                     {
                         Param[slot] = 0;
                     }
@@ -486,7 +523,7 @@ namespace Arcade
             spriteKind[slot] = 13;
             HitWidth[slot] = 40;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             Param[slot] = SpawnArgs[1];
@@ -500,16 +537,19 @@ namespace Arcade
         /// Falls or rises at Param until ExtraA frames run out, aiming every 8th frame. Then it
         /// turns and accelerates left from 96 by 16 per frame to at most -384.
         /// </summary>
-        private void UpdateRocket(int slot)
+        private void UpdateDiveAttack(int slot)
         {
+            bool cond;
             switch (state[slot])
             {
                 case 0:
                     posY[slot] += Param[slot];
-                    if (ExtraA[slot] > 0)
+                    cond = ExtraA[slot] <= 0;
+                    if (!cond)
                     {
                         ExtraA[slot]--;
-                        if ((frameCounter & 7) == 0)
+                        cond = !((frameCounter2 & 7) == 0);
+                        if (!cond)
                         {
                             AimAtTarget(0, slot);
                         }
@@ -523,16 +563,19 @@ namespace Arcade
                     break;
                 case 1:
                     posX[slot] += Param[slot];
-                    if (Param[slot] > -384)
+                    cond = Param[slot] <= -384;
+                    if (!cond)
                     {
                         Param[slot] -= 16;
                     }
 
                     break;
             }
-            if ((frameCounter & 1) == 0)
+            cond = !((frameCounter2 & 1) == 0);
+            if (!cond)
             {
-                if (AnimFrame[slot] < 40)
+                cond = AnimFrame[slot] >= 40;
+                if (!cond)
                 {
                     AnimFrame[slot] += 40;
                 }
@@ -550,7 +593,7 @@ namespace Arcade
             spriteKind[slot] = 24;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 30;
+            Timer[slot] = 30;
             scoreValue[slot] = 100;
             TemplateId[slot] = 6144;
             SpawnArgs[0] = slot;
@@ -559,13 +602,15 @@ namespace Arcade
         private void UpdateCore(int slot)
         {
             posX[slot] -= 32;
-            if (posY[slot] < -64 || posY[slot] > 3648)
+            bool cond = posY[slot] >= -64 && !(posY[slot] > 3648);
+            if (!cond)
             {
                 AnimFrame[slot] = 0;
             }
             else
             {
-                if ((frameCounter & 31) <= 15)
+                cond = (frameCounter2 & 31) > 15;
+                if (!cond)
                 {
                     AnimFrame[slot] = 32;
                 }
@@ -583,7 +628,7 @@ namespace Arcade
             spriteKind[slot] = 25;
             HitWidth[slot] = 96;
             AnimFrame[slot] = 0;
-            Health[slot] = 500;
+            Timer[slot] = 500;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 6145;
@@ -591,27 +636,31 @@ namespace Arcade
 
         /// <summary>
         /// While linked, state holds the leader slot and the follower drifts left. When the
-        /// leader's Health reads -1 it unlinks (-1) and then homes toward y = 1792, 8 per frame,
-        /// moving left only while HitBy is -1.
+        /// leader's Timer reads -1 it unlinks (-1) and then homes toward y = 1792, 8 per frame,
+        /// moving left only while TargetIndex is -1.
         /// </summary>
-        private void UpdateMine(int slot)
+        private void UpdateLinkedFollower(int slot)
         {
             int leader = state[slot];
-            if (leader != -1)
+            bool cond = leader == -1;
+            if (!cond)
             {
                 posX[slot] -= 32;
-                if (Health[leader] == -1)
+                cond = !(Timer[leader] == -1);
+                if (!cond)
                 {
                     state[slot] = -1;
                 }
             }
             else
             {
-                if (HitBy[slot] == -1)
+                cond = !(TargetIndex[slot] == -1);
+                if (!cond)
                 {
                     posX[slot] -= 16;
                 }
-                if (posY[slot] < 1792)
+                cond = posY[slot] >= 1792;
+                if (!cond)
                 {
                     posY[slot] += 8;
                 }
@@ -629,7 +678,7 @@ namespace Arcade
             spriteKind[slot] = 16;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             Param[slot] = SpawnArgs[1];
@@ -645,13 +694,16 @@ namespace Arcade
         private void UpdatePatrol(int slot)
         {
             int frame = 0;
+            bool cond;
             switch (state[slot])
             {
                 case 0:
                     posX[slot] -= 128;
-                    if (posX[slot] <= Param[slot])
+                    cond = posX[slot] > Param[slot];
+                    if (!cond)
                     {
-                        if (posY[slot] < 2304)
+                        cond = posY[slot] >= 2304;
+                        if (!cond)
                         {
                             Param[slot] = 128;
                         }
@@ -661,9 +713,11 @@ namespace Arcade
                         }
                         state[slot] += 1;
                     }
-                    if ((frameCounter & 7) == 0)
+                    cond = !((frameCounter2 & 7) == 0);
+                    if (!cond)
                     {
-                        if (posX[slot] >= 3840)
+                        cond = posX[slot] < 3840;
+                        if (!cond)
                         {
                             AimAtTarget(0, slot);
                         }
@@ -679,7 +733,8 @@ namespace Arcade
                 case 6:
                 case 7:
                     state[slot]++;
-                    if (Param[slot] < 0)
+                    cond = Param[slot] >= 0;
+                    if (!cond)
                     {
                         frame = 64;
                     }
@@ -694,7 +749,8 @@ namespace Arcade
                 case 11:
                 case 12:
                     state[slot]++;
-                    if (Param[slot] < 0)
+                    cond = Param[slot] >= 0;
+                    if (!cond)
                     {
                         frame = 128;
                     }
@@ -705,7 +761,8 @@ namespace Arcade
                     break;
                 default:
                     posY[slot] += Param[slot];
-                    if (Param[slot] < 0)
+                    cond = Param[slot] >= 0;
+                    if (!cond)
                     {
                         frame = 128;
                     }
@@ -717,7 +774,8 @@ namespace Arcade
             }
             // Adds 32 on 2 of every 4 frames for a two-frame flicker over whichever base frame was
             // chosen.
-            if ((frameCounter & 3) <= 1)
+            cond = (frameCounter2 & 3) > 1;
+            if (!cond)
             {
                 frame += 32;
             }
@@ -731,7 +789,7 @@ namespace Arcade
             spriteKind[slot] = 12;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 10;
+            Timer[slot] = 10;
             scoreValue[slot] = 100;
             state[slot] = 0;
             TemplateId[slot] = 8192;
@@ -746,12 +804,15 @@ namespace Arcade
         /// </summary>
         private void UpdateSweeper(int slot)
         {
-            if (state[slot] < 200)
+            bool cond = state[slot] >= 200;
+            if (!cond)
             {
                 state[slot]++;
-                if (state[slot] == 100)
+                cond = !(state[slot] == 100);
+                if (!cond)
                 {
-                    if (posX[slot] >= 3840)
+                    cond = posX[slot] < 3840;
+                    if (!cond)
                     {
                         AimAtTarget(0, slot);
                     }
@@ -762,9 +823,11 @@ namespace Arcade
                 state[slot] = 0;
                 posX[slot] -= 512;
             }
-            if ((frameCounter & 1) == 0)
+            cond = !((frameCounter2 & 1) == 0);
+            if (!cond)
             {
-                if (AnimFrame[slot] < 32)
+                cond = AnimFrame[slot] >= 32;
+                if (!cond)
                 {
                     AnimFrame[slot] += 32;
                 }
@@ -782,7 +845,7 @@ namespace Arcade
             spriteKind[slot] = 14;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 20;
+            Timer[slot] = 20;
             scoreValue[slot] = 1000;
             state[slot] = 20;
             TemplateId[slot] = 8193;
@@ -790,22 +853,26 @@ namespace Arcade
         }
 
         /// <summary>
-        /// pressFrames == 1 counts down the 20-frame delay. Once it reaches 0 the guardian falls 80
+        /// SfxState == 1 counts down the 20-frame delay. Once it reaches 0 the guardian falls 80
         /// per frame. Until then it is moved off-screen when activeCount drops to 2 or fewer.
         /// </summary>
-        private void UpdateGuardian(int slot)
+        private void UpdateGuardianAttack(int slot)
         {
-            if (pressFrames == 1)
+            bool cond = !(SfxState == 1);
+            if (!cond)
             {
-                if (state[slot] > 0)
+                cond = state[slot] <= 0;
+                if (!cond)
                 {
                     state[slot]--;
                 }
             }
-            if (state[slot] == 0)
+            cond = !(state[slot] == 0);
+            if (!cond)
             {
                 posY[slot] += 80;
-                if (AnimFrame[slot] < 224)
+                cond = AnimFrame[slot] >= 224;
+                if (!cond)
                 {
                     AnimFrame[slot] += 32;
                 }
@@ -816,7 +883,8 @@ namespace Arcade
             }
             else
             {
-                if (activeCount <= 2)
+                cond = activeCount > 2;
+                if (!cond)
                 {
                     posX[slot] = 99999;
                 }
@@ -830,7 +898,7 @@ namespace Arcade
             spriteKind[slot] = 19;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = 20;
+            Timer[slot] = 20;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8448;
@@ -843,7 +911,8 @@ namespace Arcade
         private void UpdateWallTurret(int slot)
         {
             int frame;
-            if (posX[slot] < 512)
+            bool cond = posX[slot] >= 512;
+            if (!cond)
             {
                 posX[slot] += 16;
                 posY[slot] = AnchorY[state[slot]];
@@ -854,7 +923,8 @@ namespace Arcade
                 posX[slot] += 128;
                 frame = 32;
             }
-            if ((frameCounter & 7) > 1)
+            cond = (frameCounter2 & 7) <= 1;
+            if (!cond)
             {
                 frame = 0;
             }
@@ -869,7 +939,7 @@ namespace Arcade
             spriteKind[slot] = 26;
             HitWidth[slot] = 64;
             AnimFrame[slot] = 0;
-            Health[slot] = 20;
+            Timer[slot] = 20;
             scoreValue[slot] = 100;
             state[slot] = SpawnArgs[1];
             TemplateId[slot] = 8704;
@@ -878,11 +948,12 @@ namespace Arcade
         /// <summary>
         /// Health 20 or more means undamaged and fast. Below 20 it slows to 64 and shows frame 128.
         /// </summary>
-        private void UpdateMiniBoss(int slot)
+        private void UpdateSlide(int slot)
         {
             int speed;
             int frame;
-            if (Health[slot] < 20)
+            bool cond = Timer[slot] >= 20;
+            if (!cond)
             {
                 speed = 64;
                 frame = 128;
@@ -892,7 +963,8 @@ namespace Arcade
                 speed = 256;
                 frame = 64;
             }
-            if ((frameCounter & 7) > 1)
+            cond = (frameCounter2 & 7) <= 1;
+            if (!cond)
             {
                 frame = 0;
             }
@@ -912,7 +984,7 @@ namespace Arcade
             spriteKind[slot] = 27;
             HitWidth[slot] = 36;
             AnimFrame[slot] = 0;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 5000;
             state[slot] = 0;
             Param[slot] = 0;
@@ -925,7 +997,7 @@ namespace Arcade
         /// <summary>
         /// Boss body state machine. Its position lives in ExtraA/ExtraB and is copied to posX/posY
         /// while state is 6 or less. 0 slides in from the right. 1 fills the health bar. 2/3 bob
-        /// between 1152 and 3712. 4 pauses. 5/6 dash to an edge. 7 is the death explosion. Health is
+        /// between 1152 and 3712. 4 pauses. 5/6 dash to an edge. 7 is the death explosion. Timer is
         /// the health and also the bar length.
         /// </summary>
         private void UpdateBoss(int slot)
@@ -934,11 +1006,13 @@ namespace Arcade
             int shade;
             // Defaults to the current health. States 0 and 1 override it, 0 to hide the bar and a
             // growing value to animate the fill.
-            int barLength = Health[slot];
+            int barLength = Timer[slot];
+            bool cond;
             switch (state[slot])
             {
                 case 0:
-                    if (ExtraA[slot] > 7936)
+                    cond = ExtraA[slot] <= 7936;
+                    if (!cond)
                     {
                         ExtraA[slot] -= 32;
                     }
@@ -953,10 +1027,12 @@ namespace Arcade
                     // Stage 1 lasts while the boss creeps from 7936 to 8192 in steps of 4, which
                     // is 64 frames. The bar gains 8 per frame up to 320, so it is full after 40
                     // frames.
-                    if (ExtraA[slot] < 8192)
+                    cond = ExtraA[slot] >= 8192;
+                    if (!cond)
                     {
                         ExtraA[slot] += 4;
-                        if (Param[slot] < 320)
+                        cond = Param[slot] >= 320;
+                        if (!cond)
                         {
                             Param[slot] += 8;
                         }
@@ -967,16 +1043,17 @@ namespace Arcade
                         PlaySoundEffect(3, 3);
                         // Health becomes 320 only now, so the boss cannot be worn down while it is
                         // entering.
-                        Health[slot] = 320;
+                        Timer[slot] = 320;
                         // Score parity picks the first bobbing direction: an even score starts in
                         // state 2 (moving up), an odd score in state 3 (moving down).
                         state[slot] = (score & 1) + 2;
                         Param[slot] = 0;
-                        barLength = Health[slot];
+                        barLength = Timer[slot];
                     }
                     break;
                 case 2:
-                    if (ExtraB[slot] > 1152)
+                    cond = ExtraB[slot] <= 1152;
+                    if (!cond)
                     {
                         ExtraB[slot] -= 32;
                     }
@@ -986,7 +1063,8 @@ namespace Arcade
                     }
                     break;
                 case 3:
-                    if (ExtraB[slot] < 3712)
+                    cond = ExtraB[slot] >= 3712;
+                    if (!cond)
                     {
                         ExtraB[slot] += 32;
                     }
@@ -994,11 +1072,13 @@ namespace Arcade
                     {
                         state[slot] = 2;
                     }
-                    // Each frame pressFrames is 1 while the boss is moving down counts toward an
+                    // Each frame SfxState is 1 while the boss is moving down counts toward an
                     // attack. After 15 such frames it stops for 80 frames (state 4).
-                    if (pressFrames == 1)
+                    cond = !(SfxState == 1);
+                    if (!cond)
                     {
-                        if (Param[slot] < 15)
+                        cond = Param[slot] >= 15;
+                        if (!cond)
                         {
                             Param[slot]++;
                         }
@@ -1010,7 +1090,8 @@ namespace Arcade
                     }
                     break;
                 case 4:
-                    if (Param[slot] > 0)
+                    cond = Param[slot] <= 0;
+                    if (!cond)
                     {
                         Param[slot]--;
                     }
@@ -1019,7 +1100,8 @@ namespace Arcade
                         // After the pause it dashes toward the farther edge: the lower edge if it
                         // is in the upper half (2432 or less), otherwise the upper edge. Dashes
                         // move 64 per frame, twice the bobbing speed.
-                        if (ExtraB[slot] > 2432)
+                        cond = ExtraB[slot] <= 2432;
+                        if (!cond)
                         {
                             state[slot] = 5;
                         }
@@ -1031,7 +1113,8 @@ namespace Arcade
                     }
                     break;
                 case 5:
-                    if (ExtraB[slot] > 1152)
+                    cond = ExtraB[slot] <= 1152;
+                    if (!cond)
                     {
                         ExtraB[slot] -= 64;
                     }
@@ -1041,7 +1124,8 @@ namespace Arcade
                     }
                     break;
                 case 6:
-                    if (ExtraB[slot] < 3712)
+                    cond = ExtraB[slot] >= 3712;
+                    if (!cond)
                     {
                         ExtraB[slot] += 64;
                     }
@@ -1055,12 +1139,15 @@ namespace Arcade
                     // 6400 the body is moved far past the right edge.
                     ExtraA[slot] += 8;
                     ExtraB[slot] += 32;
-                    if (ExtraB[slot] < 6400)
+                    cond = ExtraB[slot] >= 6400;
+                    if (!cond)
                     {
                         posX[slot] -= 192;
-                        if ((frameCounter & 1) == 0)
+                        cond = !((frameCounter2 & 1) == 0);
+                        if (!cond)
                         {
-                            if (AnimFrame[slot] < 96)
+                            cond = AnimFrame[slot] >= 96;
+                            if (!cond)
                             {
                                 AnimFrame[slot] += 32;
                             }
@@ -1075,11 +1162,13 @@ namespace Arcade
                                 posX[slot] = ExtraA[slot] + RandomRange(-64, 16) * 16;
                                 posY[slot] = ExtraB[slot] + RandomRange(-40, 24) * 16;
                                 AnimFrame[slot] = 0;
-                                if (posX[slot] > 10112)
+                                cond = posX[slot] <= 10112;
+                                if (!cond)
                                 {
                                     posX[slot] = 10112;
                                 }
-                                if (posY[slot] > 4992)
+                                cond = posY[slot] <= 4992;
+                                if (!cond)
                                 {
                                     posY[slot] = 4992;
                                 }
@@ -1092,35 +1181,40 @@ namespace Arcade
                     }
                     break;
             }
-            if (state[slot] <= 6)
+            cond = state[slot] > 6;
+            if (!cond)
             {
                 posX[slot] = ExtraA[slot];
                 posY[slot] = ExtraB[slot];
-                if (posX[slot] > 10240)
+                cond = posX[slot] <= 10240;
+                if (!cond)
                 {
                     posX[slot] = 10240;
                 }
-                // At 10 health or less it scores, switches to the explosion sprite and marks Health
+                // At 10 health or less it scores, switches to the explosion sprite and marks Timer
                 // = -1. The parts linked to this slot watch for state 7 to follow.
-                if (Health[slot] <= 10)
+                cond = Timer[slot] > 10;
+                if (!cond)
                 {
                     AddScore(scoreValue[slot]);
                     spriteKind[slot] = 51;
                     HitWidth[slot] = 32;
                     AnimFrame[slot] = 0;
-                    Health[slot] = -1;
+                    Timer[slot] = -1;
                     state[slot] = 7;
                 }
             }
-            if (barLength > 0)
+            cond = barLength <= 0;
+            if (!cond)
             {
-                // Precedence makes this ((frameCounter << 3) & 255) ^ 255, a brightness falling
+                // Precedence makes this ((frameCounter2 << 3) & 255) ^ 255, a brightness falling
                 // from 255 in steps of 8 and repeating every 32 frames. For example, a counter of
                 // 1 gives 8 ^ 255 = 247.
-                shade = frameCounter << 3 & 255 ^ 255;
+                shade = frameCounter2 << 3 & 255 ^ 255;
                 // Above 80 health the bar pulses between yellow and white. At 80 or below it
                 // pulses between red and yellow.
-                if (barLength > 80)
+                cond = barLength <= 80;
+                if (!cond)
                 {
                     barColor = Color.FromArgb(255, 255, shade);
                 }
@@ -1162,7 +1256,7 @@ namespace Arcade
             spriteKind[slot] = 28;
             HitWidth[slot] = 48;
             AnimFrame[slot] = frame;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 10000;
             state[slot] = SpawnArgs[0];
             Param[slot] = offsetY;
@@ -1180,32 +1274,38 @@ namespace Arcade
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 256;
             posY[slot] = ExtraB[owner] + Param[slot];
-            if (posX[slot] > 10240)
+            bool cond = posX[slot] <= 10240;
+            if (!cond)
             {
                 posX[slot] = 10240;
             }
             // Health 99999 acts as invulnerable during the boss's entry. The first frame the owner
             // reaches state 2 or later, it drops to 640, once.
-            if (state[owner] >= 2)
+            cond = state[owner] < 2;
+            if (!cond)
             {
-                if (Health[slot] == 99999)
+                cond = !(Timer[slot] == 99999);
+                if (!cond)
                 {
-                    Health[slot] = 640;
+                    Timer[slot] = 640;
                 }
             }
-            if (state[owner] == 3)
+            cond = !(state[owner] == 3);
+            if (!cond)
             {
                 // Fires only in state 3. ExtraA is its phase (0 or 7), so the two parts fire on
                 // different frames of each 16-frame cycle.
-                if ((frameCounter & 15) == ExtraA[slot])
+                cond = !((frameCounter2 & 15) == ExtraA[slot]);
+                if (!cond)
                 {
                     activeSlot = slot;
                 }
             }
             // Any owner state of 7 or more marks this part destroyed along with the boss.
-            if (state[owner] >= 7)
+            cond = state[owner] < 7;
+            if (!cond)
             {
-                Health[slot] = -1;
+                Timer[slot] = -1;
             }
         }
 
@@ -1216,7 +1316,7 @@ namespace Arcade
             spriteKind[slot] = 29;
             HitWidth[slot] = 208;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8962;
@@ -1225,20 +1325,23 @@ namespace Arcade
 
         /// <summary>
         /// Fires straight left at -224 per frame, while the owner is in state 2 and the shared
-        /// pressFrames is 1.
+        /// SfxState is 1.
         /// </summary>
         private void UpdateBossCannon(int slot)
         {
             int owner = state[slot];
             posX[slot] = ExtraA[owner] - 2048;
             posY[slot] = ExtraB[owner] - 896;
-            if (posX[slot] > 10240)
+            bool cond = posX[slot] <= 10240;
+            if (!cond)
             {
                 posX[slot] = 10240;
             }
-            if (state[owner] == 2)
+            cond = !(state[owner] == 2);
+            if (!cond)
             {
-                if (pressFrames == 1)
+                cond = !(SfxState == 1);
+                if (!cond)
                 {
                     activeSlot = slot;
                     ShotDeltaX = -224;
@@ -1254,7 +1357,7 @@ namespace Arcade
             spriteKind[slot] = 30;
             HitWidth[slot] = 16;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             TemplateId[slot] = 8963;
@@ -1269,13 +1372,16 @@ namespace Arcade
             int owner = state[slot];
             posX[slot] = ExtraA[owner] + 1024;
             posY[slot] = ExtraB[owner] - 384;
-            if (posX[slot] > 10240)
+            bool cond = posX[slot] <= 10240;
+            if (!cond)
             {
                 posX[slot] = 10240;
             }
-            if ((frameCounter & 1) == 0)
+            cond = !((frameCounter2 & 1) == 0);
+            if (!cond)
             {
-                if (AnimFrame[slot] < 16)
+                cond = AnimFrame[slot] >= 16;
+                if (!cond)
                 {
                     AnimFrame[slot] += 16;
                 }
@@ -1284,7 +1390,8 @@ namespace Arcade
                     AnimFrame[slot] = 0;
                 }
             }
-            if (state[owner] >= 7)
+            cond = state[owner] < 7;
+            if (!cond)
             {
                 posX[slot] = 99999;
             }
@@ -1297,7 +1404,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 0;
             AnimFrame[slot] = 0;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = SpawnArgs[0];
             Param[slot] = 0;
@@ -1314,36 +1421,43 @@ namespace Arcade
             int beamY;
             int beamX;
             int width;
-            if (state[owner] >= 4 && state[owner] <= 6)
+            bool cond = state[owner] < 4 || state[owner] > 6;
+            if (!cond)
             {
-                if (Param[slot] > 0)
+                cond = Param[slot] <= 0;
+                if (!cond)
                 {
                     Param[slot]--;
                 }
                 // The beam appears once the charge is below 2. At Param == 1 it fires at a fixed x
                 // 2432 left of the boss. At 0 it tracks anchors 1 and 2.
-                if (Param[slot] < 2)
+                cond = Param[slot] >= 2;
+                if (!cond)
                 {
                     beamY = ExtraB[owner] - 320;
                     beamX = -896;
                     // An anchor counts as in the beam when its y is within 640 above to 256 below
                     // the beam. The beam is then cut 256 units in front of it. Anchor 2 is tested
                     // last, so it wins when both qualify.
-                    if (beamY >= AnchorY[1] - 640 && beamY < AnchorY[1] + 256)
+                    cond = beamY < AnchorY[1] - 640 || !(beamY < AnchorY[1] + 256);
+                    if (!cond)
                     {
                         beamX = AnchorX[1] + 256;
                     }
-                    if (beamY >= AnchorY[2] - 640 && beamY < AnchorY[2] + 256)
+                    cond = beamY < AnchorY[2] - 640 || !(beamY < AnchorY[2] + 256);
+                    if (!cond)
                     {
                         beamX = AnchorX[2] + 256;
                     }
-                    if (beamX < -896)
+                    cond = beamX >= -896;
+                    if (!cond)
                     {
                         beamX = -896;
                     }
                     // Adds 7 pixels on odd frames so the beam tip flickers.
-                    beamX = beamX + ((frameCounter & 1) * 7 * 16);
-                    if (Param[slot] > 0)
+                    beamX = beamX + ((frameCounter2 & 1) * 7 * 16);
+                    cond = Param[slot] <= 0;
+                    if (!cond)
                     {
                         beamX = ExtraA[owner] - 2432;
                     }
@@ -1351,7 +1465,8 @@ namespace Arcade
                     // capped at 512. For example, a boss at 8000 and a tip at -896 give (8896 /
                     // 16) - 76 = 480.
                     width = (ExtraA[owner] - beamX) / 16 - 76;
-                    if (width > 512)
+                    cond = width <= 512;
+                    if (!cond)
                     {
                         width = 512;
                     }
@@ -1360,7 +1475,8 @@ namespace Arcade
                     HitWidth[slot] = width;
                     // The sound and the visible sprite are set only on the first frame of each
                     // firing, when the kind is still -1.
-                    if (spriteKind[slot] == -1)
+                    cond = !(spriteKind[slot] == -1);
+                    if (!cond)
                     {
                         PlaySoundEffect(16, 16);
                         spriteKind[slot] = 31;
@@ -1372,7 +1488,8 @@ namespace Arcade
                 spriteKind[slot] = -1;
                 Param[slot] = 40;
             }
-            if (state[owner] >= 7)
+            cond = state[owner] < 7;
+            if (!cond)
             {
                 posX[slot] = 99999;
                 spriteKind[slot] = 31;
@@ -1386,7 +1503,7 @@ namespace Arcade
             spriteKind[slot] = -1;
             HitWidth[slot] = 64;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 100;
             // Remembers whichever slot was last made active and that slot's template. This lets it
             // tell later whether the slot still holds the same object.
@@ -1403,30 +1520,35 @@ namespace Arcade
             // Triggers once, when the source slot is active again under the same template and no
             // copy exists yet. Setting activeSlot to -1 consumes that activation so nothing else
             // reacts to it.
-            if (activeSlot == source && TemplateId[source] == Param[slot] && spriteKind[slot] == -1)
+            bool cond = !(activeSlot == source && TemplateId[source] == Param[slot]) || !(spriteKind[slot] == -1);
+            if (!cond)
             {
                 PlaySoundEffect(20, 20);
                 posX[slot] = posX[source] - 384;
                 posY[slot] = posY[source] + 64;
                 spriteKind[slot] = 26;
                 AnimFrame[slot] = 0;
-                Health[slot] = 30;
+                Timer[slot] = 30;
                 // Keeps the copy out of a band near anchor 0's y by moving it 64 down or up.
-                if (posY[slot] > AnchorY[0] - 128 && posY[slot] <= AnchorY[0] - 64)
+                cond = posY[slot] <= AnchorY[0] - 128 || posY[slot] > AnchorY[0] - 64;
+                if (!cond)
                 {
                     posY[slot] += 64;
                 }
-                if (posY[slot] >= AnchorY[0] + 320 && posY[slot] < AnchorY[0] + 384)
+                cond = posY[slot] < AnchorY[0] + 320 || !(posY[slot] < AnchorY[0] + 384);
+                if (!cond)
                 {
                     posY[slot] -= 64;
                 }
                 activeSlot = -1;
             }
-            if (spriteKind[slot] != -1)
+            cond = spriteKind[slot] == -1;
+            if (!cond)
             {
-                // Moves 256 per frame while Health is at least 30, which is its starting health.
+                // Moves 256 per frame while Timer is at least 30, which is its starting health.
                 // Once damaged it slows to 64 and shows frame 128.
-                if (Health[slot] < 30)
+                cond = Timer[slot] >= 30;
+                if (!cond)
                 {
                     speed = 64;
                     frame = 128;
@@ -1436,13 +1558,15 @@ namespace Arcade
                     speed = 256;
                     frame = 64;
                 }
-                if ((frameCounter & 7) > 1)
+                cond = (frameCounter2 & 7) <= 1;
+                if (!cond)
                 {
                     frame = 0;
                 }
                 posX[slot] -= speed;
                 AnimFrame[slot] = frame;
-                if (posX[slot] < -1024)
+                cond = posX[slot] >= -1024;
+                if (!cond)
                 {
                     spriteKind[slot] = -1;
                 }
@@ -1451,7 +1575,8 @@ namespace Arcade
             {
                 // If the source slot now holds a different template, the source is gone. The copy
                 // is moved off-screen unspawned.
-                if (TemplateId[source] != Param[slot])
+                cond = TemplateId[source] == Param[slot];
+                if (!cond)
                 {
                     posX[slot] = 99999;
                     spriteKind[slot] = 26;
@@ -1470,7 +1595,7 @@ namespace Arcade
             spriteKind[slot] = 32;
             HitWidth[slot] = 32;
             AnimFrame[slot] = 0;
-            Health[slot] = -1;
+            Timer[slot] = -1;
             scoreValue[slot] = 0;
             state[slot] = 0;
             Param[slot] = 100;
@@ -1481,17 +1606,18 @@ namespace Arcade
 
         /// <summary>
         /// Stage-end sequence. A countdown plays a sound and shows the first message. A press moves
-        /// on and sets shipPhase. It waits for SpawnArgs[0] to reach 0, then awards 10000 only if
+        /// on and sets PhaseCode. It waits for SpawnArgs[0] to reach 0, then awards 10000 only if
         /// SpawnArgs[1] is 10, flashes the figure for 100 frames and leaves.
         /// </summary>
         private void UpdateBonusStage(int slot)
         {
             int pressed;
             int shade;
-            // Bit 0 of inputFlags is cleared as it is read, so one press is acted on only once.
-            if ((inputFlags & 1) != 0)
+            // Bit 0 of FrameFlags is cleared as it is read, so one press is acted on only once.
+            bool cond = (FrameFlags & 1) == 0;
+            if (!cond)
             {
-                inputFlags &= -2;
+                FrameFlags &= -2;
                 pressed = 1;
             }
             else
@@ -1501,28 +1627,31 @@ namespace Arcade
             switch (state[slot])
             {
                 case 0:
-                    if (Param[slot] > 0)
+                    cond = Param[slot] <= 0;
+                    if (!cond)
                     {
                         Param[slot] -= 1;
                     }
                     else
                     {
                         PlaySoundEffect(2, 2);
-                        messageCode = 1;
+                        StageCode = 1;
                         state[slot] = 1;
                     }
                     break;
                 case 1:
-                    if (pressed != 0)
+                    cond = pressed == 0;
+                    if (!cond)
                     {
-                        shipPhase = 32772;
-                        messageCode = -1;
+                        PhaseCode = 32772;
+                        StageCode = -1;
                         state[slot] = 2;
                     }
                     // Fades from 255 in steps of 4 every 64 frames. The two cyan lines are hidden
                     // while the shade is below 80, which makes them blink.
-                    shade = frameCounter << 2 & 255 ^ 255;
-                    if (shade >= 80)
+                    shade = frameCounter2 << 2 & 255 ^ 255;
+                    cond = shade < 80;
+                    if (!cond)
                     {
                         using (var pen = new Pen(Color.FromArgb(0, shade, shade), 1f))
                         {
@@ -1532,9 +1661,11 @@ namespace Arcade
                     }
                     break;
                 case 2:
-                    if (SpawnArgs[0] == 0)
+                    cond = !(SpawnArgs[0] == 0);
+                    if (!cond)
                     {
-                        if (SpawnArgs[1] == 10)
+                        cond = !(SpawnArgs[1] == 10);
+                        if (!cond)
                         {
                             scoreValue[slot] = 10000;
                         }
@@ -1547,16 +1678,18 @@ namespace Arcade
                     }
                     break;
                 case 3:
-                    if (Param[slot] > 0)
+                    cond = Param[slot] <= 0;
+                    if (!cond)
                     {
                         Param[slot] -= 1;
                     }
                     else
                     {
-                        if (scoreValue[slot] > 0)
+                        cond = scoreValue[slot] <= 0;
+                        if (!cond)
                         {
                             PlaySoundEffect(5, 5);
-                            messageCode = 2;
+                            StageCode = 2;
                             AddScore(scoreValue[slot]);
                             state[slot] = 4;
                             Param[slot] = 100;
@@ -1568,18 +1701,20 @@ namespace Arcade
                     }
                     break;
                 case 4:
-                    if ((frameCounter & 1) == 0)
+                    cond = !((frameCounter2 & 1) == 0);
+                    if (!cond)
                     {
                         // Drawn on even frames only, so the bonus figure flashes.
                         DrawCenteredText("" + scoreValue[slot], 160, Color.Cyan, Color.Navy);
                     }
-                    if (Param[slot] > 0)
+                    cond = Param[slot] <= 0;
+                    if (!cond)
                     {
                         Param[slot] -= 1;
                     }
                     else
                     {
-                        messageCode = -1;
+                        StageCode = -1;
                         posX[slot] = 99999;
                     }
                     break;
@@ -1594,7 +1729,8 @@ namespace Arcade
         {
             int speed;
             int frame;
-            if ((SpawnArgs[0] & 1) == 0)
+            bool cond = !((SpawnArgs[0] & 1) == 0);
+            if (!cond)
             {
                 speed = -1;
             }
@@ -1602,7 +1738,8 @@ namespace Arcade
             {
                 speed = 1;
             }
-            if ((SpawnArgs[0] & 2) == 0)
+            cond = !((SpawnArgs[0] & 2) == 0);
+            if (!cond)
             {
                 speed *= 112;
             }
@@ -1610,7 +1747,8 @@ namespace Arcade
             {
                 speed *= 128;
             }
-            if (SpawnArgs[0] < 9)
+            cond = SpawnArgs[0] >= 9;
+            if (!cond)
             {
                 frame = 0;
             }
@@ -1623,7 +1761,7 @@ namespace Arcade
             spriteKind[slot] = 32;
             HitWidth[slot] = 32;
             AnimFrame[slot] = frame;
-            Health[slot] = 99999;
+            Timer[slot] = 99999;
             scoreValue[slot] = 0;
             state[slot] = 0;
             // Spacing of 64 pixels per index, plus 16. For example, index 2 gives (128 + 16) * 16

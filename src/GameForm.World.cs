@@ -7,6 +7,8 @@ namespace Arcade
     {
         private void UpdateWorld()
         {
+            bool cond;
+
             int command;
             int arg1;
             int arg2;
@@ -21,21 +23,27 @@ namespace Arcade
             {
                 // A SpawnDelay of -1 means "wait until the field is empty". The script holds here
                 // while any object is counted in activeCount.
-                if (this.SpawnDelay == -1 && this.activeCount > 0)
+                cond = this.SpawnDelay != -1 || this.activeCount <= 0;
+
+                if (!cond)
                 {
                     break;
                 }
 
-                // A SpawnDelay of -2 holds the script until shipPhase is 1 or 2 and laserStage is
+                // A SpawnDelay of -2 holds the script until PhaseCode is 1 or 2 and laserStage is
                 // below 2.
-                if (this.SpawnDelay == -2 && !(this.shipPhase >= 1 && this.shipPhase <= 2 && this.laserStage < 2))
+                cond = this.SpawnDelay != -2 || (this.PhaseCode >= 1 && this.PhaseCode <= 2 && this.laserStage < 2);
+
+                if (!cond)
                 {
                     break;
                 }
 
                 // A positive delay is counted down by one per frame and ends the pass. A delay of
                 // N therefore holds the script for N frames.
-                if (this.SpawnDelay > 0)
+                cond = this.SpawnDelay <= 0;
+
+                if (!cond)
                 {
                     this.SpawnDelay--;
                     break;
@@ -52,7 +60,9 @@ namespace Arcade
 
                 // 65535 ends the script. scriptRow is not advanced, so every later frame reads
                 // the same end row and sets gameMode to 0 again.
-                if (command == 65535)
+                cond = command == 65535;
+
+                if (cond)
                 {
                     this.gameMode = 0;
                     break;
@@ -60,7 +70,9 @@ namespace Arcade
 
                 // Commands with a zero high byte are control commands. They always advance to the
                 // next row right away, before they run.
-                if ((command & 65280) == 0)
+                cond = (command & 65280) == 0;
+
+                if (cond)
                 {
                     this.scriptRow++;
                     switch (command)
@@ -80,7 +92,7 @@ namespace Arcade
                         break;
                     case 3:
                         // As with backgroundPattern, bit 15 is set on the stored phase code.
-                        this.shipPhase = (arg1 | 32768);
+                        this.PhaseCode = (arg1 | 32768);
                         break;
                     case 4:
                         // SpawnArgs are read by the spawn routines that run after this. Set them
@@ -91,7 +103,7 @@ namespace Arcade
                         this.pauseEnabled = arg1;
                         break;
                     case 6:
-                        this.messageCode = arg1;
+                        this.StageCode = arg1;
                         break;
                     case 7:
                         this.PlaySoundEffect(arg1, arg2);
@@ -106,9 +118,13 @@ namespace Arcade
                     // A repeatCount of 0 means this spawn row is being started. arg1 picks the
                     // first slot, and -1 keeps the slot where the last spawn left off. arg2 is how
                     // many objects the row places.
-                    if (this.repeatCount == 0)
+                    cond = this.repeatCount == 0;
+
+                    if (cond)
                     {
-                        if (arg1 != -1)
+                        cond = arg1 == -1;
+
+                        if (!cond)
                         {
                             this.currentSlot = arg1;
                         }
@@ -119,7 +135,9 @@ namespace Arcade
                     // If the target slot is still in use, stop for this frame. The same row and
                     // the remaining count are tried again next frame, so the spawn waits instead
                     // of overwriting a live object.
-                    if (this.TemplateId[this.currentSlot] != 0)
+                    cond = this.TemplateId[this.currentSlot] == 0;
+
+                    if (!cond)
                     {
                         break;
                     }
@@ -343,13 +361,17 @@ namespace Arcade
 
                     // activeCount is capped at the pool size of 64. It is only a count, and never
                     // a list of which slots are in use.
-                    if (this.activeCount < 64)
+                    cond = this.activeCount >= 64;
+
+                    if (!cond)
                     {
                         this.activeCount++;
                     }
 
                     // Successive spawns fill consecutive slots, wrapping from 63 back to 0.
-                    if (this.currentSlot < 63)
+                    cond = this.currentSlot >= 63;
+
+                    if (!cond)
                     {
                         this.currentSlot++;
                     }
@@ -360,9 +382,11 @@ namespace Arcade
 
                     this.repeatCount--;
 
+                    cond = this.repeatCount == 0;
+
                     // The row advances only after its last repeat. Until then the loop runs the
                     // same row again for the next slot.
-                    if (this.repeatCount == 0)
+                    if (cond)
                     {
                         this.scriptRow++;
                     }
@@ -376,42 +400,52 @@ namespace Arcade
             // Update every slot in use. TemplateId 0 marks a free slot.
             for (int slot = 0; slot < 64; slot++)
             {
-                if (this.TemplateId[slot] != 0)
+                cond = this.TemplateId[slot] == 0;
+
+                if (!cond)
                 {
-                    // Health holds hit points; the values -1 and 99999 (and 0) skip damage, so
-                    // objects spawned with those cannot be destroyed this way. A HitBy other
+                    // Timer holds hit points. The values -1 and 99999 (and 0) skip damage, so
+                    // objects spawned with those cannot be destroyed this way. A TargetIndex other
                     // than -1 means the object was hit this frame.
-                    if (this.HitBy[slot] != -1 && this.Health[slot] > 0 && this.Health[slot] < 99999)
+                    cond = this.TargetIndex[slot] != -1 && this.Timer[slot] > 0 && this.Timer[slot] < 99999;
+
+                    if (cond)
                     {
-                        switch (this.HitBy[slot])
+                        switch (this.TargetIndex[slot])
                         {
                         // A hit of kind 0 destroys the object outright, and no score is awarded
                         // for it below.
                         case 0:
-                            this.Health[slot] = 0;
+                            this.Timer[slot] = 0;
                             break;
                         // A hit of kind 14 does half damage and pays 100 points for every hit that
-                        // does not kill. A Health of 10 takes two such hits.
+                        // does not kill. A Timer of 10 takes two such hits.
                         case 14:
-                            this.Health[slot] -= 5;
+                            this.Timer[slot] -= 5;
                             break;
                         default:
                             // Any other hit removes 10 points, which is enough to kill a standard
                             // 10-point object in one hit.
-                            this.Health[slot] -= 10;
+                            this.Timer[slot] -= 10;
                             break;
                         }
 
-                        if (this.Health[slot] > 0)
+                        cond = this.Timer[slot] <= 0;
+
+                        if (!cond)
                         {
-                            if (this.HitBy[slot] == 14)
+                            cond = this.TargetIndex[slot] == 14;
+
+                            if (cond)
                             {
                                 this.AddScore(100);
                             }
                         }
                         else
                         {
-                            if (this.HitBy[slot] != 0)
+                            cond = this.TargetIndex[slot] == 0;
+
+                            if (!cond)
                             {
                                 // Score is awarded only for kills by a hit kind other than 0. The
                                 // explosion is spawned in either case.
@@ -475,13 +509,13 @@ namespace Arcade
                         this.UpdateChainLink(slot);
                         break;
                     case 5888:
-                        this.UpdateRocket(slot);
+                        this.UpdateDiveAttack(slot);
                         break;
                     case 6144:
                         this.UpdateCore(slot);
                         break;
                     case 6145:
-                        this.UpdateMine(slot);
+                        this.UpdateLinkedFollower(slot);
                         break;
                     case 6400:
                         this.UpdatePatrol(slot);
@@ -490,13 +524,13 @@ namespace Arcade
                         this.UpdateSweeper(slot);
                         break;
                     case 8193:
-                        this.UpdateGuardian(slot);
+                        this.UpdateGuardianAttack(slot);
                         break;
                     case 8448:
                         this.UpdateWallTurret(slot);
                         break;
                     case 8704:
-                        this.UpdateMiniBoss(slot);
+                        this.UpdateSlide(slot);
                         break;
                     case 8960:
                         this.UpdateBoss(slot);
@@ -565,7 +599,7 @@ namespace Arcade
                         this.UpdateSentry(slot);
                         break;
                     case 13824:
-                        this.UpdatePlatform(slot);
+                        this.UpdateLiftPlatform(slot);
                         break;
                     case 14080:
                         this.UpdateHopper(slot);
@@ -574,16 +608,16 @@ namespace Arcade
                         this.UpdateSweepBeam(slot);
                         break;
                     case 14337:
-                        this.UpdatePanelCell(slot);
+                        this.UpdateFollower(slot);
                         break;
                     case 14592:
-                        this.UpdatePole(slot);
+                        this.UpdateBlink(slot);
                         break;
                     case 14593:
                         this.UpdatePoleBeam(slot);
                         break;
                     case 16384:
-                        this.UpdateSwayer(slot);
+                        this.UpdateSway(slot);
                         break;
                     case 16640:
                         this.UpdateWakingStar(slot);
@@ -595,10 +629,10 @@ namespace Arcade
                         this.UpdateLinearEnemy(slot);
                         break;
                     case 17408:
-                        this.UpdateWaveEnemy(slot);
+                        this.UpdateBouncingEnemy(slot);
                         break;
                     case 17664:
-                        this.UpdateSpiralGun(slot);
+                        this.UpdateSpiralShooter(slot);
                         break;
                     case 17920:
                         this.UpdateGapWall(slot);
@@ -607,16 +641,16 @@ namespace Arcade
                         this.UpdateFinalBoss(slot);
                         break;
                     case 18177:
-                        this.UpdateFinalBossPanel(slot);
+                        this.UpdateFollowerMotion(slot);
                         break;
                     case 18178:
-                        this.UpdateFinalBossBeam(slot);
+                        this.UpdateAttachedPart(slot);
                         break;
                     case 18179:
-                        this.UpdateFinalBossFront(slot);
+                        this.UpdateAttachedGun(slot);
                         break;
                     case 18180:
-                        this.UpdateFinalBossGun(slot);
+                        this.UpdateSpreadShot(slot);
                         break;
                     case 18181:
                         this.UpdateBeacon(slot);
@@ -640,13 +674,15 @@ namespace Arcade
                         this.UpdateEnemyBeam(slot);
                         break;
                     case 39168:
-                        this.UpdateExplosion(slot);
+                        this.UpdateExplosionFrames(slot);
                         break;
                     }
 
                     // Off-screen culling applies only to objects with a sprite. Slots with
                     // spriteKind -1 stay alive until they are cleared elsewhere.
-                    if (this.spriteKind[slot] != -1)
+                    cond = this.spriteKind[slot] != -1;
+
+                    if (cond)
                     {
                         // Positions are stored in sixteenths of a pixel. For example, 10240 / 16 =
                         // 640, the right edge, and that value passes the `> 640` test, so
@@ -657,14 +693,18 @@ namespace Arcade
                         // HitWidth is used as the on-screen width and the sprite image height as
                         // the height. The object is dropped once it is fully past any edge of the
                         // 640x320 field.
-                        if (screenX + this.HitWidth[slot] < 0 || screenX > WindowWidth || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > WindowHeight)
+                        cond = screenX + this.HitWidth[slot] < 0 || screenX > WindowWidth || screenY + this.sprites[this.spriteKind[slot]].Height < 0 || screenY > WindowHeight;
+
+                        if (cond)
                         {
                             // Clearing TemplateId frees the slot so the spawn script can reuse it.
                             // activeCount is decremented to match, but never below 0.
                             this.spriteKind[slot] = -1;
                             this.TemplateId[slot] = 0;
 
-                            if (this.activeCount > 0)
+                            cond = this.activeCount > 0;
+
+                            if (cond)
                             {
                                 this.activeCount--;
                             }
@@ -675,7 +715,7 @@ namespace Arcade
         }
 
         /// <summary>
-        /// Places the slot-256 object at 320,72 pixels. A Health of -1 keeps it out of damage
+        /// Places the slot-256 object at 320,72 pixels. A Timer of -1 keeps it out of damage
         /// handling.
         /// </summary>
         private void SpawnTitleLogo(int slot)
@@ -686,7 +726,7 @@ namespace Arcade
             this.spriteKind[slot] = 11;
             this.HitWidth[slot] = 0;
             this.AnimFrame[slot] = 192;
-            this.Health[slot] = -1;
+            this.Timer[slot] = -1;
             this.scoreValue[slot] = 0;
             this.state[slot] = 0;
             this.Param[slot] = 1;
@@ -694,15 +734,17 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A three-stage sequence driven by bit 0 of inputFlags. The bit is cleared when it is
+        /// A three-stage sequence driven by bit 0 of FrameFlags. The bit is cleared when it is
         /// read, so one press counts as one trigger.
         /// </summary>
         private void UpdateTitleLogo(int slot)
         {
             int trigger;
-            if ((this.inputFlags & 1) != 0)
+            bool cond = (this.FrameFlags & 1) == 0;
+
+            if (!cond)
             {
-                this.inputFlags &= -2;
+                this.FrameFlags &= -2;
                 trigger = 1;
             }
             else
@@ -713,7 +755,8 @@ namespace Arcade
             switch (this.state[slot])
             {
             case 0:
-                if (trigger != 0)
+                cond = trigger == 0;
+                if (!cond)
                 {
                     // A trigger during the growing stage jumps straight to the full width of 384.
                     this.HitWidth[slot] = 384;
@@ -731,20 +774,23 @@ namespace Arcade
 
                 // Reaching the full width always moves on to stage 1, whether it got there by
                 // growth or by trigger.
-                if (this.HitWidth[slot] >= 384)
+                cond = this.HitWidth[slot] < 384;
+                if (!cond)
                 {
-                    this.messageCode = 0;
+                    this.StageCode = 0;
                     this.state[slot] = 1;
                 }
 
                 break;
             case 1:
-                if (trigger != 0)
+                cond = trigger == 0;
+
+                if (!cond)
                 {
                     // A trigger in stage 1 resets score to 0, sets lives to 5 and sets
-                    // messageCode to -1 before the object starts leaving.
+                    // StageCode to -1 before the object starts leaving.
                     this.PlaySoundEffect(8, 8);
-                    this.messageCode = -1;
+                    this.StageCode = -1;
                     this.score = 0;
                     this.lives = 5;
                     this.posX[slot] += 128;
@@ -774,7 +820,7 @@ namespace Arcade
             this.spriteKind[slot] = 12;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.TemplateId[slot] = 512;
             this.activeSlot = slot;
@@ -785,10 +831,13 @@ namespace Arcade
             // Moves 4 pixels per frame left.
             this.posX[slot] -= 64;
 
+            bool cond = (this.frameCounter2 & 1) != 0;
+
             // Alternates between frames 0 and 32 every other frame.
-            if ((this.frameCounter & 1) == 0)
+            if (!cond)
             {
-                if (this.AnimFrame[slot] < 32)
+                cond = this.AnimFrame[slot] >= 32;
+                if (!cond)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -800,7 +849,9 @@ namespace Arcade
 
             // Fires every 8th frame, straight left at 8 pixels per frame (a delta of -128 in
             // sixteenths).
-            if ((this.frameCounter & 7) == 0)
+            cond = (this.frameCounter2 & 7) != 0;
+
+            if (!cond)
             {
                 this.activeSlot = slot;
                 this.ShotDeltaX = -128;
@@ -819,7 +870,7 @@ namespace Arcade
             this.spriteKind[slot] = 15;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 0;
             this.Param[slot] = this.SpawnArgs[1];
@@ -829,6 +880,7 @@ namespace Arcade
 
         private void UpdateCrosser(int slot)
         {
+            bool cond;
             int animMask = 1;
 
             // Three legs: left across the screen, then vertical, then back right.
@@ -838,7 +890,9 @@ namespace Arcade
                 this.posX[slot] -= 80;
 
                 // The left leg ends once posX reaches 0, at the left edge.
-                if (this.posX[slot] <= 0)
+                cond = this.posX[slot] > 0;
+
+                if (!cond)
                 {
                     this.state[slot] = 1;
                 }
@@ -849,18 +903,24 @@ namespace Arcade
                 // frame.
                 this.posY[slot] += this.Param[slot] * 5 * 16;
 
-                if (this.Param[slot] < 0)
+                cond = this.Param[slot] >= 0;
+
+                if (!cond)
                 {
                     // Upward travel stops at y 64 px (1024), and downward travel at y 224 px
                     // (3584).
-                    if (this.posY[slot] <= 1024)
+                    cond = this.posY[slot] > 1024;
+
+                    if (!cond)
                     {
                         this.state[slot] = 2;
                     }
                 }
                 else
                 {
-                    if (this.posY[slot] >= 3584)
+                    cond = this.posY[slot] < 3584;
+
+                    if (!cond)
                     {
                         this.state[slot] = 2;
                     }
@@ -873,11 +933,15 @@ namespace Arcade
                 animMask = 0;
                 this.posX[slot] += 160;
 
-                if ((this.frameCounter & 3) == 0)
+                cond = (this.frameCounter2 & 3) != 0;
+
+                if (!cond)
                 {
                     // While it is at or right of x 240 px (3840), it aims at target 0 every 4th
                     // frame.
-                    if (this.posX[slot] >= 3840)
+                    cond = this.posX[slot] < 3840;
+
+                    if (!cond)
                     {
                         this.AimAtTarget(0, slot);
                     }
@@ -886,19 +950,25 @@ namespace Arcade
                 break;
             }
 
-            if ((this.frameCounter & animMask) == 0)
+            cond = (this.frameCounter2 & animMask) != 0;
+
+            if (!cond)
             {
                 // The frame steps by Param times 32 and wraps within 0 to 160 in either direction.
                 // Param values of size greater than 1 skip frames.
                 this.AnimFrame[slot] += this.Param[slot] * 32;
 
-                if (this.AnimFrame[slot] < 0)
+                cond = this.AnimFrame[slot] >= 0;
+
+                if (!cond)
                 {
                     this.AnimFrame[slot] = 160;
                 }
                 else
                 {
-                    if (this.AnimFrame[slot] > 160)
+                    cond = this.AnimFrame[slot] <= 160;
+
+                    if (!cond)
                     {
                         this.AnimFrame[slot] = 0;
                     }
@@ -929,7 +999,7 @@ namespace Arcade
             this.spriteKind[slot] = 13;
             this.HitWidth[slot] = 40;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = this.SpawnArgs[1];
             this.TemplateId[slot] = 1024;
@@ -942,21 +1012,27 @@ namespace Arcade
             // -64 to 64, so a fast entry slows to a steady drift.
             this.posY[slot] += this.state[slot];
 
-            if (this.state[slot] < -64)
+            bool cond = this.state[slot] >= -64;
+
+            if (!cond)
             {
                 this.state[slot] += 16;
             }
             else
             {
-                if (this.state[slot] > 64)
+                cond = this.state[slot] <= 64;
+                if (!cond)
                 {
                     this.state[slot] -= 16;
                 }
             }
 
-            if ((this.frameCounter & 1) == 0)
+            cond = (this.frameCounter2 & 1) != 0;
+
+            if (!cond)
             {
-                if (this.AnimFrame[slot] < 40)
+                cond = this.AnimFrame[slot] >= 40;
+                if (!cond)
                 {
                     this.AnimFrame[slot] += 40;
                 }
@@ -966,11 +1042,15 @@ namespace Arcade
                 }
             }
 
-            if ((this.frameCounter & 7) == 0)
+            cond = (this.frameCounter2 & 7) != 0;
+
+            if (!cond)
             {
                 // It fires only while inside the band from y 64 to 224 pixels, and then only every
                 // 8th frame.
-                if (this.posY[slot] >= 1024 && this.posY[slot] <= 3584)
+                cond = this.posY[slot] < 1024 || this.posY[slot] > 3584;
+
+                if (!cond)
                 {
                     this.activeSlot = slot;
                     this.ShotDeltaX = -128;
@@ -980,8 +1060,8 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A Health of 99999 keeps this object out of generic damage. Hits are handled here through
-        /// HitBy instead, and they award the 200 points directly.
+        /// A Timer of 99999 keeps this object out of generic damage. Hits are handled here through
+        /// TargetIndex instead, and they award the 200 points directly.
         /// </summary>
         private void SpawnSpinner(int slot)
         {
@@ -991,7 +1071,7 @@ namespace Arcade
             this.HitWidth[slot] = 32;
             // Starts on a random frame from 0 to 5 so that groups do not spin in sync.
             this.AnimFrame[slot] = this.RandomRange(0, 5) * 32;
-            this.Health[slot] = 99999;
+            this.Timer[slot] = 99999;
             this.scoreValue[slot] = 200;
             this.state[slot] = 0;
             this.Param[slot] = 192;
@@ -1001,6 +1081,7 @@ namespace Arcade
 
         private void UpdateSpinner(int slot)
         {
+            bool cond;
             int angle;
 
             switch (this.state[slot])
@@ -1010,7 +1091,9 @@ namespace Arcade
                 // below 2 pixels, it switches to a steady drift.
                 this.posX[slot] -= this.Param[slot];
 
-                if (this.Param[slot] > 32)
+                cond = this.Param[slot] <= 32;
+
+                if (!cond)
                 {
                     this.Param[slot] -= 4;
                 }
@@ -1020,7 +1103,9 @@ namespace Arcade
                     this.Param[slot] = 0;
                 }
 
-                if (this.AnimFrame[slot] < 160)
+                cond = this.AnimFrame[slot] >= 160;
+
+                if (!cond)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -1033,7 +1118,9 @@ namespace Arcade
             case 1:
                 this.posX[slot] -= 32;
 
-                if ((this.frameCounter & 15) == 0)
+                cond = (this.frameCounter2 & 15) != 0;
+
+                if (!cond)
                 {
                     // Every 16 frames Param steps from 0 to 1, 3 and then 7, where it stays. Used
                     // as a mask below, this slows the spin from every frame to every 2nd, 4th and
@@ -1043,9 +1130,13 @@ namespace Arcade
                     this.Param[slot] &= 7;
                 }
 
-                if ((this.frameCounter & this.Param[slot]) == 0)
+                cond = (this.frameCounter2 & this.Param[slot]) != 0;
+
+                if (!cond)
                 {
-                    if (this.AnimFrame[slot] < 160)
+                    cond = this.AnimFrame[slot] >= 160;
+
+                    if (!cond)
                     {
                         this.AnimFrame[slot] += 32;
                     }
@@ -1055,15 +1146,17 @@ namespace Arcade
                     }
                 }
 
-                // When hit, it swaps to sprite 51 and sets a Health of -1 so generic damage ignores
+                cond = this.TargetIndex[slot] == -1;
+
+                // When hit, it swaps to sprite 51 and sets a Timer of -1 so generic damage ignores
                 // it. It then fires a burst instead of exploding.
-                if (this.HitBy[slot] != -1)
+                if (!cond)
                 {
                     this.PlaySoundEffect(17, 17);
                     this.AddScore(this.scoreValue[slot]);
                     this.spriteKind[slot] = 51;
                     this.AnimFrame[slot] = 0;
-                    this.Health[slot] = -1;
+                    this.Timer[slot] = -1;
                     this.state[slot] = 2;
                     this.Param[slot] = 0;
                 }
@@ -1072,7 +1165,9 @@ namespace Arcade
             case 2:
                 this.AnimFrame[slot] = this.RandomRange(0, 3) * 32;
 
-                if (this.Param[slot] < 5)
+                cond = this.Param[slot] >= 5;
+
+                if (!cond)
                 {
                     this.Param[slot]++;
                     // Five shots fan out at 210, 195, 180, 165 and 150 degrees at 8 pixels per
@@ -1106,7 +1201,7 @@ namespace Arcade
             this.spriteKind[slot] = 17;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 64;
             this.TemplateId[slot] = 1536;
@@ -1124,14 +1219,19 @@ namespace Arcade
             // 16 pixels.
             this.posX[slot] -= this.state[slot];
 
-            if (this.state[slot] < 256)
+            bool cond = this.state[slot] >= 256;
+
+            if (!cond)
             {
                 this.state[slot] += 4;
             }
 
-            if ((this.frameCounter & 1) == 0)
+            cond = (this.frameCounter2 & 1) != 0;
+
+            if (!cond)
             {
-                if (this.AnimFrame[slot] < 32)
+                cond = this.AnimFrame[slot] >= 32;
+                if (!cond)
                 {
                     this.AnimFrame[slot] += 32;
                 }
@@ -1153,7 +1253,7 @@ namespace Arcade
             this.spriteKind[slot] = 18;
             this.HitWidth[slot] = 40;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 99999;
+            this.Timer[slot] = 99999;
             this.scoreValue[slot] = 500;
             this.state[slot] = -192;
             this.TemplateId[slot] = 1792;
@@ -1164,25 +1264,35 @@ namespace Arcade
         {
             this.posX[slot] += this.state[slot];
 
-            if (this.state[slot] < 192)
+            bool cond = this.state[slot] >= 192;
+
+            if (!cond)
             {
                 this.state[slot] += 8;
             }
 
-            if (this.state[slot] >= 0)
+            cond = this.state[slot] < 0;
+
+            if (!cond)
             {
-                // The chaser is immune while moving left (Health 99999). It becomes a 10-point
+                // The chaser is immune while moving left (Timer 99999). It becomes a 10-point
                 // target the first frame its speed is no longer negative.
-                if (this.Health[slot] == 99999)
+                cond = this.Timer[slot] != 99999;
+
+                if (!cond)
                 {
-                    this.Health[slot] = 10;
+                    this.Timer[slot] = 10;
                 }
 
-                if ((this.frameCounter & 1) == 0)
+                cond = (this.frameCounter2 & 1) != 0;
+
+                if (!cond)
                 {
                     // Frames run 0, 40, 80, 120, 160 and then loop between 120 and 160. It aims at
                     // target 0 each time the frame lands on 120.
-                    if (this.AnimFrame[slot] < 160)
+                    cond = this.AnimFrame[slot] >= 160;
+
+                    if (!cond)
                     {
                         this.AnimFrame[slot] += 40;
                     }
@@ -1191,7 +1301,9 @@ namespace Arcade
                         this.AnimFrame[slot] = 120;
                     }
 
-                    if (this.AnimFrame[slot] == 120)
+                    cond = this.AnimFrame[slot] != 120;
+
+                    if (!cond)
                     {
                         this.AimAtTarget(0, slot);
                     }
@@ -1206,7 +1318,7 @@ namespace Arcade
             this.spriteKind[slot] = 14;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 0;
             this.Param[slot] = this.SpawnArgs[1];
@@ -1223,13 +1335,16 @@ namespace Arcade
             this.posY[slot] += this.state[slot];
             this.state[slot] += this.Param[slot] * 16;
 
-            if (this.state[slot] <= -128)
+            bool cond = this.state[slot] > -128;
+
+            if (!cond)
             {
                 this.Param[slot] = 1;
             }
             else
             {
-                if (this.state[slot] >= 128)
+                cond = this.state[slot] < 128;
+                if (!cond)
                 {
                     this.Param[slot] = -1;
                 }
@@ -1237,7 +1352,9 @@ namespace Arcade
 
             // The frame advances every frame through 0 to 224. A shot is fired each time it wraps,
             // once every 8 frames.
-            if (this.AnimFrame[slot] < 224)
+            cond = this.AnimFrame[slot] >= 224;
+
+            if (!cond)
             {
                 this.AnimFrame[slot] += 32;
             }
@@ -1276,7 +1393,7 @@ namespace Arcade
             this.spriteKind[slot] = 21;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = this.SpawnArgs[1] * 32;
-            this.Health[slot] = hitPoints;
+            this.Timer[slot] = hitPoints;
             this.scoreValue[slot] = points;
             this.TemplateId[slot] = 2304;
             this.activeSlot = slot;
@@ -1289,19 +1406,24 @@ namespace Arcade
             // leaves by the top or bottom.
             this.posY[slot] += this.SpawnArgs[3];
 
-            if (this.posY[slot] < -512)
+            bool cond = this.posY[slot] >= -512;
+
+            if (!cond)
             {
                 this.posY[slot] = 5120;
             }
             else
             {
-                if (this.posY[slot] > 5120)
+                cond = this.posY[slot] <= 5120;
+                if (!cond)
                 {
                     this.posY[slot] = -512;
                 }
             }
 
-            if ((this.frameCounter & 15) == 0)
+            cond = (this.frameCounter2 & 15) != 0;
+
+            if (!cond)
             {
                 // Every 16 frames it fires. The base shot drifts left at 2 pixels and follows the
                 // scroll. Facing frames 32 to 128 replace one component with a speed of 8 pixels,
@@ -1339,7 +1461,7 @@ namespace Arcade
             this.spriteKind[slot] = 16;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 256;
-            this.Health[slot] = 10;
+            this.Timer[slot] = 10;
             this.scoreValue[slot] = 100;
             this.state[slot] = 160;
             this.Param[slot] = this.SpawnArgs[1];
@@ -1353,25 +1475,30 @@ namespace Arcade
 
             // The frame is chosen by the speed band. For example, a state of 160 gives frame 256
             // and a state of 0 gives 384. Below -96 it uses frame 0.
-            if (this.state[slot] >= 112)
+            bool cond = this.state[slot] < 112;
+
+            if (!cond)
             {
                 frame = 256;
             }
             else
             {
-                if (this.state[slot] >= 48)
+                cond = this.state[slot] < 48;
+                if (!cond)
                 {
                     frame = 320;
                 }
                 else
                 {
-                    if (this.state[slot] >= -32)
+                    cond = this.state[slot] < -32;
+                    if (!cond)
                     {
                         frame = 384;
                     }
                     else
                     {
-                        if (this.state[slot] >= -96)
+                        cond = this.state[slot] < -96;
+                        if (!cond)
                         {
                             frame = 448;
                         }
@@ -1383,9 +1510,12 @@ namespace Arcade
                 }
             }
 
-            if (this.Param[slot] < 0)
+            cond = this.Param[slot] >= 0;
+
+            if (!cond)
             {
-                if (frame > 0)
+                cond = frame <= 0;
+                if (!cond)
                 {
                     // For negative Param, nonzero frames are mirrored about 256 (for example, 320
                     // becomes 192) to match the upward path.
@@ -1394,7 +1524,9 @@ namespace Arcade
             }
 
             // Adds 32 on two of every four frames for a two-frame flicker.
-            if ((this.frameCounter & 3) <= 1)
+            cond = (this.frameCounter2 & 3) > 1;
+
+            if (!cond)
             {
                 frame += 32;
             }
@@ -1405,16 +1537,22 @@ namespace Arcade
             this.posY[slot] += (160 - Math.Abs(this.state[slot])) * this.Param[slot];
             this.AnimFrame[slot] = frame;
 
+            cond = this.posX[slot] < 5120;
+
             // Once it is past x 320 pixels, its horizontal speed drops by 8 each frame, turning it
             // back to the left.
-            if (this.posX[slot] >= 5120)
+            if (!cond)
             {
                 this.state[slot] -= 8;
             }
 
-            if ((this.frameCounter & 3) == 0)
+            cond = (this.frameCounter2 & 3) != 0;
+
+            if (!cond)
             {
-                if (this.posX[slot] >= 6400)
+                cond = this.posX[slot] < 6400;
+
+                if (!cond)
                 {
                     this.AimAtTarget(0, slot);
                 }
@@ -1432,7 +1570,7 @@ namespace Arcade
             this.spriteKind[slot] = 19;
             this.HitWidth[slot] = 32;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = 50;
+            this.Timer[slot] = 50;
             this.scoreValue[slot] = 100;
             this.state[slot] = this.SpawnArgs[0];
             this.TemplateId[slot] = 4352;
@@ -1441,23 +1579,33 @@ namespace Arcade
 
         private void UpdateCapsule(int slot)
         {
+            bool cond;
+
             this.posX[slot] -= 64;
             // Y is overwritten, not added to, so the capsule follows AnchorY exactly.
             this.posY[slot] = this.AnchorY[this.state[slot]];
 
-            if ((this.frameCounter & 1) == 0)
+            cond = (this.frameCounter2 & 1) != 0;
+
+            if (!cond)
             {
                 this.AnimFrame[slot] = this.RandomRange(0, 1) * 32;
             }
 
-            if ((this.frameCounter & 7) == 0)
+            cond = (this.frameCounter2 & 7) != 0;
+
+            if (!cond)
             {
-                if (this.posX[slot] >= 6400)
+                cond = this.posX[slot] < 6400;
+
+                if (!cond)
                 {
                     this.AimAtTarget(0, slot);
                     // With no extra lives, its aimed shots are flattened to travel horizontally
                     // only.
-                    if (this.optionSpread == 0)
+                    cond = this.optionSpread != 0;
+
+                    if (!cond)
                     {
                         this.ShotDeltaY = 0;
                     }
@@ -1466,7 +1614,7 @@ namespace Arcade
         }
 
         /// <summary>
-        /// A Health of -1 keeps this object out of damage. It is worth no points and does not set
+        /// A Timer of -1 keeps this object out of damage. It is worth no points and does not set
         /// activeSlot.
         /// </summary>
         private void SpawnDrainer(int slot)
@@ -1476,7 +1624,7 @@ namespace Arcade
             this.spriteKind[slot] = 22;
             this.HitWidth[slot] = 64;
             this.AnimFrame[slot] = 0;
-            this.Health[slot] = -1;
+            this.Timer[slot] = -1;
             this.scoreValue[slot] = 0;
             this.state[slot] = this.SpawnArgs[1];
             this.TemplateId[slot] = 4608;

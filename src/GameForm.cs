@@ -195,18 +195,18 @@ namespace Arcade
         private int lastSound;
         private int lastPriority;
         private Random random;
-        private int inputFlags;
-        private int messageCode;
+        private int FrameFlags;
+        private int StageCode;
         private int highScore;
         private int score;
         private int lives;
         private int backgroundPattern;
-        private int shipPhase;
+        private int PhaseCode;
         private int playerSpeed;
         private int invulnerableTime;
         private int optionSpread;
         private int trailShade;
-        private int pressFrames;
+        private int SfxState;
         private int laserStage;
         private int laserGauge;
         private int recoilTime;
@@ -220,7 +220,7 @@ namespace Arcade
         private int ShotDeltaY;
         private int pauseEnabled;
         private int gameMode;
-        private int frameCounter;
+        private int frameCounter2;
 
         /// <summary>
         /// Native sound call from winmm; flags select how the sound pointer is read and whether

@@ -11,10 +11,10 @@ namespace Arcade.Tests
             var game = new Game();
             game.Frames(50);
             game.Press();
-            while (game["shipPhase"] != 6)
+            while (game["PhaseCode"] != 6)
                 game.Frames();
             game["SpawnDelay"] = 100000;
-            while (game["shipPhase"] != 1)
+            while (game["PhaseCode"] != 1)
                 game.Frames();
             return game;
         }
@@ -33,7 +33,7 @@ namespace Arcade.Tests
             {
                 game.KeyDown();
                 game.Frames(12);
-                Assert.Equal(2, game["shipPhase"]);
+                Assert.Equal(2, game["PhaseCode"]);
                 Assert.Equal(8, game["optionSpread"]);
                 var y = game.Array("AnchorY");
                 Assert.Equal(2048, y[1] - y[0]);
@@ -42,7 +42,7 @@ namespace Arcade.Tests
 
                 game.KeyUp();
                 game.Frames(20);
-                Assert.Equal(1, game["shipPhase"]);
+                Assert.Equal(1, game["PhaseCode"]);
                 Assert.Equal(0, game["optionSpread"]);
                 Assert.Equal(256, game.Array("AnchorY")[1] - game.Array("AnchorY")[0]);
             }
@@ -66,7 +66,7 @@ namespace Arcade.Tests
                 game.Array("posX")[21] = 4800;
                 game.Press(2);
                 game.Frames(8);
-                Assert.Equal(10, game.Array("Health")[21]);
+                Assert.Equal(10, game.Array("Timer")[21]);
                 Assert.Equal(100, game["score"]);
             }
         }
@@ -83,7 +83,7 @@ namespace Arcade.Tests
                 for (var i = 0; i < 40 && game["laserStage"] == 0; i++)
                     game.Frames();
                 Assert.Equal(1, game["laserStage"]);
-                Assert.Equal(-1, game.Array("Health")[11]);
+                Assert.Equal(-1, game.Array("Timer")[11]);
 
                 game.KeyDown();
                 game.Frames(40);
@@ -92,7 +92,7 @@ namespace Arcade.Tests
                 game.KeyUp();
                 game.Frames(2);
                 Assert.Equal(3, game["laserStage"]);
-                Assert.Equal(3, game["shipPhase"]);
+                Assert.Equal(3, game["PhaseCode"]);
                 Assert.Equal(8, game.Array("ImageIndex")[14]);
             }
         }
@@ -108,9 +108,9 @@ namespace Arcade.Tests
                 game.Array("posX")[21] = 8000;
                 game["laserStage"] = 3;
                 game["laserGauge"] = 320;
-                game["shipPhase"] = 0x8003;
+                game["PhaseCode"] = 0x8003;
                 game.Frames(3);
-                Assert.Equal(20 - 5 * 2, game.Array("Health")[21]);
+                Assert.Equal(20 - 5 * 2, game.Array("Timer")[21]);
                 Assert.Equal(200, game["score"]);
             }
         }
@@ -122,10 +122,10 @@ namespace Arcade.Tests
             {
                 SpawnMissile(game, 20, 2304, 2560);
                 game.Frames(20);
-                Assert.Equal(10, game["shipPhase"]);
+                Assert.Equal(10, game["PhaseCode"]);
                 game.Frames(50);
                 Assert.Equal(4, game["lives"]);
-                Assert.Equal(7, game["shipPhase"]);
+                Assert.Equal(7, game["PhaseCode"]);
                 Assert.True(game["invulnerableTime"] > 0);
             }
         }
@@ -141,10 +141,10 @@ namespace Arcade.Tests
                 game.Frames(70);
                 Assert.Equal(3, game["gameMode"]);
                 game.Frames();
-                Assert.Equal(6, game["messageCode"]);
+                Assert.Equal(6, game["StageCode"]);
 
                 // Held at zero: the game goes on with a fresh score and five lives.
-                game["frameCounter"] = 1;
+                game["frameCounter2"] = 1;
                 game.KeyDown();
                 game.Frames(2);
                 game.KeyUp();
@@ -154,13 +154,13 @@ namespace Arcade.Tests
 
                 // Not held: GAME OVER, then the title.
                 game["lives"] = 0;
-                game["shipPhase"] = 0x800A;
+                game["PhaseCode"] = 0x800A;
                 game.Frames(50);
-                game["frameCounter"] = 1;
+                game["frameCounter2"] = 1;
                 game.Frames(2);
-                Assert.Equal(7, game["messageCode"]);
+                Assert.Equal(7, game["StageCode"]);
                 Assert.Equal(4, game["gameMode"]);
-                game["frameCounter"] = 1;
+                game["frameCounter2"] = 1;
                 game.Frames(3);
                 Assert.Equal(1, game["gameMode"]);
                 Assert.Equal(0x100, game.Array("TemplateId")[0]);
@@ -186,16 +186,16 @@ namespace Arcade.Tests
                 game.KeyUp(Keys.Escape);
                 Assert.Equal(2, game["gameMode"]);
                 Assert.EndsWith("[PAUSE]", game.Form.Text);
-                var frame = game["frameCounter"];
+                var frame = game["frameCounter2"];
                 game.Frames(5);
-                Assert.Equal(frame, game["frameCounter"]);
+                Assert.Equal(frame, game["frameCounter2"]);
 
                 game.KeyDown(Keys.Escape);
                 game.Frames(2);
                 game.KeyUp(Keys.Escape);
                 Assert.Equal(1, game["gameMode"]);
                 Assert.DoesNotContain("PAUSE", game.Form.Text);
-                Assert.True(game["frameCounter"] > frame);
+                Assert.True(game["frameCounter2"] > frame);
             }
         }
     }

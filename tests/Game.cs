@@ -68,7 +68,7 @@ namespace Arcade.Tests
         {
             Frames(50);
             Press();
-            for (var i = 0; i < 300 && !(this["shipPhase"] == 1 && this["scriptRow"] > Row(0x100) + 4); i++)
+            for (var i = 0; i < 300 && !(this["PhaseCode"] == 1 && this["scriptRow"] > Row(0x100) + 4); i++)
                 Frames();
         }
 

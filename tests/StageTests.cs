@@ -76,7 +76,7 @@ namespace Arcade.Tests
                 Assert.Equal(1, game.Count(0x2304));
                 Assert.Equal(0x2300, game.Array("TemplateId")[1]);
                 Assert.True(game.Until(() => game.Array("state")[1] >= 2, 220));
-                Assert.Equal(320, game.Array("Health")[1]);
+                Assert.Equal(320, game.Array("Timer")[1]);
             }
         }
 
@@ -85,7 +85,7 @@ namespace Arcade.Tests
         {
             using (var game = At(g => g.Find(3, 8, 1)))
             {
-                Assert.True(game.Until(() => game["messageCode"] == 1, 200));
+                Assert.True(game.Until(() => game["StageCode"] == 1, 200));
                 Assert.Equal(10, game.Count(0x2401));
                 // Every target held still at the ship's height, so the fly-through hits all ten.
                 for (var i = 0; i < 64; i++)
@@ -96,8 +96,8 @@ namespace Arcade.Tests
                     }
                 var lives = game["lives"];
                 game.Press(2);
-                Assert.Equal(4, game["shipPhase"]);
-                Assert.True(game.Until(() => game["messageCode"] == 2, 300));
+                Assert.Equal(4, game["PhaseCode"]);
+                Assert.True(game.Until(() => game["StageCode"] == 2, 300));
                 // Nine targets pay 1000, 1500, ... 5000, the tenth is a 1UP, and PERFECT adds 10000.
                 Assert.Equal(27000 + 10000, game["score"]);
                 Assert.Equal(lives + 1, game["lives"]);
@@ -136,7 +136,7 @@ namespace Arcade.Tests
             {
                 game.Frames(3);
                 Assert.Equal(0, game["laserStage"]);
-                var health = game.Array("Health");
+                var health = game.Array("Timer");
                 Assert.NotEqual(-1, health[43]);
                 for (var i = 44; i <= 46; i++)
                     Assert.Equal(-1, health[i]);
@@ -164,7 +164,7 @@ namespace Arcade.Tests
                 Assert.Equal(1, game.Count(0x4700));
                 for (var t = 0x4701; t <= 0x4705; t++)
                     Assert.Equal(1, game.Count(t));
-                Assert.Equal(9, game["shipPhase"]);
+                Assert.Equal(9, game["PhaseCode"]);
 
                 // Without presses the meter falls, the boss beam takes a life and it comes again.
                 Engage(game);
@@ -192,7 +192,7 @@ namespace Arcade.Tests
         {
             game.Array("state")[1] = 4;
             game.Array("posX")[1] = 0x198 * 16;
-            game["shipPhase"] = 0x8001;
+            game["PhaseCode"] = 0x8001;
             game["laserStage"] = 2;
             game["laserGauge"] = 320;
             game.Press(2);
@@ -208,7 +208,7 @@ namespace Arcade.Tests
                 game["score"] = 5006;
                 game["lives"] = 3;
                 game.Frames(2);
-                Assert.Equal(8, game["messageCode"]);
+                Assert.Equal(8, game["StageCode"]);
                 Assert.Equal(5006 + 3 * 10000 + 6 * 1000, game["score"]);
             }
         }
